@@ -1,9 +1,9 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Internal.Shared
+namespace Elrora.Shared
 {
-	internal class BufferedTabPage : TabPage
+	public class BufferedTabPage : TabPage
 	{
 		public BufferedTabPage()
 		{

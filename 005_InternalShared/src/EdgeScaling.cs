@@ -1,9 +1,9 @@
-namespace Internal.Shared
+namespace Elrora.Shared
 {
 	/// <summary>
 	/// Chooses whether an edge is stretched to fit or repeated as tiles when drawing.
 	/// </summary>
-	internal enum EdgeScaling
+	public enum EdgeScaling
 	{
 		Stretch,
 		Tile

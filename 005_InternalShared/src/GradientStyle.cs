@@ -1,13 +1,17 @@
-namespace Internal.Shared
+namespace Elrora.Shared
 {
 	/// <summary>
 	/// Shape of the colour gradient used when drawing; the shown code gives no meaning beyond the
 	/// names.
 	/// </summary>
-	internal enum GradientStyle
+	public enum GradientStyle
 	{
 		Linear,
 		Reflected,		
-		Radial
+		Radial,
+		/// <summary>Top to bottom.</summary>
+		Vertical,
+		/// <summary>From the top right corner to the bottom left.</summary>
+		BackwardDiagonal
 	}
 }

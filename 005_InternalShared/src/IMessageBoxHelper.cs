@@ -1,11 +1,11 @@
 using System.Windows.Forms;
 
-namespace Internal.Shared
+namespace Elrora.Shared
 {
 	/// <summary>
 	/// Defines a contract for providing help and event hooks to a message box.
 	/// </summary>
-	internal interface IMessageBoxHelper
+	public interface IMessageBoxHelper
 	{
 		/// <summary>
 		/// Called when the Help button is pressed and a help resouce should be shown.

@@ -3,7 +3,7 @@ using System.Security;
 using System.Windows.Forms;
 
 
-namespace Internal.Shared
+namespace Elrora.Shared
 {
 	/// <summary>
 	/// Identifies a a sound to be played with the Win32 PlaySound API.
@@ -11,7 +11,7 @@ namespace Internal.Shared
 	/// <remarks>
 	/// These are all flags.
 	/// </remarks>
-	internal enum SoundEvent : int
+	public enum SoundEvent : int
 	{
 		/// <summary>
 		/// Zero is the default for an unassigned field, so NotSet differs from an explicit NoSound.
@@ -29,6 +29,8 @@ namespace Internal.Shared
 		SystemNotification = 0x00020,
 		SystemQuestion = 0x00040,
 		SystemStart = 0x00080,
-		SystemDefault = 0x00100
+		SystemDefault = 0x00100,
+		/// <summary>The warning sound; the same as <see cref="SystemExclamation"/>.</summary>
+		Exclamation = SystemExclamation
 	}
 }

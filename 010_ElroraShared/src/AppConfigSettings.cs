@@ -4,7 +4,7 @@ using System.Xml.XPath;
 using System.Resources;
 using System.Windows.Forms;
 using System.IO;
-using SR = System.Configuration;
+using SysConfig = System.Configuration;
 
 namespace Elrora.Shared
 {
@@ -47,7 +47,7 @@ namespace Elrora.Shared
 			XmlDocument doc = node.OwnerDocument;
 
 			// try to get the filename from the document itself (if it implements this interface)
-			SR.Internal.IConfigErrorInfo cfgInfo = doc as SR.Internal.IConfigErrorInfo;
+			SysConfig.Internal.IConfigErrorInfo cfgInfo = doc as SysConfig.Internal.IConfigErrorInfo;
 			if (cfgInfo != null)
 			{
 				return cfgInfo.Filename;

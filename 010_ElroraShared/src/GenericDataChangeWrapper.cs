@@ -1,9 +1,10 @@
+using System;
 using System.ComponentModel.Design ;
 
 namespace Elrora.Shared
 {
 	/// <summary>Provides a central class to map an object to the IDataChange interface if necessary.</summary>
-	public class GenericDataChangeWrapper : IDataChangeWrapper, IDataChange
+	public class GenericDataChangeWrapper : IDataChangeWrapper, IDataChange, IDisposable
 	{
 		#region Events
 		/// <summary>Fires after a property has been changed.</summary>
@@ -22,5 +23,15 @@ namespace Elrora.Shared
 		}
 
 		public object RealObject { get { return _obj ; } }
+
+		/// <summary>
+		/// Mappers dispose the wrappers they let go of. This wrapper holds no hooks on the wrapped
+		/// object, so there is nothing to release; the object itself is left alone.
+		/// </summary>
+		public void Dispose ()
+		{
+			PropertyChanged = null ;
+			CollectionChanged = null ;
+		}
 	}
 }

@@ -1232,7 +1232,9 @@ namespace Elrora.Shared
 								// times the marker appears in the string.
 								if (company == null)
                                     company = Attribute.GetCustomAttribute(this._assembly, typeof(AssemblyCompanyAttribute), false) as AssemblyCompanyAttribute;
-								matchFound = company.Company;
+								// An assembly without the attribute leaves the marker as written.
+								if (company != null)
+									matchFound = company.Company;
 							}
 							break;
 						case "Product":
@@ -1240,7 +1242,8 @@ namespace Elrora.Shared
                             {
 								if (product == null)
                                     product = Attribute.GetCustomAttribute(this._assembly, typeof(AssemblyProductAttribute), false) as AssemblyProductAttribute;
-								matchFound = product.Product;
+								if (product != null)
+									matchFound = product.Product;
 							}
 							break;
 						case "Version":

@@ -54,8 +54,24 @@ namespace Elrora.Shared
 			if(file == null || file.Length == 0)
 				file = this.Source;
 
-			if(file != null && file.StartsWith(Uri.UriSchemeFile))
-				file = file.Substring(Uri.UriSchemeFile.Length + Uri.SchemeDelimiter.Length + 1);
+			if(file != null && file.StartsWith(Uri.UriSchemeFile + Uri.SchemeDelimiter, StringComparison.OrdinalIgnoreCase))
+			{
+				// The loaded document's base URI: its local path, which keeps the leading slash of
+				// Unix paths and the drive of Windows ones.
+				try
+				{
+					file = new Uri(file).LocalPath;
+				}
+				catch(UriFormatException)
+				{
+					file = file.Substring(Uri.UriSchemeFile.Length + Uri.SchemeDelimiter.Length + 1);
+				}
+			}
+			if(file == null)
+				return null;
+			// Paths are written with backslashes in schemas; other systems need their own separator.
+			if(Path.DirectorySeparatorChar != '\\')
+				file = file.Replace('\\', Path.DirectorySeparatorChar);
 			return Path.Combine(this.Manager.RootFolder, file);
 		}
 
@@ -75,10 +91,14 @@ namespace Elrora.Shared
 					string filename = GetFilePath();
 					_fileExisted = File.Exists(filename);
 
+					// Only files on a local disk can be written: a drive path on Windows, a rooted
+					// path elsewhere; network shares and web addresses are read-only.
 					if(filename == null)
 						_isReadOnly = 1;
-					else
+					else if(Path.DirectorySeparatorChar == '\\')
                         _isReadOnly = filename.Length > 2 && filename[1] == ':' ? -1 : 1;
+					else
+						_isReadOnly = filename.Length > 0 && filename[0] == Path.DirectorySeparatorChar ? -1 : 1;
 					
 					if(_isReadOnly == -1 && _fileExisted)
 					{
@@ -273,9 +293,9 @@ namespace Elrora.Shared
 						XmlNode node = GetElementNode(key, element);
 						if(node == null)
 							return null;
-						RetrievedSetting rs = new RetrievedSetting(setting, key, null, this);
-						rs.Tag = node;
-						return rs;
+						RetrievedSetting keyed = new RetrievedSetting(setting, key, null, this);
+						keyed.Tag = node;
+						return keyed;
 					}
 
 					// Schema paths use backslashes; XPath needs forward slashes.
@@ -559,8 +579,9 @@ namespace Elrora.Shared
 		private XmlNode CreateRootNode(SettingsSchemaObject setting, string key, bool throwOnError, bool createNew)
 		{
 			LoadNodeInternal(throwOnError);
-			// A fresh document with a Settings root is used when the file was confirmed missing.
-			if(_checkedForFile && _node == null)
+			// A fresh document with a Settings root is used when the file is missing, whether
+			// its absence was found by a throwing load or a quiet one.
+			if(_node == null)
 			{
 				// Create a new document
 				XmlDocument doc = new XmlDocument();

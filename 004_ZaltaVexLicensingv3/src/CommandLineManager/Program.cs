@@ -446,7 +446,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                     }
                     // The cast assumes the limit found can be extended.
                     if (limit != null)
-                      Console.WriteLine(key.MakeLicenseExtension(license.SerialNumberInfo.Prefix, limit.LimitId, license.SerialNumber, amount, expires, null, ((IExtendableLimit)limit).CodeAlgorithm));
+                      Console.WriteLine(key.MakeLicenseExtension(license.SerialNumberInfo.Prefix, limit.LimitId, license.SerialNumber, amount, expires, license.SerialNumberInfo.CharacterSet, ((IExtendableLimit)limit).CodeAlgorithm));
                   }
                 }
                 else
@@ -465,7 +465,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                   }
                   
                   if (limit != null)
-                    Console.WriteLine(key.MakeLicenseExtension(license.SerialNumberInfo.Prefix, limit.LimitId, license.SerialNumber, amount, expires, null, ((IExtendableLimit)limit).CodeAlgorithm));
+                    Console.WriteLine(key.MakeLicenseExtension(license.SerialNumberInfo.Prefix, limit.LimitId, license.SerialNumber, amount, expires, license.SerialNumberInfo.CharacterSet, ((IExtendableLimit)limit).CodeAlgorithm));
                 }
               }
             }
@@ -503,8 +503,8 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                     if (license.IsStillEncrypted)
                       key.DecryptLicense(license);
                   
-                    // Each flag named in /ucf is matched against the license's flag names, and its
-                    // index in that list is ORed into the flags value.
+                    // Each flag named in /ucf is matched against the license's flag names, and the
+                    // bit at its index in that list is ORed into the flags value.
                     SerialNumberFlags flags = 0;
                     if (_serialNumberFlags != null)
                     {
@@ -516,7 +516,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                           if (ordinal2 == -1)
                             CommandLine.ReportError(SR.GetString("M_UnknownFlag", flagName));
                           else
-                            flags |= (SerialNumberFlags)ordinal2;
+                            flags |= (SerialNumberFlags)(1 << ordinal2);
                         }
                       }
                     }
@@ -585,7 +585,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                   {
                     if (license.IsStillEncrypted)
                       key.DecryptLicense(license);
-                    Console.WriteLine("Serial number {0}: {1}", _checkSerialNumber, key.CheckSerialNumber(_checkSerialNumber, license.SerialNumberInfo.Prefix, out value, out data, null, license.SerialNumberInfo.Algorithm) ? "Valid" : "INVALID");
+                    Console.WriteLine("Serial number {0}: {1}", _checkSerialNumber, key.CheckSerialNumber(_checkSerialNumber, license.SerialNumberInfo.Prefix, out value, out data, license.SerialNumberInfo.CharacterSet, license.SerialNumberInfo.Algorithm) ? "Valid" : "INVALID");
                   }
                 }
                 else
@@ -593,7 +593,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                   SecureLicense license = licenses.Licenses[ordinal];
                   if (license.IsStillEncrypted)
                     key.DecryptLicense(license);
-                  Console.WriteLine("Serial number {0}: {1}", _checkSerialNumber, key.CheckSerialNumber(_checkSerialNumber, license.SerialNumberInfo.Prefix, out value, out data, null, license.SerialNumberInfo.Algorithm) ? "Valid" : "INVALID");                  
+                  Console.WriteLine("Serial number {0}: {1}", _checkSerialNumber, key.CheckSerialNumber(_checkSerialNumber, license.SerialNumberInfo.Prefix, out value, out data, license.SerialNumberInfo.CharacterSet, license.SerialNumberInfo.Algorithm) ? "Valid" : "INVALID");                  
                 }
               }
             }

@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Xml;
+
+namespace ZaltaVex.Licensing.v3
+{
+	/// <summary>
+	/// A license file: its licenses, shared resources and release version, kept as plain XML.
+	/// </summary>
+	public class LicenseFile : IChange, ICloneable
+	{
+		readonly SecureLicenseCollection _licenses;
+		readonly LicenseResourceCollection _resources;
+		readonly Bag _editorState;
+		SecureLicense _templateLicense;
+		string _releaseVersion = "1.0.0.0";
+		bool _autoIncrementReleaseVersion;
+		string _location;
+		LicenseLocationState _locationState = LicenseLocationState.NotSaved;
+
+		public event ChangeEventHandler Changed;
+
+		public LicenseFile()
+		{
+			_licenses = new SecureLicenseCollection(this);
+			_licenses.Changed += Forward;
+			_resources = new LicenseResourceCollection();
+			_resources.Changed += delegate(object sender, ChangeEventArgs e) { OnChanged(new ChangeEventArgs("Resources", this, e.CollectionItem, e.CollectionAction)); };
+			_editorState = new Bag();
+			_editorState.Changed += delegate(object sender, ChangeEventArgs e) { OnChanged(new ChangeEventArgs("EditorState", this)); };
+		}
+
+		public SecureLicenseCollection Licenses { get { return _licenses; } }
+		public LicenseResourceCollection Resources { get { return _resources; } }
+		public Bag EditorState { get { return _editorState; } }
+
+		/// <summary>The license new licenses in this file are made from, if any.</summary>
+		public SecureLicense TemplateLicense
+		{
+			get { return _templateLicense; }
+			set { _templateLicense = value; OnChanged(new ChangeEventArgs("TemplateLicense", this)); }
+		}
+
+		public string ReleaseVersion
+		{
+			get { return _releaseVersion; }
+			set { _releaseVersion = value; OnChanged(new ChangeEventArgs("ReleaseVersion", this)); }
+		}
+
+		/// <summary>When true, each save to a path raises the last part of ReleaseVersion by one.</summary>
+		public bool AutoIncrementReleaseVersion
+		{
+			get { return _autoIncrementReleaseVersion; }
+			set { _autoIncrementReleaseVersion = value; OnChanged(new ChangeEventArgs("AutoIncrementReleaseVersion", this)); }
+		}
+
+		/// <summary>The path the file was loaded from or last saved to.</summary>
+		public string Location { get { return _location; } }
+
+		public LicenseLocationState LocationState { get { return _locationState; } }
+
+		public void Load(string path)
+		{
+			using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+				Load(stream);
+			_location = Path.GetFullPath(path);
+		}
+
+		public void Load(Stream stream)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.Load(stream);
+			ReadXml(doc.DocumentElement);
+			_locationState = LicenseLocationState.Loaded;
+		}
+
+		/// <summary>
+		/// Saves to the path, or to Location when path is null. With backup the old file is first
+		/// copied to a .bak file.
+		/// </summary>
+		public void Save(string path, bool backup, LicenseSaveType saveType)
+		{
+			if (path == null) path = _location;
+			if (path == null) throw new InvalidOperationException("The license file has no location to save to.");
+			if (_autoIncrementReleaseVersion)
+			{
+				Version v = new Version(_releaseVersion);
+				_releaseVersion = new Version(v.Major, v.Minor, Math.Max(v.Build, 0), Math.Max(v.Revision, 0) + 1).ToString();
+			}
+			if (backup && File.Exists(path))
+				File.Copy(path, path + ".bak", true);
+			File.WriteAllText(path, ToXmlString(saveType), Encoding.UTF8);
+			_location = Path.GetFullPath(path);
+			_locationState = LicenseLocationState.Saved;
+		}
+
+		public void Save(bool backup)
+		{
+			Save((string)null, backup, LicenseSaveType.Normal);
+		}
+
+		public void Save(Stream stream, bool embedded)
+		{
+			byte[] data = Encoding.UTF8.GetBytes(ToXmlString(embedded ? LicenseSaveType.Embedded : LicenseSaveType.Normal));
+			stream.Write(data, 0, data.Length);
+		}
+
+		public string ToXmlString(LicenseSaveType saveType)
+		{
+			XmlDocument doc = new XmlDocument();
+			XmlElement root = doc.CreateElement("LicenseFile");
+			doc.AppendChild(root);
+			root.SetAttribute("Version", "3");
+			root.SetAttribute("ReleaseVersion", _releaseVersion);
+			if (_autoIncrementReleaseVersion) root.SetAttribute("AutoIncrementReleaseVersion", "true");
+			foreach (SecureLicense license in _licenses)
+				root.AppendChild(license.ToXml(doc, false, saveType));
+			if (_templateLicense != null && saveType != LicenseSaveType.Embedded && !_licenses.Contains(_templateLicense))
+			{
+				XmlElement template = doc.CreateElement("TemplateLicense");
+				template.AppendChild(_templateLicense.ToXml(doc, false, saveType));
+				root.AppendChild(template);
+			}
+			_resources.Write(root);
+			if (saveType != LicenseSaveType.Embedded && _editorState.Count > 0)
+			{
+				XmlElement state = doc.CreateElement("EditorState");
+				foreach (System.Collections.DictionaryEntry entry in _editorState)
+				{
+					XmlElement value = (XmlElement)state.AppendChild(doc.CreateElement("Value"));
+					value.SetAttribute("Name", (string)entry.Key);
+					value.InnerText = (string)entry.Value;
+				}
+				root.AppendChild(state);
+			}
+			StringBuilder sb = new StringBuilder();
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.Indent = true;
+			settings.OmitXmlDeclaration = true;
+			using (XmlWriter writer = XmlWriter.Create(sb, settings))
+				doc.Save(writer);
+			return sb.ToString();
+		}
+
+		void ReadXml(XmlElement root)
+		{
+			if (root == null || root.Name != "LicenseFile")
+				throw new ZaltaVex.Licensing.Management.v3.SecureLicenseException("E_InvalidLicenseFile", "The file is not a license file.");
+			if (root.HasAttribute("ReleaseVersion")) _releaseVersion = root.GetAttribute("ReleaseVersion");
+			_autoIncrementReleaseVersion = root.GetAttribute("AutoIncrementReleaseVersion") == "true";
+			foreach (XmlElement element in root.SelectNodes("License"))
+			{
+				SecureLicense license = new SecureLicense();
+				license.ReadXml(element);
+				_licenses.Add(license);
+			}
+			XmlElement template = root["TemplateLicense"];
+			if (template != null && template["License"] != null)
+			{
+				_templateLicense = new SecureLicense();
+				_templateLicense.ReadXml(template["License"]);
+			}
+			_resources.Read(root);
+			if (root["EditorState"] != null)
+				foreach (XmlElement value in root["EditorState"].SelectNodes("Value"))
+					_editorState[value.GetAttribute("Name")] = value.InnerText;
+		}
+
+		public object Clone()
+		{
+			LicenseFile clone = new LicenseFile();
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(ToXmlString(LicenseSaveType.Normal));
+			clone.ReadXml(doc.DocumentElement);
+			clone._location = _location;
+			return clone;
+		}
+
+		void Forward(object sender, ChangeEventArgs e) { OnChanged(e); }
+
+		void OnChanged(ChangeEventArgs e)
+		{
+			if (Changed != null) Changed(this, e);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Elrora.Shared
+{
+	/// <summary>
+	/// Standard icon drawn beside a PowerTip's title or footer.
+	/// </summary>
+	public enum PowerTipIcon
+	{
+		None,
+		Help,
+		Warning,
+		Error,
+		Danger
+	}
+}
