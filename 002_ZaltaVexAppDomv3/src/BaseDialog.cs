@@ -58,7 +58,7 @@ namespace ZaltaVex.AppDom.v3
             // rebuilt here because the designer gives it no font.
             _titleLabel.Font = new Font(this.Font.FontFamily, this.Font.Size + 2, FontStyle.Regular);
             _help.Image = Icons.GetIconAt(CommonIconIndex.StatusHelp);
-            this.Body.OverlayImage = Toolbox.GetImage(new Uri("asmres://ZaltaVex.AppDom.Resources.v3/Highlights.png"));
+            this.Body.OverlayImage = Elrora.Shared.Toolbox.GetImage(new Uri("asmres://ZaltaVex.AppDom.Resources.v3/Highlights.png"));
         }
 
         private void InitializeComponent()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Elrora.Licensing;
 using Elrora.Shared;
 
 namespace ZaltaVex.AppDom.v3

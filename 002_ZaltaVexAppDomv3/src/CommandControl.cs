@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using ZaltaVex.AppDom.v3.Resources;
-using Elrora.Licensing;
 
 namespace ZaltaVex.AppDom.v3
 {

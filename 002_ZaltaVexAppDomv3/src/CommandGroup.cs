@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZaltaVex.AppDom.v3.Resources;
-using Elrora.Licensing;
 using Elrora.Shared;
 
 namespace ZaltaVex.AppDom.v3

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ZaltaVex.AppDom.v3.Resources;
-using Elrora.Licensing;
 using Elrora.Shared;
 
 namespace ZaltaVex.AppDom.v3

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using ZaltaVex.AppDom.Resources;
 
 namespace ZaltaVex.AppDom.v3
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using Elrora;
 using Elrora.Shared;
 
 namespace ZaltaVex.AppDom.v3 {

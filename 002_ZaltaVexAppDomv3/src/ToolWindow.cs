@@ -5,11 +5,8 @@ using System.Resources;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTree;
 
-using Elrora;
 using Elrora.Shared;
-using Elrora.Text;
 
-using ZaltaVex.AppDom.v3.Resources;
 
 namespace ZaltaVex.AppDom.v3
 {
@@ -22,7 +19,8 @@ namespace ZaltaVex.AppDom.v3
 		Right,
 		Top,
 		Bottom,
-		Document
+		Document,
+		Window
 	}
 	#endregion
 	

@@ -4,7 +4,6 @@ using System.Drawing;
 using Infragistics.Win.UltraWinGrid;
 using System.IO;
 using ZaltaVex.AppDom.v3.Properties;
-using ZaltaVex.Licensing.v3;
 using System.Windows.Forms;
 using Infragistics.Win;
 
@@ -67,7 +66,7 @@ namespace ZaltaVex.AppDom.v3
             tree.Override.SelectedNodeAppearance.BackColor = Color.FromArgb(10, selectionColor);
             tree.Override.SelectedNodeAppearance.BackColor2 = Color.FromArgb(48, selectionColor);
             tree.Override.SelectedNodeAppearance.BorderColor = Color.FromArgb(80, selectionColor);
-            tree.Override.SelectedNodeAppearance.BackGradientStyle = GradientStyle.Vertical;
+            tree.Override.SelectedNodeAppearance.BackGradientStyle = Infragistics.Win.GradientStyle.Vertical;
             tree.Override.SelectedNodeAppearance.ForeColor = SystemColors.WindowText;
             tree.Override.SelectedNodeAppearance.BorderAlpha = Alpha.UseAlphaLevel;
             tree.Override.BorderStyleNode = UIElementBorderStyle.Solid;
@@ -91,7 +90,7 @@ namespace ZaltaVex.AppDom.v3
             column.LockedWidth = true;
             // Width is fixed at 24 pixels so the button column holds just the icon.
             column.MinWidth = column.MaxWidth = 24;
-            column.Style = ColumnStyle.Button;
+            column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.Button;
             column.CellAppearance.ImageHAlign = HAlign.Center;
             column.CellAppearance.ImageVAlign = VAlign.Middle;
             column.CellButtonAppearance.ImageHAlign = HAlign.Center;

@@ -4,13 +4,11 @@ using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Elrora;
 using Elrora.Shared;
 
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinGrid;
-using ZaltaVex.AppDom.v3.Resources;
 
 namespace ZaltaVex.AppDom.v3 {
 	/// <summary>

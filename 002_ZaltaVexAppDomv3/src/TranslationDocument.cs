@@ -4,9 +4,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Globalization;
 using System.Collections;
-using ZaltaVex.Licensing.v3;
 using Elrora.Shared;
-using Elrora.Shared.Licensing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 

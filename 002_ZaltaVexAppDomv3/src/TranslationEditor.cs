@@ -8,7 +8,6 @@ using System.Collections;
 using System.Globalization;
 using System.Xml.Serialization;
 using Elrora.Shared;
-using Resources = ZaltaVex.AppDom.Resources.TranslationDocument;
 
 namespace ZaltaVex.AppDom.v3
 {

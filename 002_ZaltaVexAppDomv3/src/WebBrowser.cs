@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Elrora.Shared;
 using System.Web;
 using System.Windows.Forms;
-using ZaltaVex.Licensing.v3;
 
 namespace ZaltaVex.AppDom.v3
 {

@@ -21,8 +21,8 @@ namespace ZaltaVex.Licensing.v3
 	/// </remarks>
 	public class NetworkLicenseMonitor : IDisposable
 	{
-		/// <summary>The port listened on when no end point is given.</summary>
-		public const int DefaultPort = 7341;
+		/// <summary>The port listened on when no end point is given: a FloatingLimit's default Port.</summary>
+		public const int DefaultPort = 8101;
 
 		readonly string _sponsor;
 		readonly IPEndPoint _endPoint;
@@ -34,7 +34,7 @@ namespace ZaltaVex.Licensing.v3
 		bool _sending;
 		bool _receiving;
 		TextWriter _logger;
-		TimeSpan _remoteUseTimeout = TimeSpan.FromMinutes(5);
+		TimeSpan _remoteUseTimeout = TimeSpan.FromSeconds(60);
 
 		public event LogEventHandler LogMessage;
 		public event SendReceiveEventHandler SendReceive;
@@ -57,7 +57,10 @@ namespace ZaltaVex.Licensing.v3
 			set { _logger = value; }
 		}
 
-		/// <summary>How long a granted seat lasts without a renewing request.</summary>
+		/// <summary>
+		/// How long a granted seat lasts without a renewing request; by default a FloatingLimit's
+		/// default RemoteUseTimout.
+		/// </summary>
 		public TimeSpan RemoteUseTimeout
 		{
 			get { return _remoteUseTimeout; }

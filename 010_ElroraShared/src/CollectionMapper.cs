@@ -106,11 +106,14 @@ namespace Elrora.Shared
 				set { _isReadOnly = value; }
 			}
 
-			/// <summary>True when the column is not read from a property of the objects.</summary>
+			/// <summary>
+			/// True when the column is not read from a property of the objects. A column with both
+			/// a source property and a virtual type reads the property and shows it as that type.
+			/// </summary>
 			[Browsable(false)]
 			public bool IsVirtual
 			{
-				get { return (_virtualType != null && _virtualType.Length > 0) || _sourceProperty == null || _sourceProperty.Length == 0; }
+				get { return _sourceProperty == null || _sourceProperty.Length == 0; }
 			}
 
 			/// <summary>The mapper the property belongs to.</summary>
@@ -988,6 +991,13 @@ namespace Elrora.Shared
 					{
 						value = null;
 					}
+					// A property shown as another type is converted for display when it can be.
+					if (property.VirtualType != null && property.VirtualType.Length > 0)
+					{
+						object shown;
+						if (TryConvert(value, property.PropertyType, out shown))
+							value = shown;
+					}
 				}
 			}
 			else
@@ -1027,6 +1037,16 @@ namespace Elrora.Shared
 
 			if (value == DBNull.Value)
 				value = null;
+
+			// The value is handed to the handlers as the column's type, as a grid edits it.
+			object typed;
+			if (!TryConvert(value, property.PropertyType, out typed))
+			{
+				CollectionMapperEventArgs bad = new CollectionMapperEventArgs(mo, root, instance, value, property.Name);
+				bad.CancelReason = string.Format(System.Globalization.CultureInfo.CurrentCulture, "'{0}' is not a valid {1}.", value, property.PropertyType.Name);
+				Refuse(mo, property, bad);
+			}
+			value = typed;
 
 			CollectionMapperEventArgs e = new CollectionMapperEventArgs(mo, root, instance, value, property.Name);
 			e.OriginalValue = original;
@@ -1114,6 +1134,20 @@ namespace Elrora.Shared
 			return list[index];
 		}
 
+		static bool TryConvert(object value, Type type, out object result)
+		{
+			try
+			{
+				result = ConvertValue(value, type);
+				return true;
+			}
+			catch (Exception)
+			{
+				result = value;
+				return false;
+			}
+		}
+
 		static object ConvertValue(object value, Type type)
 		{
 			if (value == null || type == null || type == typeof(object) || type.IsInstanceOfType(value))
@@ -1123,6 +1157,8 @@ namespace Elrora.Shared
 				type = underlying;
 			if (value is string && ((string)value).Length == 0 && type != typeof(string))
 				return null;
+			if (type == typeof(string))
+				return TypeDescriptor.GetConverter(value.GetType()).ConvertToString(null, System.Globalization.CultureInfo.CurrentCulture, value);
 			TypeConverter conv = TypeDescriptor.GetConverter(type);
 			if (conv != null && conv.CanConvertFrom(value.GetType()))
 				return conv.ConvertFrom(null, System.Globalization.CultureInfo.CurrentCulture, value);

@@ -875,8 +875,17 @@ namespace Elrora.Shared
 				defaultButton = (Button)panel.Controls[list.Count - 1];
 			AcceptButton = defaultButton;
 			CancelButton = cancelButton;
-			if (defaultButton != null)
-				ActiveControl = defaultButton;
+			_focusButton = defaultButton;
+		}
+
+		Button _focusButton;
+
+		/// <summary>Gives the focus to the default button once the box is on screen.</summary>
+		protected override void OnShown(EventArgs e)
+		{
+			if (_focusButton != null && _focusButton.CanFocus)
+				_focusButton.Focus();
+			base.OnShown(e);
 		}
 
 		bool SafeCanHelp()

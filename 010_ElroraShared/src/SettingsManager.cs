@@ -842,7 +842,8 @@ namespace Elrora.Shared
 					// target.
 					foreach (RetrievedSetting existing in cached)
 					{
-						if ((existing.Isolation & isolation) != 0 && !existing.Settings.IsReadOnly)
+						// Schema defaults are cached without a source; they cannot be written back.
+						if ((existing.Isolation & isolation) != 0 && existing.Settings != null && !existing.Settings.IsReadOnly)
 						{
 							retrieved = existing;
 							break;
@@ -876,7 +877,7 @@ namespace Elrora.Shared
 
 				// Without a writable cached value, the first writable and allowed source at this
 				// level that already holds the setting becomes the target.
-				if (retrieved == null || retrieved.Settings.IsReadOnly)
+				if (retrieved == null || retrieved.Settings == null || retrieved.Settings.IsReadOnly)
 				{
 					foreach (SettingsBase source in this._sources)
 					{
@@ -905,7 +906,7 @@ namespace Elrora.Shared
 
 				try
 				{
-					if (retrieved != null)
+					if (retrieved != null && retrieved.Settings != null)
 					{
 						try
 						{

@@ -264,18 +264,28 @@ namespace Elrora.Shared
 				_genName = reader.GetAttribute("genName");
 				_genNamespace = reader.GetAttribute("genNamespace");
 
-				// skip the element itself
-				reader.ReadStartElement("Schema");
-
-				// read in each element
-				bool done = false;
-
 				// start fresh
 				_elements.Clear();
 				_sources.Clear();
 
-				while (!done && reader.Read())
+				// An empty <Schema/> has nothing more to read.
+				if (reader.IsEmptyElement)
 				{
+					reader.Read();
+					return;
+				}
+
+				// skip the element itself
+				reader.ReadStartElement("Schema");
+
+				// Each child is read by its own ReadFromXml, which leaves the reader on the node
+				// after it; MoveToContent then skips whitespace and comments, so indented and
+				// compact documents read alike.
+				while (true)
+				{
+					reader.MoveToContent();
+					if (reader.EOF || reader.NodeType == XmlNodeType.EndElement)
+						break;
 					switch (reader.Name)
 					{
 						case "Element":
@@ -296,10 +306,8 @@ namespace Elrora.Shared
 							source.ReadFromXml(reader);
 							break;
 						}
-						// Reaching the Schema end tag stops the loop, and ReadEndElement then
-						// consumes it.
-						case "Schema":
-							done = true;
+						default:
+							SettingsManager.ThrowReaderError(reader, "E_SettingsInvalidSchemaUnknownElement", null, reader.Name);
 							break;
 					}
 				}

@@ -775,11 +775,17 @@ namespace Elrora.Shared {
 					return;
 				}
 				reader.ReadStartElement("Element");
-				// A start tag followed straight away by its end tag has no content to read.
-				if(reader.NodeType == XmlNodeType.EndElement)
-					return;
-				while(reader.Read()) {
+				// Each child is read by its own ReadFromXml, which leaves the reader on the node
+				// after it; MoveToContent skips whitespace and comments, so indented and compact
+				// documents read alike. The end tag of this element ends the loop.
+				while(true) {
 					reader.MoveToContent();
+					if(reader.EOF)
+						return;
+					if(reader.NodeType == XmlNodeType.EndElement) {
+						reader.ReadEndElement();
+						return;
+					}
 					switch(reader.Name) {
 						case "Value":
 							SettingsSchemaValue value = new SettingsSchemaValue();
@@ -790,24 +796,13 @@ namespace Elrora.Shared {
 							_values.Add(value);
 							break;
 						case "Element":
-							// The closing tag of this element also has the name "Element".
-							// Reaching it ends the loop.
-							if(reader.NodeType == XmlNodeType.EndElement) {
-								reader.ReadEndElement();
-								return;
-							}
 							SettingsSchemaElement element = new SettingsSchemaElement();
 							element._schema = _schema;
 							element.ReadFromXml(reader);
 							_children.Add(element);
 							break;
 						default:
-							// Whitespace between nodes is skipped. Any other unexpected node is
-							// reported as an unknown element.
-							if(reader.NodeType == XmlNodeType.Whitespace)
-								reader.Read();
-							else
-								SettingsManager.ThrowReaderError(reader, "E_SettingsInvalidSchemaUnknownElement", null, reader.Name);
+							SettingsManager.ThrowReaderError(reader, "E_SettingsInvalidSchemaUnknownElement", null, reader.Name);
 							break;
 					}
 				}

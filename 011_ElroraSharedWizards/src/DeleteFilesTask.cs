@@ -1,6 +1,5 @@
 using System.Collections.Specialized;
 using System.IO;
-using Elrora.Shared.Data;
 
 namespace Elrora.Shared.Wizards
 {

@@ -1,4 +1,3 @@
-using Elrora.Shared.Data;
 
 namespace Elrora.Shared.Wizards
 {

@@ -1,7 +1,6 @@
 using System.Security;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using Elrora.Shared.Data;
 using System.IO;
 using Microsoft.Win32;
 

@@ -8,7 +8,7 @@ namespace Elrora.Shared.Wizards
 	/// Ordered list of stages looked up by key; each stored stage gets its Group set to this
 	/// collection's group.
 	/// </summary>
-	public class StageCollection : CollectionBase, IDisposable
+	public class StageCollection : CollectionBase, IList, IDisposable
 	{
 		private Group _group;
 

@@ -8,7 +8,7 @@ namespace Elrora.Shared.Wizards
 	/// Ordered list of tasks looked up by key; each stored task gets its Stage set to this
 	/// collection's stage.
 	/// </summary>
-	public class TaskCollection : CollectionBase, IDisposable
+	public class TaskCollection : CollectionBase, IList, IDisposable
 	{
 		private Stage _stage;
 

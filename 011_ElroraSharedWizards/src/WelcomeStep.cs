@@ -20,6 +20,10 @@ namespace Elrora.Shared.Wizards
             InitializeComponent();
         }
 
+        public WelcomeStep(string note) : this(note, null)
+        {
+        }
+
         /// <summary>
         /// url must be null, empty or an absolute URI; anything else makes the Uri constructor
         /// throw.

@@ -7,7 +7,7 @@ namespace Elrora.Shared.Wizards {
   /// <summary>
   /// Represents a step in a wizard control.
   /// </summary>
-  public class WizardStep : UserControl {
+  public partial class WizardStep : UserControl {
     public const String AutoStep = "AUTO";
 
     private Wizard _wizard;

@@ -4,9 +4,9 @@ namespace ZaltaVex.AppDom.v3
 {
     /// <summary>
     /// Fixed numbers for named icons. Every member sets its value explicitly. The values run from 0
-    /// to 2713 with no gaps and no repeats, so there are 2714 members, and each number names
+    /// to 2785 with no gaps and no repeats, so there are 2786 members, and each number names
     /// exactly one icon. Because they are contiguous, a lookup table indexed by (int)value needs
-    /// 2714 slots. For example, Bold sits at slot 180 and ZoomTwoPages at slot 2713. The enum is
+    /// 2786 slots. For example, Bold sits at slot 180 and ZoomTwoPages at slot 2713. The enum is
     /// not marked [Flags], so combining members with | yields numbers that either name an unrelated
     /// icon or none at all. The 1591 warning suppression above it has no matching restore, so it
     /// covers this whole file and every member stays undocumented without a build warning.
@@ -2796,12 +2796,84 @@ namespace ZaltaVex.AppDom.v3
         ZoomPrintPreviewExcel = 2711, 
         ZoomToSelection = 2712, 
         /// <summary>
-        /// Highest value, 2713. Enum.GetValues returns the members in ascending numeric order,
-        /// which here is exactly the declaration order, ending with this one. Casting any int
-        /// outside 0 to 2713 to this type still compiles and runs. Enum.IsDefined then returns
-        /// false, and ToString returns the digits, such as "2714", instead of a name. Any table
-        /// sized from this member must hold 2714 entries, one more than its value.
+        /// Last of the alphabetical members, 2713. Enum.GetValues returns the members in
+        /// ascending numeric order, which here is exactly the declaration order.
         /// </summary>
-        ZoomTwoPages = 2713
+        ZoomTwoPages = 2713,
+        /// <summary>
+        /// Names added after the alphabetical list, from 2714 on, in the order they were added.
+        /// </summary>
+        ApplicationProperties = 2714, 
+        Application_AddNew = 2715, 
+        ArrowLeft = 2716, 
+        ArrowRight = 2717, 
+        Blank = 2718, 
+        BookLightDefault = 2719, 
+        BrickRefresh = 2720, 
+        BrickRefreshC = 2721, 
+        Browse = 2722, 
+        ClassPrivate = 2723, 
+        ClassPublic = 2724, 
+        CollectionClosed = 2725, 
+        CollectionOpen = 2726, 
+        Combine = 2727, 
+        Compare = 2728, 
+        Component16 = 2729, 
+        CustomLimit = 2730, 
+        DiskDrive = 2731, 
+        Edit = 2732, 
+        EmbedData = 2733, 
+        ErrorMessage = 2734, 
+        FileCloseAllDefault = 2735, 
+        FileCloseDefault = 2736, 
+        FileOpenDefault = 2737, 
+        FileSaveAsDefault = 2738, 
+        FileSaveDefault = 2739, 
+        Folder = 2740, 
+        FormThemeWand = 2741, 
+        HelpDefault = 2742, 
+        HotRefresh = 2743, 
+        Info16 = 2744, 
+        InfoDefault = 2745, 
+        KeyActivation = 2746, 
+        KeyCabinet = 2747, 
+        KeyExtension = 2748, 
+        KeyManager = 2749, 
+        KeyPick = 2750, 
+        KeySerial = 2751, 
+        KeySign = 2752, 
+        Language = 2753, 
+        LicServer16 = 2754, 
+        LicenseMapItem = 2755, 
+        Limit_16 = 2756, 
+        Limit_Expand = 2757, 
+        LockProject = 2758, 
+        MailactionDefault = 2759, 
+        MapNetworkDrive = 2760, 
+        Message = 2761, 
+        No16 = 2762, 
+        Open16 = 2763, 
+        OpenFolder = 2764, 
+        Options = 2765, 
+        PageWhiteCode = 2766, 
+        Parameter16 = 2767, 
+        PluginImage = 2768, 
+        Preview = 2769, 
+        Project = 2770, 
+        QuestionDefault = 2771, 
+        RedDeleteX = 2772, 
+        RefreshDefault = 2773, 
+        RegionalSettings = 2774, 
+        Remove = 2775, 
+        Save = 2776, 
+        Seal = 2777, 
+        Seal32Reg = 2778, 
+        SearchDefault = 2779, 
+        Server = 2780, 
+        Set = 2781, 
+        ShellFolderClosed16 = 2782, 
+        StatusHelp = 2783, 
+        Tip = 2784, 
+        ToolsOptions = 2785
     }
 }
