@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ZaltaVex.Licensing.v3;
 using ZaltaVex.AppDom.v3;
 using Elrora.Shared;
+using Toolbox = ZaltaVex.AppDom.v3.Toolbox;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {

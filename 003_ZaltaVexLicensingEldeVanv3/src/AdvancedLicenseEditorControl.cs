@@ -14,8 +14,8 @@ namespace ZaltaVex.Licensing.EldeVan.v3 {
 	using ZaltaVex.Licensing.v3;
 	using ZaltaVex.Licensing.Management.v3;
 	using ZaltaVex.AppDom.v3;
-	using ZaltaVex.AppDom.Resources.v3;
 	using Elrora.Shared;
+	using Toolbox = ZaltaVex.AppDom.v3.Toolbox;
 
 	using Icons = ZaltaVex.AppDom.v3.Icons;
 

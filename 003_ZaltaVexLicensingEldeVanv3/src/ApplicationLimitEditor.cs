@@ -5,7 +5,6 @@ using ZaltaVex.Licensing.v3;
 using Infragistics.Win.UltraWinGrid;
 using ZaltaVex.AppDom.v3;
 using System.Windows.Forms;
-using Elrora.Shared.ControlHelpers;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {

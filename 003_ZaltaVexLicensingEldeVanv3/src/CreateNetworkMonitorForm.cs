@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ZaltaVex.AppDom.v3;
 using ZaltaVex.Licensing.v3;
 using Elrora.Shared.Wizards;
-using ZaltaVex.Licensing.Management.v3.Resources;
+using ZaltaVex.Licensing.Management.v3;
 
 namespace ZaltaVex.Licensing.EldeVan.v3 {
 	public partial class CreateNetworkMonitorForm : BaseDialog {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Elrora.Shared;
-using Elrora.Shared.Resources;
 
 using ZaltaVex.Licensing.v3;
 using ZaltaVex.Licensing.Management.v3;

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZaltaVex.Licensing.v3;
-using ZaltaVex.Licensing.v3.Management;
+using ZaltaVex.Licensing.Management.v3;
 using Infragistics.Win.UltraWinGrid;
 using ZaltaVex.AppDom.v3;
 using System.Windows.Forms;
-using Elrora.Shared.ControlHelpers;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {

@@ -13,7 +13,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
   using Infragistics.Win.UltraWinGrid;
   using Infragistics.Win.UltraWinTree;
   using Infragistics.Win.UltraWinEditors;
-  using Elrora.Shared.PowerTip;
+  using static Elrora.Shared.PowerTip;
   using Elrora.Shared;
 
   using ZaltaVex.Licensing.v3;
@@ -350,7 +350,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
       column.Header.Caption = "";
       column.MinWidth = 24;
       column.MaxWidth = 24;
-      column.Style = ColumnStyle.CheckBox;
+      column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.CheckBox;
       column.CellActivation = Activation.AllowEdit;
 
       column = e.Layout.Bands[0].Columns["Flag"];

@@ -13,6 +13,7 @@ using Management = ZaltaVex.Licensing.Management.v3;
 using ZaltaVex.AppDom.v3;
 using ZaltaVex.Licensing.EldeVan.v3.Properties;
 using Elrora.Shared;
+using Toolbox = ZaltaVex.AppDom.v3.Toolbox;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {
@@ -302,7 +303,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
         /// </summary>
         private void _keysCollection_GetValue(object sender, CollectionMapperEventArgs e)
         {
-            Management.LicenseKey key = e.RootInstance as Management.LicenseKey;
+            Management.v3.LicenseKey key = e.RootInstance as Management.v3.LicenseKey;
 
             if (e.Property == "Product")
             {
@@ -368,7 +369,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
                     {
                         // Loading the file first means an unreadable key throws into the catch
                         // below before ImportKeys runs, so nothing is imported.
-                        new Management.LicenseKey(open.FileName);
+                        new Management.v3.LicenseKey(open.FileName);
                         KeyManager.ImportKeys(open.FileName);
                         _keysCollection.MapCollection(KeyManager.GetKnownKeys());                        
                     }
@@ -389,7 +390,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
             }
             // The selection has already been checked, so the row here always has an underlying
             // object.
-            Management.LicenseKey key = _keysCollection.GetRealObject(_keysList.SelectedRow.ListObject) as Management.LicenseKey;
+            Management.v3.LicenseKey key = _keysCollection.GetRealObject(_keysList.SelectedRow.ListObject) as Management.v3.LicenseKey;
             if (key.IsTrialKey == false)
             {
                 ShowError(_keysList, "That key has already been upgraded");
@@ -410,7 +411,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
                 return;
             }
 
-            Management.LicenseKey key = _keysCollection.GetRealObject(_keysList.SelectedRow.ListObject) as Management.LicenseKey;
+            Management.v3.LicenseKey key = _keysCollection.GetRealObject(_keysList.SelectedRow.ListObject) as Management.v3.LicenseKey;
             // None of the radio buttons starts checked. Pressing OK with no choice made falls
             // through every branch and writes nothing.
             MessageBoxEx message = new MessageBoxEx(null, "How would you like to export the keys?", "Export Keys", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, 0, null);
@@ -497,7 +498,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
         private void _keysList_ClickCellButton(object sender, Infragistics.Win.UltraWinGrid.CellEventArgs e)
         {
-            Management.LicenseKey key = _keysCollection.GetRealObject(e.Cell.Row.ListObject) as Management.LicenseKey;
+            Management.v3.LicenseKey key = _keysCollection.GetRealObject(e.Cell.Row.ListObject) as Management.v3.LicenseKey;
             MessageBoxEx message = new MessageBoxEx("DeleteKeys", "If you delete keys that have already been used to sign a license you will no longer have access to that license nor the ability to generate serial numbers, activation codes, extension, etc.\r\n\r\nAre you sure you want to delete the keys?", "Confirm?");
             message.SetIcon(MessageBoxIcon.Exclamation);
             message.AddButton("&Delete", DialogResult.Yes, false, false);
@@ -513,7 +514,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
                 case DialogResult.Retry:
                     // A failed or cancelled backup leaves the key in place.
-                    if (KeyManager.BackupKeys(new Management.LicenseKey[] { key }, null, null) == false)
+                    if (KeyManager.BackupKeys(new Management.v3.LicenseKey[] { key }, null, null) == false)
                         return;
                     break;
             }

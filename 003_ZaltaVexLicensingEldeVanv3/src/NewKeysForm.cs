@@ -8,10 +8,8 @@ using System.Xml.Serialization;
 using ZaltaVex.AppDom.v3;
 using ZaltaVex.Licensing.v3;
 using ZaltaVex.Licensing.Management.v3;
-using Elrora.Shared.Resources;
 using Elrora.Shared;
 
-using ZaltaVex.AppDom.Resources.v3;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {

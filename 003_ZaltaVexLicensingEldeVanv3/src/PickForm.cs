@@ -58,7 +58,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				Controls[0].Focus();
 		}
 
-		protected override void OnControlAdded(ControlEventArgs e)
+		protected override void OnControlAdded(System.Windows.Forms.ControlEventArgs e)
 		{
 			base.OnControlAdded(e);
 

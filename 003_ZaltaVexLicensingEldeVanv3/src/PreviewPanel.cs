@@ -1,5 +1,6 @@
 using System;
 using ZaltaVex.Licensing.v3;
+using Elrora.Shared;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {
@@ -50,11 +51,11 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
         private void InitializeComponent()
         {
-            this.shadowLabel1 = new ZaltaVex.Licensing.v3.ShadowLabel();
-            this._toggleHeader = new ZaltaVex.Licensing.v3.SkinnedButton();
-            this.skinnedPanel1 = new ZaltaVex.Licensing.v3.SkinnedPanel();
-            this._machineCode = new ZaltaVex.Licensing.v3.ShadowLabel();
-            this.shadowLabel2 = new ZaltaVex.Licensing.v3.ShadowLabel();
+            this.shadowLabel1 = new Elrora.Shared.ShadowLabel();
+            this._toggleHeader = new Elrora.Shared.SkinnedButton();
+            this.skinnedPanel1 = new Elrora.Shared.SkinnedPanel();
+            this._machineCode = new Elrora.Shared.ShadowLabel();
+            this.shadowLabel2 = new Elrora.Shared.ShadowLabel();
             this.BodyPanel.SuspendLayout();
             this.skinnedPanel1.SuspendLayout();
             this.SuspendLayout();

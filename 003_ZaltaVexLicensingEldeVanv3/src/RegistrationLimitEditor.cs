@@ -360,7 +360,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
 			UltraGridColumn fieldTypeColumn = e.Layout.Bands[0].Columns["Field Type"];
 			fieldTypeColumn.ValueList = fieldTypeList;
-			fieldTypeColumn.Style = ColumnStyle.DropDownList;
+			fieldTypeColumn.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownList;
 
 			// Rows are initialized again after their values change, so the Custom Type Name cell
 			// follows a change of Field Type.

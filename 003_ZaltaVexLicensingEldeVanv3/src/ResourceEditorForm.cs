@@ -8,6 +8,7 @@ using ZaltaVex.Licensing.v3;
 using Infragistics.Win.UltraWinEditors;
 using Elrora.Shared;
 using Elrora.Shared.Wizards;
+using SkinnedButton = Elrora.Shared.SkinnedButton;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Elrora.Shared.Wizards;
 using Microsoft.Win32;
-using ZaltaVex.Licensing.EldeVan.v3.Settings;
+using static ZaltaVex.Licensing.EldeVan.v3.Settings;
 using System.IO;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
@@ -29,7 +29,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
         private Elrora.Shared.SkinnedButton _browse;
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Panel panel2;
-		private ZaltaVex.Licensing.v3.BufferedPictureBox _noticeIcon;
+		private Elrora.Shared.BufferedPictureBox _noticeIcon;
 
 		#endregion Fields 
 
@@ -88,7 +88,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
             this._projectOFD = new System.Windows.Forms.OpenFileDialog();
             this.panel2 = new System.Windows.Forms.Panel();
             this.label1 = new System.Windows.Forms.Label();
-            this._noticeIcon = new ZaltaVex.Licensing.v3.BufferedPictureBox();
+            this._noticeIcon = new Elrora.Shared.BufferedPictureBox();
             ((System.ComponentModel.ISupportInitialize)(this.InfoTip)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.ErrorTips)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.ErrorProvider)).BeginInit();

@@ -49,25 +49,25 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			switch (e.Step.Key)
 			{
 				case "SelectSetup":
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Select%20Application.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Select%20Application.html", null);
 					break;
 				case "Folders":
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Folder%20Options.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Folder%20Options.html", null);
 					break;
 				case "WebOptions":
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Web%20Options.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Web%20Options.html", null);
 					break;
 				case "Confirm":
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Confirm.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Confirm.html", null);
 					break;
 				case "Work":
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Working.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Working.html", null);
 					break;
 				case "Finish":
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Finished.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Finished.html", null);
 					break;
 				default:
-					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Default.html");
+					ZaltaVex.AppDom.v3.DomApplication.ShowHelp("ms-help://ZaltaVex/DLXL/3/html/Reference/Wizards/Server/Default.html", null);
 					break;
 			}
 		}

@@ -10,6 +10,7 @@ using ZaltaVex.AppDom.v3;
 using ZaltaVex.Licensing.v3;
 using Elrora.Shared;
 using Infragistics.Win.UltraWinGrid;
+using Toolbox = ZaltaVex.AppDom.v3.Toolbox;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {
@@ -822,7 +823,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 		{
 			if (Confirm("ThemeColors", "You will loose all custom color choices. Continue?"))
 			{
-				((ZaltaVex.Licensing.v3.Bag)_licenseFile.SuperFormTheme.Colors).Dictionary.Clear();
+				_licenseFile.SuperFormTheme.Colors.Dictionary.Clear();
 				_licenseFile.SuperFormTheme.Colors.SetBaseColor(SuperFormTheme.DefaultBaseColor, true);
 				UpdateThemeImagePreview();
 			}

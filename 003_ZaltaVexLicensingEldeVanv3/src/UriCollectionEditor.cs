@@ -9,6 +9,7 @@ using ZaltaVex.AppDom.v3;
 using Elrora.Shared;
 using ZaltaVex.Licensing.v3;
 using Infragistics;
+using Toolbox = ZaltaVex.AppDom.v3.Toolbox;
 
 namespace ZaltaVex.Licensing.EldeVan.v3
 {

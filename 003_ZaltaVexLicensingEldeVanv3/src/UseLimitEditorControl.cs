@@ -6,7 +6,6 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 	using System.Windows.Forms;
 
 	using Elrora.Shared;
-	using Elrora.Shared.Cryptography;
 
 	using ZaltaVex.Licensing.v3;
 

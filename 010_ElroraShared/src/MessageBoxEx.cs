@@ -152,6 +152,10 @@ namespace Elrora.Shared
 		/// <summary>Plays a system sound.</summary>
 		public static void Beep(SoundEvent sound)
 		{
+			// Without a sound device (as on a server or under Xvfb) there is nothing to play, and
+			// Mono's player would only complain.
+			if (Environment.OSVersion.Platform == PlatformID.Unix && !System.IO.Directory.Exists("/dev/snd"))
+				return;
 			try
 			{
 				switch (sound)

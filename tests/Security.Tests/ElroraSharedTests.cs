@@ -441,7 +441,7 @@ namespace Security.Tests
 			ArrayList people = new ArrayList();
 			people.Add(new Person());
 			mapper.MapCollection(people);
-			Assert.Equal(1, mapper.Count);
+			Assert.Single(mapper);
 
 			PropertyDescriptorCollection props = ((ITypedList)mapper).GetItemProperties(null);
 			Assert.Equal(3, props.Count);
@@ -498,7 +498,7 @@ namespace Security.Tests
 			Assert.Equal(new object[] { "added one", "removed one" }, seen.ToArray());
 			Assert.NotNull(changed);
 			Assert.Equal(CollectionChangeAction.Remove, changed.CollectionAction);
-			Assert.Equal(0, changed.BubbleStack.Count);
+			Assert.Empty(changed.BubbleStack);
 		}
 
 		class Items : WithEventsCollection
