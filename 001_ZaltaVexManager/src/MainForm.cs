@@ -166,10 +166,11 @@ namespace ZaltaVex.Manager
 
       string realTempFile;
 
-      // The address holds two locations separated by '|', a web URL and an asmres: resource, and
+      // The address, the setting Manager\@componentsUrl, holds locations separated by '|' (by default a
+      // web URL and an asmres: resource), and
       // is passed with a one-day TimeSpan. A null stream skips parsing, leaving the list empty so
       // the "could not be loaded" row is shown.
-      using ( Stream s = Elrora.Shared.Toolbox.GetResource( "http://www.examplesoft-products.example/components.xml|asmres://ZaltaVex/Resources/Components.xml", out realTempFile, TimeSpan.FromDays( 1 ) ) )
+      using ( Stream s = Elrora.Shared.Toolbox.GetResource( (string)SettingsManager.Application.GetSetting( @"Manager\@componentsUrl", null ), out realTempFile, TimeSpan.FromDays( 1 ) ) )
       if ( s != null )
       using ( XmlTextReader reader = new XmlTextReader( s ) )
       {
@@ -810,7 +811,7 @@ namespace ZaltaVex.Manager
     /// <summary>
     /// IsMdiContainer adds an MdiClient control. It is kept to size new DocumentForms.
     /// </summary>
-    protected override void OnControlAdded( ControlEventArgs e )
+    protected override void OnControlAdded( System.Windows.Forms.ControlEventArgs e )
     {
       base.OnControlAdded( e );
 
@@ -1018,7 +1019,7 @@ namespace ZaltaVex.Manager
 
     void label_LinkClicked( object sender, LinkLabelLinkClickedEventArgs e )
     {
-      Toolbox.OpenUrl( "http://www.examplesoft.example", true );
+      Elrora.Shared.Toolbox.OpenUrl( "http://www.examplesoft.example", true );
     }
    
     /// <summary>
@@ -1050,7 +1051,7 @@ namespace ZaltaVex.Manager
     }
     void UpdateManager_ShowUrl( object sender, UrlEventArgs e )
     {
-      Toolbox.OpenUrl( e.Url, true );
+      Elrora.Shared.Toolbox.OpenUrl( e.Url, true );
     }
     /// <summary>
     /// The first idle event is skipped. The second runs LazyInit once and unsubscribes, and a new
@@ -1381,6 +1382,9 @@ namespace ZaltaVex.Manager
       cbTabbedTools.Commands.Add( cmd );
 
       cmd.Click += new TargetElementEventHandler( _helpContext_Click );
+
+      // The menu that ToolWindows_Changed adds one option to for each tool window.
+      cbTabbedTools.Commands.Add( new CommandMenu( "WindowToolWindows", "Tool &Windows", Shortcut.None, CommonIconIndex.WindowsSwitch ) );
 
 
 
@@ -1782,7 +1786,7 @@ namespace ZaltaVex.Manager
     }
     void HelpWarningLinkClicked( object sender, LinkLabelLinkClickedEventArgs e )
     {
-      Toolbox.OpenUrl( e.Link.LinkData as string, true );
+      Elrora.Shared.Toolbox.OpenUrl( e.Link.LinkData as string, true );
     }
 
     /// <summary>

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZaltaVex.AppDom.v3;
 using Elrora.Shared;
-using Elrora.Shared.Resources;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZaltaVex.AppDom.v3;
 using Elrora.Shared;
-using Elrora.Shared.Resources;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
 
@@ -69,8 +68,8 @@ namespace ZaltaVex.Manager
 		{
 			e.Layout.Bands[0].Columns[0].Header.Caption = "Document Type";
 			e.Layout.AutoFitStyle = AutoFitStyle.ExtendLastColumn;
-			UltraGridColumn col = Toolbox.AddDeleteColumn(e.Layout, true, "Icon", 0);
-			col.Style = ColumnStyle.Default;
+			UltraGridColumn col = ZaltaVex.AppDom.v3.Toolbox.AddDeleteColumn(e.Layout, true, "Icon", 0);
+			col.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.Default;
 			col.CellActivation = Activation.NoEdit;
 			// Fallback image; InitializeRow sets each row's first cell to its type's icon.
 			col.CellAppearance.Image = Icons.GetIconAt(CommonIconIndex.Combine);

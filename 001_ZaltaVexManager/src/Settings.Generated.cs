@@ -114,7 +114,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_mru == null)
-                            _mru = (string[])Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\RecentFiles\@mru");
+                            _mru = (string[])Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\RecentFiles\@mru", null);
                         return _mru;
                     }
                     set
@@ -140,7 +140,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_maxCount == null)
-                            _maxCount = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\RecentFiles\@maxCount");
+                            _maxCount = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\RecentFiles\@maxCount", null);
                         return ((int)_maxCount);
                     }
                     set
@@ -166,7 +166,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_windowCount == null)
-                            _windowCount = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\RecentFiles\@windowCount");
+                            _windowCount = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\RecentFiles\@windowCount", null);
                         return ((int)_windowCount);
                     }
                     set
@@ -229,7 +229,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_optionSet == null)
-                            _optionSet = (string)Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\State\@optionSet");
+                            _optionSet = (string)Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\State\@optionSet", null);
                         return _optionSet;
                     }
                     set
@@ -255,7 +255,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_reset == -1)
-                            _reset = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\State\@reset");
+                            _reset = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\State\@reset", null);
                         return _reset == 1;
                     }
                     set
@@ -276,7 +276,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_bounds == null)
-                            _bounds = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\State\@bounds");
+                            _bounds = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\State\@bounds", null);
                         return ((System.Drawing.Rectangle)_bounds);
                     }
                     set
@@ -302,7 +302,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_windowState == null)
-                            _windowState = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\State\@windowState");
+                            _windowState = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\State\@windowState", null);
                         return ((System.Windows.Forms.FormWindowState)_windowState);
                     }
                     set
@@ -328,7 +328,7 @@ namespace ZaltaVex.Manager
                     get
                     {
                         if (_ribbonMinimized == -1)
-                            _ribbonMinimized = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\State\@ribbonMinimized");
+                            _ribbonMinimized = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\State\@ribbonMinimized", null);
                         return _ribbonMinimized == 1;
                     }
                     set
@@ -356,7 +356,7 @@ namespace ZaltaVex.Manager
                 get
                 {
                     if (_showSplashScreen == -1)
-                        _showSplashScreen = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@showSplashScreen");
+                        _showSplashScreen = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@showSplashScreen", null);
                     return _showSplashScreen == 1;
                 }
                 set
@@ -382,7 +382,7 @@ namespace ZaltaVex.Manager
                 get
                 {
                     if (_showGettingStarted == -1)
-                        _showGettingStarted = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@showGettingStarted");
+                        _showGettingStarted = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@showGettingStarted", null);
                     return _showGettingStarted == 1;
                 }
                 set
@@ -408,7 +408,7 @@ namespace ZaltaVex.Manager
                 get
                 {
                     if (_checkForUpdates == -1)
-                        _checkForUpdates = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@checkForUpdates");
+                        _checkForUpdates = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@checkForUpdates", null);
                     return _checkForUpdates == 1;
                 }
                 set
@@ -434,7 +434,7 @@ namespace ZaltaVex.Manager
                 get
                 {
                     if (_savePosition == -1)
-                        _savePosition = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@savePosition");
+                        _savePosition = Elrora.Shared.SettingsManager.Application.GetBooleanAsInt(@"Manager\@savePosition", null);
                     return _savePosition == 1;
                 }
                 set
@@ -460,7 +460,7 @@ namespace ZaltaVex.Manager
                 get
                 {
                     if (_colorScheme == null)
-                        _colorScheme = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\@colorScheme");
+                        _colorScheme = Elrora.Shared.SettingsManager.Application.GetSetting(@"Manager\@colorScheme", null);
                     return ((Infragistics.Win.Office2007ColorScheme)_colorScheme);
                 }
                 set

@@ -1357,7 +1357,7 @@ namespace ZaltaVex.Manager {
 					// of their tools is hovered. _attachedForms keeps each form from being
 					// subscribed twice.
 					if(f != MainForm.TheForm && !_attachedForms.Contains(f)) {
-						f.HelpRequested += new HelpEventHandler(frm_HelpRequested);
+						f.HelpRequested += new System.Windows.Forms.HelpEventHandler(frm_HelpRequested);
 						f.KeyDown += new KeyEventHandler(frm_KeyDown);
 						_attachedForms.Add(f);
 					}
@@ -1616,7 +1616,7 @@ namespace ZaltaVex.Manager {
             }
         }
 
-        void frm_HelpRequested(object sender, HelpEventArgs hlpevent) {
+        void frm_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
             // Help already handled elsewhere is left alone. Otherwise Handled records whether help
             // was shown.
             if(!hlpevent.Handled) {

@@ -14,6 +14,7 @@ namespace ZaltaVex.AppDom.v3
 		bool _listMode;
 		bool _autoDelete;
 		bool _autoReinitializeRow;
+		bool _f2ToEdit;
 		string _newPrompt;
 
 		public Grid()
@@ -42,6 +43,22 @@ namespace ZaltaVex.AppDom.v3
 		{
 			get {return _autoReinitializeRow;}
 			set {_autoReinitializeRow = value;}
+		}
+
+		/// <summary>
+		/// True to start editing the active cell with F2.
+		/// </summary>
+		public bool F2ToEdit
+		{
+			get {return _f2ToEdit;}
+			set {_f2ToEdit = value;}
+		}
+
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, System.Windows.Forms.Keys keyData)
+		{
+			if (_f2ToEdit && keyData == System.Windows.Forms.Keys.F2 && ActiveCell != null && PerformAction(UltraGridAction.EnterEditMode))
+				return true;
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		public string NewPrompt
