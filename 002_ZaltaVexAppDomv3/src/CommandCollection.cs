@@ -134,6 +134,22 @@ namespace ZaltaVex.AppDom.v3
 		}
 
 		/// <summary>
+		/// Starts a batch of changes by raising Updating. The collection's own events keep flowing,
+		/// so members still follow adds and removes.
+		/// </summary>
+		public void BeginUpdate ()
+		{
+			OnSuspendedEvents (EventArgs.Empty);
+		}
+		/// <summary>
+		/// Ends the batch begun by <see cref="BeginUpdate"/> by raising Updated.
+		/// </summary>
+		public void EndUpdate ()
+		{
+			OnResumedEvents (EventArgs.Empty);
+		}
+
+		/// <summary>
 		/// Removes a <see cref="Command"/> from the current <see cref="CommandCollection"/>.
 		/// </summary>
 		/// <param name="command">The <see cref="Command"/> to be removed the collection.</param>

@@ -1,5 +1,6 @@
 using System;
 using Elrora.Shared;
+using Elrora.Shared.Wizards;
 using ZaltaVex.AppDom.v3;
 
 namespace ZaltaVex.Licensing.EldeVan.v3

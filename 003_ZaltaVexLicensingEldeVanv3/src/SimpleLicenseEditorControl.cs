@@ -286,14 +286,14 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 		/// <summary>
 		/// Applies changes to the selected license. Each path is read from the license: property
 		/// names separated by dots, with Limits[id] naming a limit by its id. The object the last
-		/// property belongs to must be of the given type. Returns null, or the error that stopped
-		/// the changes.
+		/// property belongs to must be of the given type. Returns null, or the exception that
+		/// stopped the changes.
 		/// </summary>
-		public string ApplyChange(Type type, ChangeInstruction[] changes)
+		public Exception ApplyChange(Type type, ChangeInstruction[] changes)
 		{
 			SecureLicense license = ActiveLicense;
 			if (license == null)
-				return "No license is selected.";
+				return new InvalidOperationException("No license is selected.");
 			try
 			{
 				foreach (ChangeInstruction change in changes)
@@ -308,10 +308,10 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 						else
 							target = target.GetType().GetProperty(part).GetValue(target, null);
 						if (target == null)
-							return "The setting " + change.Path + " was not found.";
+							return new ArgumentException("The setting " + change.Path + " was not found.");
 					}
 					if (!type.IsInstanceOfType(target))
-						return "The setting " + change.Path + " does not belong to a " + type.Name + ".";
+						return new ArgumentException("The setting " + change.Path + " does not belong to a " + type.Name + ".");
 					PropertyInfo property = target.GetType().GetProperty(parts[parts.Length - 1]);
 					object value = change.Value;
 					if (value != null && !property.PropertyType.IsInstanceOfType(value))
@@ -323,7 +323,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			{
 				if (ex is TargetInvocationException && ex.InnerException != null)
 					ex = ex.InnerException;
-				return ex.Message;
+				return ex;
 			}
 			return null;
 		}

@@ -191,7 +191,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			}
 			
 			// With a path, all three extension properties are set together in one change.
-			string error = this._slec.ApplyChange(typeof(UseLimit), new ChangeInstruction[]
+			Exception error = this._slec.ApplyChange(typeof(UseLimit), new ChangeInstruction[]
                   {
                       new ChangeInstruction(this._applyPath + "CanExtend", !this._extendOption.Checked), 
                       new ChangeInstruction(this._applyPath + "CanExtendByCode", !this._extendOption.Checked), 

@@ -9,7 +9,7 @@ namespace ZaltaVex.Licensing.v3
 	/// An ordered set of named string values (license values, meta values, registration info,
 	/// editor state). Reading a missing name gives null; setting null removes the name.
 	/// </summary>
-	public class Bag : IChange, IEnumerable
+	public class Bag : IChange, IDictionary
 	{
 		readonly OrderedDictionary _values = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
 
@@ -59,7 +59,21 @@ namespace ZaltaVex.Licensing.v3
 				other._values[entry.Key] = entry.Value;
 		}
 
-		public IEnumerator GetEnumerator() { return _values.GetEnumerator(); }
+		public IDictionaryEnumerator GetEnumerator() { return _values.GetEnumerator(); }
+
+		IEnumerator IEnumerable.GetEnumerator() { return _values.GetEnumerator(); }
+
+		// The IDictionary view, for editors that take any dictionary: names and values are strings.
+		object IDictionary.this[object key] { get { return this[(string)key]; } set { this[(string)key] = (string)value; } }
+		ICollection IDictionary.Values { get { return _values.Values; } }
+		bool IDictionary.IsReadOnly { get { return false; } }
+		bool IDictionary.IsFixedSize { get { return false; } }
+		bool IDictionary.Contains(object key) { return Contains((string)key); }
+		void IDictionary.Add(object key, object value) { this[(string)key] = (string)value; }
+		void IDictionary.Remove(object key) { Remove((string)key); }
+		void ICollection.CopyTo(Array array, int index) { _values.CopyTo(array, index); }
+		bool ICollection.IsSynchronized { get { return false; } }
+		object ICollection.SyncRoot { get { return this; } }
 
 		protected virtual void OnChanged(string name)
 		{

@@ -14,6 +14,7 @@ namespace ZaltaVex.Licensing.v3
 		readonly LicenseResourceCollection _resources;
 		readonly Bag _editorState;
 		SecureLicense _templateLicense;
+		SuperFormTheme _superFormTheme;
 		string _releaseVersion = "1.0.0.0";
 		bool _autoIncrementReleaseVersion;
 		string _location;
@@ -40,6 +41,19 @@ namespace ZaltaVex.Licensing.v3
 		{
 			get { return _templateLicense; }
 			set { _templateLicense = value; OnChanged(new ChangeEventArgs("TemplateLicense", this)); }
+		}
+
+		/// <summary>The theme the SuperForms shown for this file's licenses are drawn with, or null.</summary>
+		public SuperFormTheme SuperFormTheme
+		{
+			get { return _superFormTheme; }
+			set
+			{
+				if (_superFormTheme != null) _superFormTheme.Changed -= SuperFormTheme_Changed;
+				_superFormTheme = value;
+				if (_superFormTheme != null) _superFormTheme.Changed += SuperFormTheme_Changed;
+				OnChanged(new ChangeEventArgs("SuperFormTheme", this));
+			}
 		}
 
 		public string ReleaseVersion
@@ -123,6 +137,8 @@ namespace ZaltaVex.Licensing.v3
 				root.AppendChild(template);
 			}
 			_resources.Write(root);
+			if (_superFormTheme != null)
+				root.AppendChild(WriteTheme(doc, _superFormTheme));
 			if (saveType != LicenseSaveType.Embedded && _editorState.Count > 0)
 			{
 				XmlElement state = doc.CreateElement("EditorState");
@@ -162,6 +178,8 @@ namespace ZaltaVex.Licensing.v3
 				_templateLicense.ReadXml(template["License"]);
 			}
 			_resources.Read(root);
+			if (root["SuperFormTheme"] != null)
+				SuperFormTheme = ReadTheme(root["SuperFormTheme"]);
 			if (root["EditorState"] != null)
 				foreach (XmlElement value in root["EditorState"].SelectNodes("Value"))
 					_editorState[value.GetAttribute("Name")] = value.InnerText;
@@ -176,6 +194,59 @@ namespace ZaltaVex.Licensing.v3
 			clone._location = _location;
 			return clone;
 		}
+
+		// Colors as Color elements, texts as Property elements, images as Image elements holding
+		// their address, or a PNG in base64 when the image was set directly.
+		static XmlElement WriteTheme(XmlDocument doc, SuperFormTheme theme)
+		{
+			XmlElement element = doc.CreateElement("SuperFormTheme");
+			foreach (System.Collections.DictionaryEntry entry in theme.Colors.Dictionary)
+			{
+				XmlElement color = (XmlElement)element.AppendChild(doc.CreateElement("Color"));
+				color.SetAttribute("Name", (string)entry.Key);
+				color.InnerText = XmlPersist.ToText(entry.Value);
+			}
+			foreach (System.Collections.DictionaryEntry entry in theme.Images.Dictionary)
+			{
+				XmlElement image = (XmlElement)element.AppendChild(doc.CreateElement("Image"));
+				image.SetAttribute("Name", (string)entry.Key);
+				if (entry.Value is string)
+					image.SetAttribute("Url", (string)entry.Value);
+				else
+					using (MemoryStream stream = new MemoryStream())
+					{
+						((System.Drawing.Image)entry.Value).Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+						image.InnerText = Convert.ToBase64String(stream.ToArray());
+					}
+			}
+			foreach (System.Collections.DictionaryEntry entry in theme.Properties.Dictionary)
+			{
+				XmlElement property = (XmlElement)element.AppendChild(doc.CreateElement("Property"));
+				property.SetAttribute("Name", (string)entry.Key);
+				property.InnerText = (string)entry.Value;
+			}
+			return element;
+		}
+
+		static SuperFormTheme ReadTheme(XmlElement element)
+		{
+			SuperFormTheme theme = new SuperFormTheme(SuperFormTheme.DefaultBaseColor);
+			theme.Colors.Dictionary.Clear();
+			foreach (XmlElement color in element.SelectNodes("Color"))
+				theme.Colors.Dictionary[color.GetAttribute("Name")] = XmlPersist.FromText(color.InnerText, typeof(System.Drawing.Color));
+			foreach (XmlElement image in element.SelectNodes("Image"))
+			{
+				if (image.HasAttribute("Url"))
+					theme.Images.Dictionary[image.GetAttribute("Name")] = image.GetAttribute("Url");
+				else
+					theme.Images.Dictionary[image.GetAttribute("Name")] = System.Drawing.Image.FromStream(new MemoryStream(Convert.FromBase64String(image.InnerText)));
+			}
+			foreach (XmlElement property in element.SelectNodes("Property"))
+				theme.Properties.Dictionary[property.GetAttribute("Name")] = property.InnerText;
+			return theme;
+		}
+
+		void SuperFormTheme_Changed(object sender, ChangeEventArgs e) { OnChanged(new ChangeEventArgs("SuperFormTheme", this)); }
 
 		void Forward(object sender, ChangeEventArgs e) { OnChanged(e); }
 

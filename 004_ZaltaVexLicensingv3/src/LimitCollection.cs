@@ -18,6 +18,17 @@ namespace ZaltaVex.Licensing.v3
 
 		public object Owner { get { return _owner; } }
 
+		/// <summary>The license these limits belong to, through any parent limits, or null.</summary>
+		public SecureLicense License
+		{
+			get
+			{
+				Limit limit = _owner as Limit;
+				if (limit == null) return _owner as SecureLicense;
+				return limit.ParentCollection == null ? null : limit.ParentCollection.License;
+			}
+		}
+
 		public Limit this[int index] { get { return (Limit)List[index]; } }
 
 		/// <summary>

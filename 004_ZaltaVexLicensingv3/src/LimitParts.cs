@@ -114,9 +114,9 @@ namespace ZaltaVex.Licensing.v3
 	/// <summary>A range of IP addresses, both ends included.</summary>
 	public class IPRange : ChangeItem
 	{
-		string _first, _last;
-		public string First { get { return _first; } set { _first = value; OnChanged("First"); } }
-		public string Last { get { return _last; } set { _last = value; OnChanged("Last"); } }
+		System.Net.IPAddress _first, _last;
+		public System.Net.IPAddress First { get { return _first; } set { _first = value; OnChanged("First"); } }
+		public System.Net.IPAddress Last { get { return _last; } set { _last = value; OnChanged("Last"); } }
 		public override string ToString() { return _first + " - " + _last; }
 	}
 
@@ -127,11 +127,12 @@ namespace ZaltaVex.Licensing.v3
 	{
 		OSProduct _product;
 		OSEditions _edition;
-		string _version, _servicePack;
+		Version _version;
+		string _servicePack;
 
 		public OSProduct Product { get { return _product; } set { _product = value; OnChanged("Product"); } }
 		public OSEditions Edition { get { return _edition; } set { _edition = value; OnChanged("Edition"); } }
-		public string Version { get { return _version; } set { _version = value; OnChanged("Version"); } }
+		public Version Version { get { return _version; } set { _version = value; OnChanged("Version"); } }
 		public string ServicePack { get { return _servicePack; } set { _servicePack = value; OnChanged("ServicePack"); } }
 
 		/// <summary>The record of the operating system this program runs on.</summary>
@@ -141,7 +142,7 @@ namespace ZaltaVex.Licensing.v3
 			{
 				OperatingSystem os = Environment.OSVersion;
 				OSRecord record = new OSRecord();
-				record._version = os.Version.ToString();
+				record._version = os.Version;
 				record._servicePack = os.ServicePack;
 				record._edition = Environment.Is64BitOperatingSystem ? OSEditions.x64 : OSEditions.x86;
 				if (os.Platform == PlatformID.Unix) record._product = OSProduct.Unix;
@@ -165,6 +166,16 @@ namespace ZaltaVex.Licensing.v3
 	{
 		string _name, _displayName, _customTypeName;
 		CustomFieldType _fieldType;
+
+		public CustomRegistrationField() { }
+
+		public CustomRegistrationField(string name, string displayName, CustomFieldType fieldType, string customTypeName)
+		{
+			_name = name;
+			_displayName = displayName;
+			_fieldType = fieldType;
+			_customTypeName = customTypeName;
+		}
 
 		public string Name { get { return _name; } set { _name = value; OnChanged("Name"); } }
 		public string DisplayName { get { return _displayName; } set { _displayName = value; OnChanged("DisplayName"); } }

@@ -10,7 +10,7 @@ namespace ZaltaVex.Licensing.v3
 	/// row of buttons and links at the bottom. InitializePanel runs once, when the form first shows
 	/// the panel.
 	/// </summary>
-	public class SplitPanel : UserControl
+	public class SplitPanel : SuperFormPanel
 	{
 		readonly SecureLicenseContext _context;
 		readonly Panel _headerPanel = new Panel();
@@ -115,9 +115,47 @@ namespace ZaltaVex.Licensing.v3
 			get { return _theme; }
 			set
 			{
+				if (_theme != null)
+					_theme.Changed -= Theme_Changed;
 				_theme = value;
 				if (_theme != null)
+				{
+					_theme.Changed += Theme_Changed;
 					BackColor = _theme.Colors["Base"];
+					ApplyThemeColors(this);
+				}
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && _theme != null)
+				_theme.Changed -= Theme_Changed;
+			base.Dispose(disposing);
+		}
+
+		void Theme_Changed(object sender, ChangeEventArgs e)
+		{
+			BackColor = _theme.Colors["Base"];
+			ApplyThemeColors(this);
+		}
+
+		/// <summary>
+		/// Gives each ShadowLabel that names theme colors the first of them the theme has.
+		/// </summary>
+		void ApplyThemeColors(Control parent)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				ShadowLabel label = control as ShadowLabel;
+				if (label != null && label.ThemeColor != null)
+					foreach (string name in label.ThemeColor)
+						if (!_theme.Colors[name].IsEmpty)
+						{
+							label.ForeColor = _theme.Colors[name];
+							break;
+						}
+				ApplyThemeColors(control);
 			}
 		}
 
@@ -135,6 +173,8 @@ namespace ZaltaVex.Licensing.v3
 			panel.Dock = DockStyle.Fill;
 			panel.EnsureInitialized();
 			Controls.Add(panel);
+			if (_theme != null)
+				ApplyThemeColors(panel);
 		}
 	}
 }

@@ -18,7 +18,8 @@ namespace ZaltaVex.Licensing.v3
 		internal static bool IsSimple(Type type)
 		{
 			return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime) || type == typeof(TimeSpan)
-				|| type == typeof(decimal) || type == typeof(Guid) || type == typeof(Version) || type == typeof(System.Drawing.Color);
+				|| type == typeof(decimal) || type == typeof(Guid) || type == typeof(Version) || type == typeof(System.Drawing.Color)
+				|| type == typeof(System.Net.IPAddress);
 		}
 
 		internal static string ToText(object value)
@@ -35,6 +36,8 @@ namespace ZaltaVex.Licensing.v3
 			if (type == typeof(DateTime)) return XmlConvert.ToDateTime(text, XmlDateTimeSerializationMode.RoundtripKind);
 			if (type == typeof(TimeSpan)) return XmlConvert.ToTimeSpan(text);
 			if (type.IsEnum) return Enum.Parse(type, text);
+			if (type == typeof(Version)) return new Version(text);
+			if (type == typeof(System.Net.IPAddress)) return System.Net.IPAddress.Parse(text);
 			return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
 		}
 

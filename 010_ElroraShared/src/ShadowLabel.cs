@@ -11,6 +11,8 @@ namespace Elrora.Shared
 	public class ShadowLabel : Label
 	{
 		private string _url;
+		private string[] _themeColor;
+		private bool _useMediumFont;
 
 		[Category("Behavior")]
 		[DefaultValue(null)]
@@ -24,6 +26,31 @@ namespace Elrora.Shared
 				if (_url != null)
 					this.Cursor = Cursors.Hand;
 				this.Invalidate();
+			}
+		}
+
+		[Category("Appearance")]
+		[DefaultValue(null)]
+		[Description("Names of the theme colors the text is drawn in, the first one the theme has winning; the themed form that hosts the label applies them.")]
+		public string[] ThemeColor
+		{
+			get { return _themeColor; }
+			set { _themeColor = value; }
+		}
+
+		[Category("Appearance")]
+		[DefaultValue(false)]
+		[Description("True to draw the text in a medium (12 point) size of the label's font.")]
+		public bool UseMediumFont
+		{
+			get { return _useMediumFont; }
+			set
+			{
+				if (value)
+					this.Font = new Font(this.Font.FontFamily, 12F, this.Font.Style, GraphicsUnit.Point);
+				else if (_useMediumFont)
+					this.ResetFont();
+				_useMediumFont = value;
 			}
 		}
 

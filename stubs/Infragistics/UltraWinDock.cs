@@ -373,6 +373,7 @@ namespace Infragistics.Win.UltraWinDock
     /// <summary>The fly-out holder of unpinned panes; unused by the stand-in.</summary>
     public class AutoHideControl : Control
     {
+        public AutoHideControl() { Visible = false; } // the flyout area: nothing flies out here, so it stays hidden
         public UltraDockManager Owner { get; set; }
     }
 

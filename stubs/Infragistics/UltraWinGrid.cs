@@ -335,7 +335,7 @@ namespace Infragistics.Win.UltraWinGrid
         readonly BandsCollection _bands;
         readonly BandsSerializer _serializer;
         readonly UltraGridOverride _override = new UltraGridOverride();
-        readonly Appearance _appearance = new Appearance();
+        Appearance _appearance = new Appearance();
         UIElement _element;
 
         public UltraGridLayout() : this(null) { }
@@ -350,7 +350,7 @@ namespace Infragistics.Win.UltraWinGrid
         public BandsCollection Bands { get { return _bands; } }
         public BandsSerializer BandsSerializer { get { return _serializer; } }
         public UltraGridOverride Override { get { return _override; } }
-        public Appearance Appearance { get { return _appearance; } }
+        public Appearance Appearance { get { return _appearance; } set { _appearance = value; } }
         public AutoFitStyle AutoFitStyle { get; set; }
         public ScrollStyle ScrollStyle { get; set; }
         public ScrollBounds ScrollBounds { get; set; }
@@ -532,7 +532,7 @@ namespace Infragistics.Win.UltraWinGrid
         readonly ColumnHeader _header;
         Appearance _cellAppearance, _buttonAppearance;
         public UltraGridColumn(string key) { Key = key; _header = new ColumnHeader(this); }
-        public string Key { get; private set; }
+        public string Key { get; set; }
         public UltraGridBand Band { get; internal set; }
         public ColumnHeader Header { get { return _header; } }
         public int Index { get { return Band == null ? -1 : Band.Columns.IndexOf(this); } }

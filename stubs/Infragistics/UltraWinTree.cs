@@ -208,6 +208,7 @@ namespace Infragistics.Win.UltraWinTree
         public UltraTreeNode Add(string key) { return Add(key, key); }
         public UltraTreeNode Add() { return Add(null, null); }
         public UltraTreeNode Insert(int index, string key, string text) { UltraTreeNode n = new UltraTreeNode(key, text); Insert(index, n); return n; }
+        public UltraTreeNode Insert(int index) { return Insert(index, null, null); }
         public void Add(UltraTreeNode node) { Insert(_inner.Count, node); }
 
         public void Insert(int index, UltraTreeNode node)
