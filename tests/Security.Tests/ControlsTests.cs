@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using Elrora.Shared;
+using IeStandIn;
+using Xunit;
+
+namespace Security.Tests
+{
+	/// <summary>The update form against a local update file, and custom link schemes in a SmallIe page.</summary>
+	public class ControlsTests
+	{
+		/// <summary>Shows the form as UpdateManager.CheckForUpdates does, without its modal loop.</summary>
+		static UpdateForm Check(string url, string version)
+		{
+			UpdateForm form = new UpdateForm(url, version);
+			form.Show();
+			form.StartChecks();
+			Pump(delegate { return Find<Label>(form, "_statusLabel").Text != "Checking for updates..."
+				|| Find<Panel>(form, "_updateFoundGroup").Visible; });
+			return form;
+		}
+
+		[Fact]
+		public void UpdateFormFindsAndDownloadsNewerUpdate()
+		{
+			string folder = ProgramTests.NewFolder();
+			byte[] setup = new byte[300000];
+			new Random(4).NextBytes(setup);
+			File.WriteAllBytes(Path.Combine(folder, "setup.bin"), setup);
+			File.WriteAllText(Path.Combine(folder, "update.xml"), "<Update><Title>Security 3.1</Title><Description>New limits.</Description>" +
+				"<Version>3.1.0.0</Version><Size>293 KB</Size><ReleaseDate>2008-05-01</ReleaseDate><DownloadUrl>setup.bin</DownloadUrl></Update>");
+			string url = new Uri(Path.Combine(folder, "update.xml")).AbsoluteUri;
+
+			using (UpdateForm form = Check(url, "3.0.0.0"))
+			{
+				Assert.True(Find<Panel>(form, "_updateFoundGroup").Visible);
+				Assert.Equal("Security 3.1", Find<Label>(form, "_updateTitle").Text);
+				Assert.Equal("3.1.0.0", Find<Label>(form, "_versionLabel").Text);
+				Assert.Equal("293 KB", Find<Label>(form, "_sizeLabel").Text);
+
+				Button download = Find<Button>(form, "_downloadInstall");
+				Assert.Equal("&Download", download.Text);
+				download.PerformClick();
+				Pump(delegate { return download.Text == "&Install"; });
+
+				Assert.Equal("&Install", download.Text);
+				Assert.Equal("Select Install or Save.", Find<Label>(form, "_downloadStatus").Text);
+				ProgressBar progress = Find<ProgressBar>(form, "_downloadProgress");
+				Assert.Equal(setup.Length, progress.Maximum);
+				Assert.Equal(setup.Length, progress.Value);
+				UpdateInfo update = UpdateManager.GetUpdateInfo(url);
+				Assert.Equal(setup, update.Download);
+				Assert.Equal("setup.bin", update.FileName);
+
+				Find<Button>(form, "_cancel").PerformClick();
+				Assert.False(form.Visible);
+			}
+		}
+
+		[Fact]
+		public void UpdateFormReportsNoUpdateAndUnreachableAddress()
+		{
+			string folder = ProgramTests.NewFolder();
+			File.WriteAllText(Path.Combine(folder, "update.xml"), "<Update><Title>Security 3.1</Title><Version>3.1.0.0</Version></Update>");
+
+			using (UpdateForm form = Check(new Uri(Path.Combine(folder, "update.xml")).AbsoluteUri, "3.1.0.0"))
+			{
+				Assert.Equal("No new updates.", Find<Label>(form, "_statusLabel").Text);
+				Assert.Equal("Finished", Find<Button>(form, "_cancel").Text);
+				Assert.False(Find<Panel>(form, "_updateFoundGroup").Visible);
+			}
+
+			using (UpdateForm form = Check(new Uri(Path.Combine(folder, "missing.xml")).AbsoluteUri, "3.0"))
+			{
+				Assert.Contains("missing.xml", Find<Label>(form, "_statusLabel").Text);
+				Assert.Equal("Close", Find<Button>(form, "_cancel").Text);
+				Assert.False(Find<Panel>(form, "_updateFoundGroup").Visible);
+				Assert.Null(UpdateManager.LastError);
+			}
+		}
+
+		class Protocol : ICustomProtocol
+		{
+			public string Name, Page, Followed;
+			public bool Navigate { get { return Page != null; } }
+			public string Scheme { get { return Name; } }
+			public bool CanProcessUri(Uri uri) { return uri.Scheme == Name; }
+			public Stream GetResourceStream(Uri uri)
+			{
+				Followed = uri.OriginalString;
+				return Page == null ? null : new MemoryStream(Encoding.UTF8.GetBytes(Page));
+			}
+		}
+
+		[Fact]
+		public void SmallIeLinkRaisesCustomSchemeHandler()
+		{
+			Protocol act = new Protocol { Name = "garrovel" };
+			Protocol page = new Protocol { Name = "dls", Page = "<title>Script</title><p>Script page</p>" };
+			SmallIe.RegisterCustomProtocol("garrovel", act);
+			SmallIe.RegisterCustomProtocol("dls", page);
+			try
+			{
+				using (Form host = new Form())
+				{
+					SmallIe ie = new SmallIe();
+					ie.Dock = DockStyle.Fill;
+					host.Controls.Add(ie);
+					string title = null;
+					ie.TitleChanged += delegate(object sender, string text) { title = text; };
+					host.Show();
+					ie.Navigate("html://<html><head><title>Start</title></head><body><p>The Use Limit</p>" +
+						"<p><a href='garrovel:DomApplication.ShowHelp(\"limits/use\")'>Reference</a> <a href=\"dls:script/x\">Script</a></p></body></html>");
+					Application.DoEvents();
+					IeStandInView view = (IeStandInView)ie.Controls[0];
+					Assert.Equal("Start", title);
+
+					// A scheme that only acts leaves the page as it was.
+					view.FollowLink(0);
+					Assert.Equal("garrovel:DomApplication.ShowHelp(\"limits/use\")", act.Followed);
+					Assert.StartsWith("The Use Limit", view.PageText);
+					Assert.Null(page.Followed);
+
+					// A scheme that navigates shows its stream as the page.
+					view.FollowLink(1);
+					Assert.Equal("dls:script/x", page.Followed);
+					Assert.Equal("Script page", view.PageText);
+					Assert.Equal("Script", title);
+				}
+			}
+			finally
+			{
+				SmallIe.RegisterCustomProtocol("garrovel", null);
+				SmallIe.RegisterCustomProtocol("dls", null);
+			}
+		}
+
+		static void Pump(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(20);
+			while (!done() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+			Application.DoEvents();
+		}
+
+		static T Find<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true)[0];
+		}
+	}
+}
