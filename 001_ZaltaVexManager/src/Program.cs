@@ -65,7 +65,7 @@ namespace ZaltaVex.Manager
                 _options = new StartupOptions();
                 // If the arguments fail to parse, the add-in handling is skipped but the UI still
                 // starts.
-                if (CommandLine.Parse(_options))
+                if (CommandLine.Parse(_options, args))
                 {
                     if (_options.Install != null || _options.Uninstall != null)
                     {

@@ -323,14 +323,15 @@ namespace Elrora.Shared.Wizards
 		}
 
 		/// <summary>
-		/// Raises Canceled, and closes the wizard unless a handler moved it to another step (as a
-		/// WorkStep does when it rolls back and shows the incomplete step).
+		/// Raises Canceled, and closes the wizard unless a handler moved it to another step or a
+		/// WorkStep took the cancel: its StopWork can return before WorkFinished, which rolls back
+		/// and shows the incomplete step later from the message loop.
 		/// </summary>
 		private bool Cancel()
 		{
 			WizardStep before = _current;
 			OnCanceled(EventArgs.Empty);
-			return _current == before;
+			return _current == before && !(before is WorkStep && ((WorkStep)before).IsCanceled);
 		}
 
 		protected virtual void OnCanceled(EventArgs e)

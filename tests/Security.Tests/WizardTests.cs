@@ -87,7 +87,7 @@ namespace Security.Tests
 			Assert.Equal("k", File.ReadAllText(Path.Combine(kept, "k.txt")));
 		}
 
-		[Fact(Skip = "Under Mono a cancel during the work step sometimes leaves the wizard waiting on the Work step; open in issue 5.")]
+		[Fact]
 		public void CancelRollsBackAndShowsIncompleteStep()
 		{
 			string made = Path.Combine(ProgramTests.NewFolder(), "made");
@@ -111,9 +111,6 @@ namespace Security.Tests
 				wizard.MoveNext();
 
 				Pump(delegate { return Directory.Exists(made); });
-				// Cancel while the delay task runs, not while the worker is handing progress to this thread.
-				DateTime delayRunning = DateTime.Now.AddSeconds(1);
-				Pump(delegate { return DateTime.Now > delayRunning; });
 				Assert.Equal("Work", wizard.CurrentStep.Key);
 				FindButton(wizard, "Cancel").PerformClick();
 				Pump(delegate { return wizard.CurrentStep.Key == "Incomplete"; });
