@@ -2375,7 +2375,7 @@ namespace ZaltaVex.Manager
       this._status.Size = new System.Drawing.Size( 1024, 23 );
       this._status.TabIndex = 102;
       this._status.ViewStyle = Infragistics.Win.UltraWinStatusBar.ViewStyle.VisualStudio2005;
-      this._status.Visible = false;
+      this._status.Visible = true;
       // 
       // _selectTaskPrompt
       // 
