@@ -539,7 +539,7 @@ namespace ZaltaVex.Manager
     {
       Document doc = e.Element as Document;
 
-      e.DialogResult = MessageBoxEx.Show( this, SR.GetString( "M_DocumentDirty", doc.Name ), "M_SaveCaption", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Asterisk );
+      e.DialogResult = MessageBoxEx.Show( this, SR.GetString( "M_DocumentDirty", doc.Name ), SR.GetString( "M_SaveCaption" ), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Asterisk );
     }
 
     /// <summary>
@@ -1710,11 +1710,14 @@ namespace ZaltaVex.Manager
           return;
 
         // ProgIDs are tried from most to least specific: 9.0, then 8.0, then the unversioned one.
+        // Mono has no COM: there the lookup throws instead of returning null.
+        try {
         _dexploreType = Type.GetTypeFromProgID( "DExplore.AppObj.9.0", false );
         if ( _dexploreType == null )
           _dexploreType = Type.GetTypeFromProgID( "DExplore.AppObj.8.0", false );
         if ( _dexploreType == null )
           _dexploreType = Type.GetTypeFromProgID( "DExplore.AppObj", false );
+        } catch ( NotImplementedException ) { }
 
         if ( _dexploreType == null )
         {

@@ -120,6 +120,9 @@ namespace ZaltaVex.Manager
 			base.OnClosed (e);
 			// Cleared on close, so SetLoadStatus then does nothing.
 			_theForm = null;
+			// The handle is gone with the splash thread: components added later must not Invoke on it.
+			((WithEventsCollection)DomApplication.Components).Added -= new CollectionEventHandler(Components_Added);
+			((WithEventsCollection)DomApplication.Components).Adding -= new CollectionEventHandler(Components_Adding);
 		}
 
 		private void Components_Adding(object sender, CollectionEventArgs e)

@@ -175,9 +175,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3 {
 			string projectFile = WizardData.SharedData["ProjectFile"] as string;
 			string projectFolder = Path.GetDirectoryName( projectFile );
 			string projectType = WizardData.SharedData["ProjectType"] as string;
-			// The extension rule differs from Execute: here only VB yields the vb extension, so
-			// any other non-CSHARP type restores a different file than Execute wrote.
-			bool vb = string.Compare(projectType, "VB", true ) == 0;
+			bool vb = string.Compare(projectType, "CSHARP", true ) != 0;
 			
 			string keysPath = Path.Combine( projectFolder, "ZaltaVexKeys." + (vb ? "vb" : "cs") );
 

@@ -162,7 +162,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				if ((name == null) || name.StartsWith("NONE:"))
 					return null;
 
-				return new LicenseKey(name);
+				return new LicenseKey(Path.Combine(Settings.EldeVan.KeyFolder, name + ".lsk"));
 			} catch {
 				return null;
 			}

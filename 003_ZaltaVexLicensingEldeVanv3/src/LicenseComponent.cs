@@ -1263,9 +1263,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 						{
 							// A type that is not assignable to Limit but has a base type with
 							// Limit's full name derives from a Limit loaded from a different
-							// assembly copy. The base type is created instead. The loop only
-							// advances when the name does not match, so once it matches it keeps
-							// creating instances until something breaks it.
+							// assembly copy. The base type is created instead, once.
 							Type bt1 = t.BaseType;
 							while (bt1 != null && bt1 != typeof(object))
 							{
@@ -1279,6 +1277,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 									{
 										MessageBoxEx.ShowException(ex);
 									}
+									break;
 								}
 								else
 									bt1 = bt1.BaseType;

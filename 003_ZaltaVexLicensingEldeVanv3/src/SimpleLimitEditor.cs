@@ -265,7 +265,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 		void Bind(EditorProperty property, Control control)
 		{
 			PropertyInfo info = property.Property;
-			object value = info.GetValue(Limit, null);
+			object value = info.GetValue(Owner(property), null);
 			EventHandler changed = delegate
 			{
 				if (!_loading)
@@ -302,6 +302,19 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				control.Text = FormatValue(property, value);
 				control.TextChanged += changed;
 			}
+		}
+
+		/// <summary>
+		/// The object the property belongs to: the limit, or the object its dotted PropertyName
+		/// (such as SerialNumberInfo.Prefix) leads to from the limit.
+		/// </summary>
+		object Owner(EditorProperty property)
+		{
+			object target = Limit;
+			string[] parts = (property.PropertyName ?? property.Property.Name).Split('.');
+			for (int i = 0; i < parts.Length - 1 && target != null; i++)
+				target = target.GetType().GetProperty(parts[i]).GetValue(target, null);
+			return target;
 		}
 
 		string FormatValue(EditorProperty property, object value)
@@ -347,7 +360,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 					else
 					{
 						// A collection property is filled in place.
-						StringCollection list = (StringCollection)info.GetValue(Limit, null);
+						StringCollection list = (StringCollection)info.GetValue(Owner(property), null);
 						list.Clear();
 						list.AddRange(items);
 						return;
@@ -359,7 +372,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 					value = control.Text.Length == 0 ? null : control.Text;
 				else
 					value = control.Text.Length == 0 && !type.IsValueType ? null : TypeDescriptor.GetConverter(type).ConvertFromInvariantString(control.Text);
-				info.SetValue(Limit, value, null);
+				info.SetValue(Owner(property), value, null);
 				if (errors != null)
 					errors.ShowError(control, null);
 			}

@@ -20,11 +20,14 @@ namespace ZaltaVex.Licensing.v3
 			get { return _values[name] as string; }
 			set
 			{
+				bool had = _values.Contains(name);
 				if (value == null)
 					_values.Remove(name);
 				else
 					_values[name] = value;
-				OnChanged(name);
+				// The entry goes with the change, so editors that mirror the values (ValuesCollectionEditor) can follow it.
+				if (Changed != null)
+					Changed(this, new ChangeEventArgs(name, this, new DictionaryEntry(name, value), value == null ? CollectionChangeAction.Remove : had ? CollectionChangeAction.Refresh : CollectionChangeAction.Add));
 			}
 		}
 

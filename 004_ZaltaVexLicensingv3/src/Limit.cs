@@ -198,7 +198,7 @@ namespace ZaltaVex.Licensing.v3
 	/// <summary>
 	/// A limit that can be extended by a license extension code.
 	/// </summary>
-	public interface IExtendableLimit
+	public interface IExtendableLimit : IServerLimit
 	{
 		bool CanExtend { get; set; }
 		bool CanExtendByCode { get; set; }

@@ -285,6 +285,9 @@ namespace ZaltaVex.Licensing.v3
 	[LimitEditor("TimeLimitEditor", "ZaltaVex.Licensing.v3.Icons.Time.png", "General")]
 	public class TimeLimit : Limit, IExtendableLimit
 	{
+		UriCollection _servers;
+		public TimeLimit() { _servers = Watch(new UriCollection(), "Servers"); }
+		public UriCollection Servers { get { return _servers; } }
 		TimeLimitType _timeLimitType;
 		public TimeLimitType TimeLimitType { get { return _timeLimitType; } set { _timeLimitType = value; OnChanged("TimeLimitType"); } }
 		DateTime _absoluteDate = DateTime.Today.AddDays(30);
@@ -322,6 +325,9 @@ namespace ZaltaVex.Licensing.v3
 	[LimitEditor("TrialLimitEditor", "ZaltaVex.Licensing.v3.Icons.Trial.png", "General")]
 	public class TrialLimit : Limit, IExtendableLimit
 	{
+		UriCollection _servers;
+		public TrialLimit() { _servers = Watch(new UriCollection(), "Servers"); }
+		public UriCollection Servers { get { return _servers; } }
 		string _bitmapResource;
 		public string BitmapResource { get { return _bitmapResource; } set { _bitmapResource = value; OnChanged("BitmapResource"); } }
 		int _continueDelay = 0;
@@ -377,6 +383,9 @@ namespace ZaltaVex.Licensing.v3
 	[LimitEditor("UseLimitEditor", "ZaltaVex.Licensing.v3.Icons.Use.png", "General")]
 	public class UseLimit : Limit, IExtendableLimit
 	{
+		UriCollection _servers;
+		public UseLimit() { _servers = Watch(new UriCollection(), "Servers"); }
+		public UriCollection Servers { get { return _servers; } }
 		UseLimitType _useLimitType;
 		public UseLimitType UseLimitType { get { return _useLimitType; } set { _useLimitType = value; OnChanged("UseLimitType"); } }
 		int _maxUses = 10;

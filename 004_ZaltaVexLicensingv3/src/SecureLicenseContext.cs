@@ -53,7 +53,7 @@ namespace ZaltaVex.Licensing.v3
 	public class LicenseValuesDictionary : NameValueCollection { }
 
 	/// <summary>
-	/// Fills templates: each "#Variable#" is replaced by the value at the same position.
+	/// Fills templates: each "{Variable}", as the template editor inserts it, is replaced by the value at the same position.
 	/// </summary>
 	public sealed class TemplateFormatter
 	{
@@ -64,7 +64,7 @@ namespace ZaltaVex.Licensing.v3
 			if (template == null || variables == null) return template;
 			StringBuilder sb = new StringBuilder(template);
 			for (int i = 0; i < variables.Length; i++)
-				sb.Replace("#" + variables[i] + "#", values != null && i < values.Length ? values[i] : "");
+				sb.Replace("{" + variables[i] + "}", values != null && i < values.Length ? values[i] : "");
 			return sb.ToString();
 		}
 	}

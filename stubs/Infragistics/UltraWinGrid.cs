@@ -184,12 +184,29 @@ namespace Infragistics.Win.UltraWinGrid
             _view.DataMember = "";
             _view.DataSource = null;
             _view.Columns.Clear();
+            if (_watched != null) _watched.ListChanged -= Watched_ListChanged;
+            _watched = ListOf(_dataSource) as IBindingList;
+            // Watched before the view binds, so this handler runs ahead of the view's currency manager.
+            if (_watched != null) _watched.ListChanged += Watched_ListChanged;
             if (_dataSource != null)
             {
                 _view.DataSource = _dataSource;
                 _view.DataMember = _dataMember;
             }
             Sync();
+        }
+
+        IBindingList _watched;
+
+        /// <summary>
+        /// On a reset, Mono's DataGridView moves to the list position while its rows are still the old
+        /// ones; on its new row that adds an item and throws. The new row is taken away until the view
+        /// has bound again, when ApplyLayout puts it back.
+        /// </summary>
+        void Watched_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType == ListChangedType.Reset && _view.AllowUserToAddRows)
+                _view.AllowUserToAddRows = false;
         }
 
         internal UltraGridRow GetRow(DataGridViewRow viewRow)
@@ -212,7 +229,16 @@ namespace Infragistics.Win.UltraWinGrid
                 UltraGridBand band = Band;
                 foreach (DataGridViewColumn vc in _view.Columns)
                     if (!string.IsNullOrEmpty(vc.DataPropertyName) && !band.Columns.Exists(vc.DataPropertyName))
-                        band.Columns.Add(vc.DataPropertyName);
+                    {
+                        UltraGridColumn added = band.Columns.Add(vc.DataPropertyName);
+                        // As in the real grid, an enum column offers its values in a value list.
+                        if (vc.ValueType != null && vc.ValueType.IsEnum)
+                        {
+                            Infragistics.Win.ValueList values = new Infragistics.Win.ValueList();
+                            foreach (object v in Enum.GetValues(vc.ValueType)) values.ValueListItems.Add(v);
+                            added.ValueList = values;
+                        }
+                    }
                 if (!_bound)
                 {
                     _bound = true;
@@ -228,7 +254,7 @@ namespace Infragistics.Win.UltraWinGrid
         internal void ApplyLayout()
         {
             UltraGridOverride o = _layout.Override;
-            bool allowNew = o.AllowAddNew != AllowAddNew.No && o.AllowUpdate != DefaultableBoolean.False;
+            bool allowNew = o.AllowAddNew != AllowAddNew.No && o.AllowAddNew != AllowAddNew.Default && o.AllowUpdate != DefaultableBoolean.False;
             IBindingList bl = ListOf(_dataSource) as IBindingList;
             _view.AllowUserToAddRows = allowNew && bl != null && bl.AllowNew;
             _view.AllowUserToDeleteRows = o.AllowDelete != DefaultableBoolean.False;

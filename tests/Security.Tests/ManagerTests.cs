@@ -62,18 +62,38 @@ namespace Security.Tests
 				if (!f.Visible || _seen.Contains(f) || f == ZaltaVex.Manager.MainForm.TheForm || f.GetType().Name == "DocumentForm" || f.GetType().Name == "SplashForm")
 					continue;
 				_seen.Add(f);
-				Say("FORM " + f.GetType().Name + ": " + Texts(f));
+				Say("FORM " + f.GetType().Name + " (" + f.Text + "): " + Texts(f));
 				Action<Form> a;
-				try
+				if (!Answers.TryGetValue(f.GetType().Name, out a) && !Answers.TryGetValue("*", out a))
+					a = x => x.DialogResult = DialogResult.Cancel;
+				// Answered from a timer of its own, so that an answer may open further dialogs.
+				Later(delegate
 				{
-					if (Answers.TryGetValue(f.GetType().Name, out a) || Answers.TryGetValue("*", out a))
-						a(f);
-					else
-						f.DialogResult = DialogResult.Cancel;
-				}
-				catch (Exception e) { Say("ERROR answering " + e); f.DialogResult = DialogResult.Cancel; }
+					try { a(f); }
+					catch (Exception e) { Say("ERROR answering " + e); f.DialogResult = DialogResult.Cancel; }
+				});
 				return;
 			}
+		}
+
+		/// <summary>Runs the action once, shortly, from a timer of its own.</summary>
+		public static void Later(Action action)
+		{
+			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+			t.Interval = 200;
+			t.Tick += delegate { t.Stop(); t.Dispose(); action(); };
+			t.Start();
+		}
+
+		/// <summary>Takes a screenshot of the display into MANAGER_SHOT-name.png when MANAGER_SHOT is set.</summary>
+		public static void Shot(string name)
+		{
+			string prefix = Environment.GetEnvironmentVariable("MANAGER_SHOT");
+			if (prefix == null)
+				return;
+			for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			using (Process p = Process.Start("mono", "/tmp/fm/tools/shot.exe " + prefix + "-" + name + ".png"))
+				p.WaitForExit(20000);
 		}
 
 		public static string Texts(Control c)
@@ -143,7 +163,7 @@ namespace Security.Tests
 			foreach (Form f in Application.OpenForms)
 				Say("OPENFORM " + f.GetType().Name + " " + f.Visible + " " + f.Text);
 			File.WriteAllText(ManagerDriver.Arg, "ready");
-			DateTime end = DateTime.Now.AddSeconds(60);
+			DateTime end = DateTime.Now.AddSeconds(40);
 			while (DateTime.Now < end && DomApplication.Documents.Count < 3)
 			{
 				Application.DoEvents();
@@ -151,6 +171,213 @@ namespace Security.Tests
 			}
 			foreach (Document d in DomApplication.Documents)
 				Say("DOC " + d.DocumentType.TypeId + " " + d.Name + " " + d.Path);
+		}
+	
+
+		/// <summary>About: version, machine id, loaded assemblies, Copy Details.</summary>
+		public static void About()
+		{
+			ManagerDriver.Answers["AboutForm"] = delegate(Form f)
+			{
+				ManagerDriver.Shot("about");
+				foreach (ListViewItem item in ((ListView)ManagerDriver.Field(f, "_assemblyList")).Items)
+					Say("ASSEMBLY " + item.Text + " " + (item.SubItems.Count > 1 ? item.SubItems[1].Text : ""));
+				((Button)ManagerDriver.Field(f, "_copy")).PerformClick();
+				string copied = Clipboard.GetText();
+				Say("COPIED " + copied.Length + " " + copied.Replace("\r", "").Replace("\n", " | "));
+				f.DialogResult = DialogResult.OK;
+			};
+			Say("PROFILE " + ZaltaVex.Licensing.v3.MachineProfile.Profile.Hash);
+			ManagerDriver.Click("HelpAbout");
+		}
+
+		/// <summary>F1 and the Help menu with no help viewer installed.</summary>
+		public static void Help()
+		{
+			ManagerDriver.Answers["MessageBoxEx"] = f => f.DialogResult = DialogResult.OK;
+			Message msg = new Message();
+			Say("F1 " + typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ZaltaVex.Manager.MainForm.TheForm, new object[] { msg, Keys.F1 }));
+			Application.DoEvents();
+			ManagerDriver.Click("HelpContents");
+			ManagerDriver.Click("HelpIndex");
+		}
+
+		static Control Page(Form options, string name)
+		{
+			Infragistics.Win.UltraWinTree.UltraTree tree = (Infragistics.Win.UltraWinTree.UltraTree)ManagerDriver.Field(options, "_optionsList");
+			foreach (Infragistics.Win.UltraWinTree.UltraTreeNode node in tree.Nodes[0].Nodes)
+				if (node.Text == name)
+					node.Selected = true;
+			Application.DoEvents();
+			Control page = ((Control)ManagerDriver.Field(options, "_optionsGroup")).Controls[0];
+			Say("PAGE " + name + " " + page.GetType().Name + ": " + ManagerDriver.Texts(page));
+			return page;
+		}
+
+		/// <summary>Options: General, Startup and Components (Add through PickTypeForm, Remove), then OK.</summary>
+		public static void Options()
+		{
+			ZaltaVex.Manager.Settings.Manager.RecentFiles.Mrus = new string[] { "a.translation", "b.translation" };
+			ManagerDriver.Answers["DialogForm"] = f => ManagerDriver.FileDialog(f, typeof(ManagerDriver).Assembly.Location);
+			ManagerDriver.Answers["PickTypeForm"] = delegate(Form f)
+			{
+				((Button)ManagerDriver.Field(f, "_browseAssembly")).PerformClick();
+				foreach (ListViewItem item in ((ListView)ManagerDriver.Field(f, "_typeList")).Items)
+				{
+					Say("PICKTYPE " + item.Name);
+					item.Checked = item.Name == typeof(TestAppDomComponent).FullName;
+				}
+				((Button)ManagerDriver.Field(f, "_ok")).PerformClick();
+			};
+			ManagerDriver.Answers["OptionsForm"] = delegate(Form f)
+			{
+				ManagerDriver.Shot("options");
+				Control general = Page(f, "General");
+				((TextBox)ManagerDriver.Field(general, "_historyCount")).Text = "3";
+				((CheckBox)ManagerDriver.Field(general, "_saveWindowPosition")).Checked = false;
+				ComboBox scheme = (ComboBox)ManagerDriver.Field(general, "_colorSchemeSelect");
+				Say("SCHEMES " + scheme.Items.Count + " " + scheme.SelectedItem);
+				scheme.SelectedItem = Infragistics.Win.Office2007ColorScheme.Black;
+				((Button)ManagerDriver.Field(general, "_clearHistory")).PerformClick();
+				Say("MRUS " + ZaltaVex.Manager.Settings.Manager.RecentFiles.Mrus.Length);
+				((Button)ManagerDriver.Field(general, "_resetMessageBoxHistory")).PerformClick();
+				Control startup = Page(f, "Startup");
+				((CheckBox)ManagerDriver.Field(startup, "_checkForUpdates")).Checked = true;
+				((CheckBox)ManagerDriver.Field(startup, "_showSplashScreen")).Checked = false;
+				Control components = Page(f, "Components");
+				ListView list = (ListView)ManagerDriver.Field(components, "_components");
+				((Button)ManagerDriver.Field(components, "_add")).PerformClick();
+				foreach (ListViewItem item in list.Items)
+					Say("COMPONENT " + item.Text + " " + item.Checked);
+				Say("LOADED " + (DomApplication.Components.GetByType(typeof(TestAppDomComponent).FullName) != null));
+				foreach (ListViewItem item in list.Items)
+					item.Selected = ((DomSettings.Dom.Component)item.Tag).Type == typeof(TestAppDomComponent).FullName;
+				((Button)ManagerDriver.Field(components, "_remove")).PerformClick();
+				Say("AFTERREMOVE " + list.Items.Count + " " + (DomApplication.Components.GetByType(typeof(TestAppDomComponent).FullName) != null));
+				((Button)ManagerDriver.Field(f, "_ok")).PerformClick();
+			};
+			ManagerDriver.Click("ToolsOptions");
+			Say("SETTINGS " + ZaltaVex.Manager.Settings.Manager.RecentFiles.MaxCount + " " + ZaltaVex.Manager.Settings.Manager.SavePosition + " " + ZaltaVex.Manager.Settings.Manager.ColorScheme
+				+ " " + ZaltaVex.Manager.Settings.Manager.CheckForUpdates + " " + ZaltaVex.Manager.Settings.Manager.ShowSplashScreen);
+		}
+
+
+		/// <summary>Help, Generate Support Request Package: the report is saved and its place is shown.</summary>
+		public static void SupportPackage()
+		{
+			ManagerDriver.Answers["MessageBoxEx"] = f => f.DialogResult = DialogResult.OK;
+			ManagerDriver.Click("HelpGenerateSystemReport");
+		}
+
+		/// <summary>Help, Check for Updates against the local update file the driver offers.</summary>
+		public static void Updates()
+		{
+			ManagerDriver.Answers["UpdateForm"] = delegate(Form f)
+			{
+				for (int i = 0; i < 50; i++) { Application.DoEvents(); Thread.Sleep(100); }
+				Say("UPDATEFORM " + ManagerDriver.Texts(f));
+				f.DialogResult = DialogResult.Cancel;
+			};
+			ManagerDriver.Click("HelpCheckForUpdates");
+		}
+
+		/// <summary>An exception no handler catches, thrown on the UI thread, reaches the crash report path.</summary>
+		public static void Crash()
+		{
+			ManagerDriver.Answers["MessageBoxEx"] = f => f.DialogResult = DialogResult.OK;
+			// A handler that throws while the window paints: the message loop hands it on as a thread exception.
+			bool thrown = false;
+			ZaltaVex.Manager.MainForm.TheForm.Paint += delegate { if (!thrown) { thrown = true; throw new InvalidOperationException("ManagerDriver crash"); } };
+			ZaltaVex.Manager.MainForm.TheForm.Invalidate();
+			for (int i = 0; i < 50; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			Say("THROWN " + thrown);
+		}
+
+		/// <summary>The translation editor: new project from a .resx, add a culture, edit, save, Build, Export.</summary>
+		public static void Translation()
+		{
+			string dir = ManagerDriver.Arg;
+			ManagerDriver.Answers["DialogForm"] = f => ManagerDriver.FileDialog(f, _path);
+			ManagerDriver.Answers["MessageBoxEx"] = delegate(Form f)
+			{
+				ListBox cultures = ManagerDriver.Find<ListBox>(f, l => true);
+				if (cultures != null)
+				{
+					for (int i = 0; i < cultures.Items.Count; i++)
+						if (cultures.Items[i].ToString().EndsWith("[de]"))
+							cultures.SelectedIndex = i;
+					Say("CULTURELIST " + cultures.Items.Count + " " + cultures.SelectedItem);
+				}
+				f.DialogResult = DialogResult.OK;
+			};
+			_path = Path.Combine(dir, "Strings.resx");
+			ManagerDriver.Click("FileNewTranslation");
+			ManagerDriver.Click("TranslateNewCulture");
+			TranslationDocument doc = (TranslationDocument)Document.Active;
+			// Mono lists no FrameworkCultures, so the dialog offers none: the culture is added as its OK does.
+			if (doc.GetCultures() == null)
+				((TranslateProjectEditorControl)doc.ActiveEditor.EditorControl).SelectedCulture = doc.AddCulture("de", null);
+			Say("CULTURES " + doc.GetCultures().Length + " " + doc.GetCultures()[0].Attributes["code"].Value);
+			Control editor = (Control)doc.ActiveEditor.EditorControl;
+			Infragistics.Win.UltraWinTree.UltraTree tree = (Infragistics.Win.UltraWinTree.UltraTree)ManagerDriver.Field(editor, "_resourcesTree");
+			tree.Nodes[0].Nodes[0].Selected = true;
+			Application.DoEvents();
+			ZaltaVex.AppDom.v3.Grid list = (ZaltaVex.AppDom.v3.Grid)ManagerDriver.Field(editor, "_resourceList");
+			foreach (Infragistics.Win.UltraWinGrid.UltraGridRow row in list.Rows)
+				Say("ROW " + row.Cells[0].Value + " = " + row.Cells[1].Value);
+			list.Rows[0].Cells[1].Value = "Hallo";
+			Say("EDITED " + doc.IsDirty);
+			_path = Path.Combine(dir, "German.translation");
+			ManagerDriver.Click("FileSaveAs");
+			Say("SAVED " + File.ReadAllText(_path).Contains("Hallo"));
+			_path = Path.Combine(dir, "Elrora.Shared.dll");
+			ManagerDriver.Click("TranslateBuild");
+			_path = Path.Combine(dir, "Export.resx");
+			ManagerDriver.Click("TranslateExport");
+		}
+
+		static string _path;
+
+		/// <summary>File New (type picked), Save As, the dirty-close question, Close, Open, the recent-files list.</summary>
+		public static void Files()
+		{
+			string dir = ManagerDriver.Arg, saved = Path.Combine(dir, "Saved.translation");
+			ManagerDriver.Answers["DialogForm"] = f => ManagerDriver.FileDialog(f, _path);
+			ManagerDriver.Answers["NewDocumentForm"] = delegate(Form f)
+			{
+				ZaltaVex.AppDom.v3.Grid grid = ManagerDriver.Find<ZaltaVex.AppDom.v3.Grid>(f, g => true);
+				Elrora.Shared.CollectionMapper types = (Elrora.Shared.CollectionMapper)ManagerDriver.Field(f, "_newDocumentCollection");
+				foreach (Infragistics.Win.UltraWinGrid.UltraGridRow row in grid.Rows)
+				{
+					DocumentType t = (DocumentType)types.GetRealObject(row.ListObject);
+					Say("NEWTYPE " + t.TypeId);
+					if (t.TypeId == "TRANSLATION")
+						row.Activate();
+				}
+				((Button)ManagerDriver.Field(f, "_new")).PerformClick();
+			};
+			_path = Path.Combine(dir, "Strings.resx");
+			ManagerDriver.Click("FileNewDocument");
+			Say("ACTIVE " + Document.Active.DocumentType.TypeId + " " + Document.Active.Name + " " + Document.Active.IsDirty);
+			_path = saved;
+			ManagerDriver.Click("FileSaveAs");
+			Say("SAVED " + File.Exists(saved) + " " + Document.Active.Path + " " + Document.Active.IsDirty);
+			Document.Active.IsDirty = true;
+			ManagerDriver.Answers["MessageBoxEx"] = f => f.DialogResult = DialogResult.Cancel;
+			ManagerDriver.Click("FileClose");
+			Say("AFTERCANCEL " + DomApplication.Documents.Count);
+			ManagerDriver.Answers["MessageBoxEx"] = f => f.DialogResult = DialogResult.No;
+			ManagerDriver.Click("FileClose");
+			Say("AFTERNO " + DomApplication.Documents.Count);
+			ManagerDriver.Click("FileOpen");
+			Say("OPENED " + Document.Active.Path);
+			ManagerDriver.Click("FileCloseAll");
+			CommandList mru = (CommandList)DomApplication.Commands["FileRecentFilesList"];
+			foreach (string v in mru.Values)
+				Say("MRU " + v);
+			mru.SelectedValue = saved;
+			ManagerDriver.Click("FileRecentFilesList");
+			Say("REOPENED " + DomApplication.Documents.Count + " " + Document.Active.Path);
 		}
 	}
 
@@ -169,17 +396,21 @@ namespace Security.Tests
 			info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, "data");
 			info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, "config");
 			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			// The single-instance port follows the user name: one of its own per home keeps test runs apart.
+			info.EnvironmentVariables["USER"] = "t" + Path.GetFileName(home);
 			// With no display the error box cannot show (and so cannot wait for a click); the error report is saved all the same.
 			if (!display)
 				info.EnvironmentVariables.Remove("DISPLAY");
 			using (Process p = Process.Start(info))
 			{
-				output = p.StandardOutput.ReadToEndAsync().Result + p.StandardError.ReadToEnd();
-				if (!p.WaitForExit(120000))
+				var stdout = p.StandardOutput.ReadToEndAsync();
+				var stderr = p.StandardError.ReadToEndAsync();
+				if (!p.WaitForExit(60000))
 				{
 					p.Kill();
-					throw new TimeoutException("ZaltaVex.Manager did not exit: " + output);
+					throw new TimeoutException("ZaltaVex.Manager did not exit");
 				}
+				output = stdout.Result + stderr.Result;
 				return p.ExitCode;
 			}
 		}
@@ -202,6 +433,8 @@ namespace Security.Tests
 			info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, "data");
 			info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, "config");
 			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			// The single-instance port follows the user name: one of its own per home keeps test runs apart.
+			info.EnvironmentVariables["USER"] = "t" + Path.GetFileName(home);
 			return info;
 		}
 
@@ -214,7 +447,9 @@ namespace Security.Tests
 			string folder = Path.Combine(home, "data", "VENDOR INC", "ZaltaVex", "3.0");
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "ZaltaVex.Manager.settings"),
-				"<Settings><Manager componentsUrl=\"asmres://ZaltaVex/Resources/Components.xml\" checkForUpdates=\"False\" showGettingStarted=\"True\" />"
+				"<Settings><Manager componentsUrl=\"asmres://ZaltaVex/Resources/Components.xml\" checkForUpdates=\"False\" showGettingStarted=\"True\" "
+				// Mono's X11 layer is not safe with two UI threads: only the jobs that need the splash thread have it.
+				+ "showSplashScreen=\"" + (job == "Start" || job == "Options") + "\" />"
 				+ "<Dom><Component type=\"" + typeof(ManagerDriver).FullName + "\" path=\"" + typeof(ManagerDriver).Assembly.Location + "\" load=\"True\" /></Dom></Settings>");
 			string result = Path.Combine(home, "result.txt");
 			ProcessStartInfo info = ManagerInfo(home, args);
@@ -230,7 +465,7 @@ namespace Security.Tests
 				var error = p.StandardError.ReadToEndAsync();
 				if (whileRunning != null)
 					whileRunning();
-				if (!p.WaitForExit(180000))
+				if (!p.WaitForExit(60000))
 					p.Kill();
 				string text = File.Exists(result) ? File.ReadAllText(result) : "";
 				Assert.True(text.Contains("END"), text + output.Result + error.Result);
@@ -241,7 +476,8 @@ namespace Security.Tests
 		static string WriteTranslation(string folder, string name)
 		{
 			string resx = Path.Combine(folder, "Strings.resx");
-			string root = "<root><data name=\"Hello\"><value>Hello</value></data></root>";
+			string root = "<root><collection id=\"c\" name=\"Strings\"><group id=\"g\" name=\"Messages\" class=\"Messages\" /></collection>"
+				+ "<data name=\"Hello\" group=\"g\"><value>Hello</value></data></root>";
 			File.WriteAllText(resx, "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + root);
 			string path = Path.Combine(folder, name + ".translation");
 			File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><TranslationProject version=\"1.0\"><Source path=\"" + resx + "\">" + root + "</Source></TranslationProject>");
@@ -258,7 +494,7 @@ namespace Security.Tests
 			int secondExit = -1;
 			string result = Drive(home, "Start", "\"" + first + "\"", ready, null, delegate
 			{
-				for (int i = 0; i < 1200 && !File.Exists(ready); i++)
+				for (int i = 0; i < 400 && !File.Exists(ready); i++)
 					Thread.Sleep(100);
 				secondExit = RunManager(home, "\"" + second + "\"", out secondOutput);
 			});
@@ -269,6 +505,122 @@ namespace Security.Tests
 			Assert.Contains("DOC BROWSER", result);
 			Assert.Contains("DOC TRANSLATION First.translation " + first, result);
 			Assert.Contains("DOC TRANSLATION Second.translation " + second, result);
+		}
+
+		[Fact]
+		public void FileCommandsWorkOnTranslationDocuments()
+		{
+			string home = ProgramTests.NewFolder();
+			WriteTranslation(home, "Unused");
+			string saved = Path.Combine(home, "Saved.translation");
+			string result = Drive(home, "Files", "", home);
+			Assert.Contains("NEWTYPE TRANSLATION", result);
+			Assert.Contains("ACTIVE TRANSLATION", result);
+			Assert.Contains("SAVED True " + saved + " False", result);
+			Assert.Contains("FORM MessageBoxEx (Save Changes): [The document \"Saved.translation\" has unsaved changes. Do you want to save them?]", result);
+			Assert.Contains("AFTERCANCEL 2", result);
+			Assert.Contains("AFTERNO 1", result);
+			Assert.Contains("*.translation", result.Substring(result.IndexOf("CLICK FileOpen")));
+			Assert.Contains("OPENED " + saved, result);
+			Assert.Contains("MRU " + saved, result);
+			Assert.Contains("REOPENED 1 " + saved, result);
+			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void AboutShowsTheMachineIdAndCopiesTheDetails()
+		{
+			string result = Drive(ProgramTests.NewFolder(), "About");
+			string id = result.Substring(8, result.IndexOf('\n') - 8);
+			Assert.Contains("[Copy Details][Machine ID: " + id + "]", result);
+			Assert.Contains("ASSEMBLY ZaltaVex.Manager 3.0.0.0", result);
+			Assert.Contains("ASSEMBLY ZaltaVex.Licensing.v3", result);
+			Assert.Contains("Machine ID: " + id + " | ", result.Substring(result.IndexOf("COPIED")));
+			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void HelpWithNoViewerShowsTheFallbackOnce()
+		{
+			string result = Drive(ProgramTests.NewFolder(), "Help");
+			Assert.Contains("FORM MessageBoxEx (Help Not Installed): [HTML Help 2.0 is not installed.", result);
+			Assert.Contains("[Browse Help Online][Download .NET SDK]", result);
+			Assert.Contains("F1 True", result);
+			Assert.Equal(1, result.Split(new string[] { "Help Not Installed" }, StringSplitOptions.None).Length - 1);
+			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void OptionsEditTheSettingsAndTheComponents()
+		{
+			string home = ProgramTests.NewFolder();
+			string result = Drive(home, "Options");
+			Assert.Contains("PAGE General GeneralOptionEditor", result);
+			Assert.Contains("MRUS 0", result);
+			Assert.Contains("PAGE Startup StartupOptionEditor: [Startup Options][Show &splash screen at startup]", result);
+			Assert.Contains("FILETYPES Assembly Files (*.dll;*.exe);", result);
+			Assert.Contains("PICKTYPE " + typeof(TestAppDomComponent).FullName, result);
+			Assert.Contains("COMPONENT TestAppDomComponent True", result);
+			Assert.Contains("LOADED True", result);
+			Assert.Contains("AFTERREMOVE 3 False", result);
+			Assert.Contains("SETTINGS 3 False Black True False", result);
+			Assert.False(Mentions(Path.Combine(home, "data"), typeof(TestAppDomComponent).FullName));
+			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void SupportPackageIsASecurePackage()
+		{
+			string home = ProgramTests.NewFolder();
+			string result = Drive(home, "SupportPackage");
+			string[] reports = Directory.GetFiles(Path.Combine(home, "data", "Elrora", "ErrorReports"));
+			Assert.Single(reports);
+			Elrora.Shared.SecurePackage package = new Elrora.Shared.SecurePackage();
+			package.Load(reports[0], "Elrora.Shared.ErrorReport");
+			Assert.Contains("SystemReport", System.Text.Encoding.UTF8.GetString(package.Files[0].Data));
+		}
+
+		[Fact]
+		public void ChecksForUpdatesInALocalFile()
+		{
+			string home = ProgramTests.NewFolder();
+			string update = Path.Combine(home, "update.xml");
+			File.WriteAllText(update, "<Update><Title>ZaltaVex 9</Title><Description>A newer build.</Description><Version>9.0.0.0</Version>"
+				+ "<DownloadUrl>setup.exe</DownloadUrl><FileName>setup.exe</FileName></Update>");
+			string result = Drive(home, "Updates", update: new Uri(update).AbsoluteUri);
+			Assert.Contains("UPDATEFORM", result);
+			Assert.Contains("ZaltaVex 9", result.Substring(result.IndexOf("UPDATEFORM")));
+			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void AnUnhandledExceptionIsReported()
+		{
+			string home = ProgramTests.NewFolder();
+			string result = Drive(home, "Crash");
+			string[] reports = Directory.GetFiles(Path.Combine(home, "data", "Elrora", "ErrorReports"));
+			Assert.Single(reports);
+			Assert.Contains("THROWN True", result);
+			Elrora.Shared.SecurePackage package = new Elrora.Shared.SecurePackage();
+			package.Load(reports[0], "Elrora.Shared.ErrorReport");
+			Assert.Contains("ManagerDriver crash", System.Text.Encoding.UTF8.GetString(package.Files[0].Data));
+		}
+
+		[Fact]
+		public void TheTranslationEditorAddsACultureBuildsAndExports()
+		{
+			string home = ProgramTests.NewFolder();
+			WriteTranslation(home, "Unused");
+			File.Copy(Path.Combine(ProgramTests.Bin, "Elrora.Shared.dll"), Path.Combine(home, "Elrora.Shared.dll"));
+			string result = Drive(home, "Translation", "", home);
+			Assert.Contains("CULTURES 1 de", result);
+			Assert.Contains("ROW Hello = Hello", result);
+			Assert.Contains("EDITED True", result);
+			Assert.Contains("SAVED True", result);
+			Assert.Contains("Translation output complete.", result);
+			Assert.True(File.Exists(Path.Combine(home, "de", "Elrora.Shared.resources.dll")), result);
+			Assert.Contains("Hallo", File.ReadAllText(Path.Combine(home, "Export.de.resx")));
+			Assert.DoesNotContain("ERROR", result);
 		}
 
 		[Fact]
