@@ -56,12 +56,6 @@ namespace ZaltaVex.Licensing.v3
 				OnChanged(prefix);
 		}
 
-		public void CopyTo(Bag other)
-		{
-			foreach (DictionaryEntry entry in _values)
-				other._values[entry.Key] = entry.Value;
-		}
-
 		public IDictionaryEnumerator GetEnumerator() { return _values.GetEnumerator(); }
 
 		IEnumerator IEnumerable.GetEnumerator() { return _values.GetEnumerator(); }
@@ -104,7 +98,6 @@ namespace ZaltaVex.Licensing.v3
 		public int Add(string uri) { return List.Add(uri); }
 		public void Remove(string uri) { List.Remove(uri); }
 		public bool Contains(string uri) { return List.Contains(uri); }
-		public int IndexOf(string uri) { return List.IndexOf(uri); }
 
 		public string[] ToArray()
 		{

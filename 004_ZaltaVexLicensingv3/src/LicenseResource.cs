@@ -103,7 +103,6 @@ namespace ZaltaVex.Licensing.v3
 		}
 
 		public void Remove(LicenseResource resource) { List.Remove(resource); }
-		public int IndexOf(LicenseResource resource) { return List.IndexOf(resource); }
 		public bool Contains(string name) { return this[name] != null; }
 
 		/// <summary>

@@ -238,7 +238,6 @@ namespace ZaltaVex.Licensing.v3
 		}
 
 		public string Type { get { return _type; } }
-		public string IconResource { get { return _iconResource; } set { _iconResource = value; } }
 		public string Category { get { return _category; } set { _category = value; } }
 		public string Description { get { return _description; } set { _description = value; } }
 		public string ReferenceHelp { get { return _referenceHelp; } set { _referenceHelp = value; } }

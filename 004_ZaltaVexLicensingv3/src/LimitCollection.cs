@@ -63,7 +63,6 @@ namespace ZaltaVex.Licensing.v3
 		public int Add(Limit limit) { return List.Add(limit); }
 		public void Insert(int index, Limit limit) { List.Insert(index, limit); }
 		public void Remove(Limit limit) { List.Remove(limit); }
-		public void Delete(Limit limit) { List.Remove(limit); }
 		public int IndexOf(Limit limit) { return List.IndexOf(limit); }
 		public bool Contains(Limit limit) { return List.Contains(limit); }
 

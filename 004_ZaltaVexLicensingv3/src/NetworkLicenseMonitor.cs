@@ -12,7 +12,7 @@ namespace ZaltaVex.Licensing.v3
 	/// Keeps the seat counts of floating licenses. Programs that share a floating license ask the
 	/// monitor for a seat on its port; it keeps a separate account for each isolation key, grants
 	/// a seat while fewer machines than the license allows hold one, and frees the seat of a
-	/// machine that releases it or has not renewed it within <see cref="RemoteUseTimeout"/>.
+	/// machine that releases it or has not renewed it within a FloatingLimit's default RemoteUseTimeout (60 seconds).
 	/// </summary>
 	/// <remarks>
 	/// Requests and replies are single UDP datagrams of tab-separated UTF-8 text:
@@ -34,7 +34,7 @@ namespace ZaltaVex.Licensing.v3
 		bool _sending;
 		bool _receiving;
 		TextWriter _logger;
-		TimeSpan _remoteUseTimeout = TimeSpan.FromSeconds(60);
+		readonly TimeSpan _remoteUseTimeout = TimeSpan.FromSeconds(60);
 
 		public event LogEventHandler LogMessage;
 		public event SendReceiveEventHandler SendReceive;
@@ -55,21 +55,6 @@ namespace ZaltaVex.Licensing.v3
 		{
 			get { return _logger; }
 			set { _logger = value; }
-		}
-
-		/// <summary>
-		/// How long a granted seat lasts without a renewing request; by default a FloatingLimit's
-		/// default RemoteUseTimout.
-		/// </summary>
-		public TimeSpan RemoteUseTimeout
-		{
-			get { return _remoteUseTimeout; }
-			set { _remoteUseTimeout = value; }
-		}
-
-		public IPEndPoint EndPoint
-		{
-			get { return _endPoint; }
 		}
 
 		public bool IsRunning

@@ -291,12 +291,6 @@ namespace Elrora.Shared
 				get { return _realObject; }
 			}
 
-			/// <summary>The change wrapper around the object, when the mapper has a wrapper type.</summary>
-			public IDataChange Wrapper
-			{
-				get { return _wrapper; }
-			}
-
 			/// <summary>True for a row added through <see cref="CollectionMapper.AddNew"/> and not yet committed.</summary>
 			public bool IsNew
 			{

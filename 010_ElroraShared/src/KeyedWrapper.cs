@@ -38,12 +38,6 @@ namespace Elrora.Shared
 			get { return _path; }
 		}
 
-		/// <summary>The type of the entries' objects.</summary>
-		public Type ItemType
-		{
-			get { return _itemType; }
-		}
-
 		/// <summary>The settings manager the entries are kept by.</summary>
 		protected virtual SettingsManager Manager
 		{

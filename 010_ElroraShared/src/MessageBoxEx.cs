@@ -190,12 +190,6 @@ namespace Elrora.Shared
 		#endregion
 
 		#region Static Show
-		/// <summary>Shows a message.</summary>
-		public static DialogResult Show(string text)
-		{
-			return Show(null, null, text, null, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxExOptions.None);
-		}
-
 		/// <summary>Shows a message with a caption. When only a caption is given, it is shown as the message.</summary>
 		public static DialogResult Show(string text, string caption)
 		{
@@ -413,12 +407,6 @@ namespace Elrora.Shared
 			Font = SystemFonts.MessageBoxFont ?? Control.DefaultFont;
 		}
 
-		/// <summary>The id of the message, or null.</summary>
-		public string MessageId
-		{
-			get { return _messageId; }
-		}
-
 		/// <summary>The message as shown: localized and formatted.</summary>
 		public string Message
 		{
@@ -462,12 +450,6 @@ namespace Elrora.Shared
 			_image = image;
 		}
 
-		/// <summary>Shows an icon in place of the standard icon.</summary>
-		public void SetIcon(Icon icon)
-		{
-			_image = icon == null ? null : icon.ToBitmap();
-		}
-
 		/// <summary>Adds a button; the added buttons replace the standard ones.</summary>
 		public void AddButton(string text, DialogResult result)
 		{
@@ -504,18 +486,6 @@ namespace Elrora.Shared
 				return _messageId != null
 					&& (_options & MessageBoxExOptions.AllowRememberChoice) != 0
 					&& (_options & MessageBoxExOptions.DontUseHistory) == 0;
-			}
-		}
-
-		/// <summary>True when the "don't show again" box is ticked.</summary>
-		public bool RememberChoice
-		{
-			get { return _remember != null && _remember.Checked; }
-			set
-			{
-				EnsureBuilt();
-				if (_remember != null)
-					_remember.Checked = value;
 			}
 		}
 

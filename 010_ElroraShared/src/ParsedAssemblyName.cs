@@ -17,7 +17,6 @@ namespace Elrora.Shared
 		Version _version;
 		string _culture;
 		string _publicKeyToken;
-		string _processorArchitecture;
 
 		/// <summary>Parses a display name. A file path gives the file's name without its extension.</summary>
 		public ParsedAssemblyName(string fullName)
@@ -55,9 +54,6 @@ namespace Elrora.Shared
 						// "null" means an unsigned assembly, the same as no token.
 						_publicKeyToken = string.Compare(value, "null", true) == 0 || value.Length == 0 ? null : value;
 						break;
-					case "processorarchitecture":
-						_processorArchitecture = value;
-						break;
 				}
 			}
 		}
@@ -70,8 +66,6 @@ namespace Elrora.Shared
 		public string Culture { get { return _culture; } set { _culture = value; } }
 		/// <summary>The public key token in hexadecimal, or null for none or "null".</summary>
 		public string PublicKeyToken { get { return _publicKeyToken; } set { _publicKeyToken = value; } }
-		/// <summary>The processor architecture, or null.</summary>
-		public string ProcessorArchitecture { get { return _processorArchitecture; } set { _processorArchitecture = value; } }
 
 		/// <summary>
 		/// Returns the display name with the parts that are known, such as

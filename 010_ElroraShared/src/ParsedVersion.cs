@@ -112,16 +112,6 @@ namespace Elrora.Shared
 		/// <summary>The text after the numbers, such as "Beta 2", or null.</summary>
 		public string Label { get { return _label; } }
 
-		/// <summary>The numbers as a <see cref="Version"/>, without the label.</summary>
-		public Version ToVersion()
-		{
-			if (_build < 0)
-				return new Version(_major, _minor);
-			if (_revision < 0)
-				return new Version(_major, _minor, _build);
-			return new Version(_major, _minor, _build, _revision);
-		}
-
 		/// <summary>Returns the version in the default "g" format.</summary>
 		public override string ToString()
 		{

@@ -142,12 +142,6 @@ namespace Elrora.Shared
 			return text;
 		}
 
-		/// <summary>Returns the string of a name, or the name itself when there is none.</summary>
-		public string GetString(string name)
-		{
-			return GetString(name, true, null);
-		}
-
 		/// <summary>
 		/// Replaces the writable string properties of an object with the strings named
 		/// "<c>Name.Property</c>", where Name is the object's Name property (or its type's name),

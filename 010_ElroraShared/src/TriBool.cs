@@ -47,15 +47,6 @@ namespace Elrora.Shared
 		/// <summary>The state.</summary>
 		public TriBoolValue Value { get { return _value; } }
 
-		/// <summary>True unless undefined.</summary>
-		public bool IsDefined { get { return _value != TriBoolValue.None; } }
-
-		/// <summary>True only for the true state.</summary>
-		public bool IsTrue { get { return _value == TriBoolValue.True; } }
-
-		/// <summary>True only for the false state.</summary>
-		public bool IsFalse { get { return _value == TriBoolValue.False; } }
-
 		/// <summary>Parses "true", "false", "1", "0", "yes", "no"; empty, null or "undefined" give undefined.</summary>
 		public static TriBool Parse(string text)
 		{

@@ -41,7 +41,6 @@ namespace Infragistics.Win.UltraWinDock
         public DefaultableBoolean AllowDockLeft { get; set; }
         public DefaultableBoolean AllowDockRight { get; set; }
         public DefaultableBoolean AllowDockTop { get; set; }
-        public DefaultableBoolean AllowClose { get; set; }
         public PaneDoubleClickAction DoubleClickAction { get; set; }
     }
 

@@ -820,10 +820,9 @@ namespace Infragistics.Win.UltraWinGrid
 
     public class InitializeRowEventArgs : EventArgs
     {
-        readonly UltraGridRow _row; readonly bool _re;
-        public InitializeRowEventArgs(UltraGridRow row, bool reInitialize) { _row = row; _re = reInitialize; }
+        readonly UltraGridRow _row;
+        public InitializeRowEventArgs(UltraGridRow row, bool reInitialize) { _row = row; }
         public UltraGridRow Row { get { return _row; } }
-        public bool ReInitialize { get { return _re; } }
     }
 
     public class CellEventArgs : EventArgs

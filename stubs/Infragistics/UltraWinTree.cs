@@ -156,7 +156,6 @@ namespace Infragistics.Win.UltraWinTree
         public bool Visible { get; set; }
         public Override Override { get { return _override ?? (_override = new Override()); } }
         public Rectangle Bounds { get { return _node.Bounds; } }
-        public bool HasNodes { get { return _node.Nodes.Count > 0; } }
 
         public bool Expanded
         {

@@ -101,13 +101,6 @@ namespace Infragistics.Win
             if (!ForeColor.IsEmpty) c.ForeColor = ForeColor;
             if (_fontData != null) c.Font = _fontData.Apply(c.Font);
         }
-
-        public static ContentAlignment ToContentAlignment(HAlign h, VAlign v)
-        {
-            int col = h == HAlign.Center ? 1 : h == HAlign.Right ? 2 : 0;
-            int row = v == VAlign.Top ? 0 : v == VAlign.Bottom ? 2 : 1;
-            return (ContentAlignment)(1 << (row * 4 + col));
-        }
     }
 
     /// <summary>What a drop-down cell picks from.</summary>
@@ -172,14 +165,6 @@ namespace Infragistics.Win
         public virtual UIElement ElementFromPoint(Point point)
         {
             return Rect.Contains(point) ? this : null;
-        }
-
-        /// <summary>The first element of type <paramref name="type"/> among this element and its parents.</summary>
-        public UIElement GetAncestor(Type type)
-        {
-            for (UIElement e = this; e != null; e = e.Parent)
-                if (type.IsInstanceOfType(e)) return e;
-            return null;
         }
 
         /// <summary>The object this element shows (a grid row, a tool), if any.</summary>

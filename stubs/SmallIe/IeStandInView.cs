@@ -59,11 +59,6 @@ namespace IeStandIn
 			get { return _url; }
 		}
 
-		public string DocumentText
-		{
-			get { return _documentText; }
-		}
-
 		public string DocumentTitle
 		{
 			get { return _documentTitle; }
@@ -73,12 +68,6 @@ namespace IeStandIn
 		public string PageText
 		{
 			get { return _page.Text; }
-		}
-
-		/// <summary>The addresses of the page's links, in page order.</summary>
-		public IList<string> Links
-		{
-			get { return _links.AsReadOnly(); }
 		}
 
 		/// <summary>Follows a link as a click on it does.</summary>
