@@ -16,7 +16,7 @@ namespace ZaltaVex.AppDom.v3
 		/// <summary>Control used to popup informational tips</summary>
 		public PowerTip InfoTip = new PowerTip();
 
-		public OptionEditor() {}
+		public OptionEditor() { Dock = DockStyle.Fill; }
 
 		protected override void Dispose(bool disposing)
 		{

@@ -15,7 +15,7 @@ namespace ZaltaVex.Licensing.v3
 		readonly Bag _editorState;
 		SecureLicense _templateLicense;
 		SuperFormTheme _superFormTheme;
-		string _releaseVersion = "1.0.0.0";
+		int _releaseVersion = 1;
 		bool _autoIncrementReleaseVersion;
 		string _location;
 		LicenseLocationState _locationState = LicenseLocationState.NotSaved;
@@ -56,13 +56,13 @@ namespace ZaltaVex.Licensing.v3
 			}
 		}
 
-		public string ReleaseVersion
+		public int ReleaseVersion
 		{
 			get { return _releaseVersion; }
 			set { _releaseVersion = value; OnChanged(new ChangeEventArgs("ReleaseVersion", this)); }
 		}
 
-		/// <summary>When true, each save to a path raises the last part of ReleaseVersion by one.</summary>
+		/// <summary>When true, each save to a path raises ReleaseVersion by one.</summary>
 		public bool AutoIncrementReleaseVersion
 		{
 			get { return _autoIncrementReleaseVersion; }
@@ -98,10 +98,7 @@ namespace ZaltaVex.Licensing.v3
 			if (path == null) path = _location;
 			if (path == null) throw new InvalidOperationException("The license file has no location to save to.");
 			if (_autoIncrementReleaseVersion)
-			{
-				Version v = new Version(_releaseVersion);
-				_releaseVersion = new Version(v.Major, v.Minor, Math.Max(v.Build, 0), Math.Max(v.Revision, 0) + 1).ToString();
-			}
+				_releaseVersion++;
 			if (backup && File.Exists(path))
 				File.Copy(path, path + ".bak", true);
 			File.WriteAllText(path, ToXmlString(saveType), Encoding.UTF8);
@@ -126,7 +123,7 @@ namespace ZaltaVex.Licensing.v3
 			XmlElement root = doc.CreateElement("LicenseFile");
 			doc.AppendChild(root);
 			root.SetAttribute("Version", "3");
-			root.SetAttribute("ReleaseVersion", _releaseVersion);
+			root.SetAttribute("ReleaseVersion", _releaseVersion.ToString());
 			if (_autoIncrementReleaseVersion) root.SetAttribute("AutoIncrementReleaseVersion", "true");
 			foreach (SecureLicense license in _licenses)
 				root.AppendChild(license.ToXml(doc, false, saveType));
@@ -163,7 +160,7 @@ namespace ZaltaVex.Licensing.v3
 		{
 			if (root == null || root.Name != "LicenseFile")
 				throw new ZaltaVex.Licensing.Management.v3.SecureLicenseException("E_InvalidLicenseFile", "The file is not a license file.");
-			if (root.HasAttribute("ReleaseVersion")) _releaseVersion = root.GetAttribute("ReleaseVersion");
+			if (root.HasAttribute("ReleaseVersion")) _releaseVersion = int.Parse(root.GetAttribute("ReleaseVersion"));
 			_autoIncrementReleaseVersion = root.GetAttribute("AutoIncrementReleaseVersion") == "true";
 			foreach (XmlElement element in root.SelectNodes("License"))
 			{

@@ -265,8 +265,8 @@ namespace Infragistics.Win.UltraWinGrid
             _view.AllowUserToOrderColumns = o.AllowColMoving != AllowColMoving.NotAllowed;
             if (o.DefaultRowHeight > 0) _view.RowTemplate.Height = o.DefaultRowHeight;
             if (o.CellMultiLine == DefaultableBoolean.True) _view.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
-            if (!_layout.Appearance.BackColor.IsEmpty) _view.BackgroundColor = _layout.Appearance.BackColor;
-            if (!o.SelectedRowAppearance.BackColor.IsEmpty) _view.DefaultCellStyle.SelectionBackColor = o.SelectedRowAppearance.BackColor;
+            if (_layout.Appearance.BackColor.A == 255) _view.BackgroundColor = _layout.Appearance.BackColor;
+            if (o.SelectedRowAppearance.BackColor.A == 255) _view.DefaultCellStyle.SelectionBackColor = o.SelectedRowAppearance.BackColor;
             if (!o.SelectedRowAppearance.ForeColor.IsEmpty) _view.DefaultCellStyle.SelectionForeColor = o.SelectedRowAppearance.ForeColor;
             _view.AutoSizeColumnsMode = _layout.AutoFitStyle == AutoFitStyle.ResizeAllColumns ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
 
@@ -611,7 +611,7 @@ namespace Infragistics.Win.UltraWinGrid
             if (CellMultiLine == DefaultableBoolean.True) vc.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             if (_cellAppearance != null)
             {
-                if (!_cellAppearance.BackColor.IsEmpty) vc.DefaultCellStyle.BackColor = _cellAppearance.BackColor;
+                if (_cellAppearance.BackColor.A == 255) vc.DefaultCellStyle.BackColor = _cellAppearance.BackColor;
                 if (!_cellAppearance.ForeColor.IsEmpty) vc.DefaultCellStyle.ForeColor = _cellAppearance.ForeColor;
                 if (_cellAppearance.FontData.Bold == DefaultableBoolean.True) vc.DefaultCellStyle.Font = new Font(view.Font, FontStyle.Bold);
             }
@@ -663,7 +663,7 @@ namespace Infragistics.Win.UltraWinGrid
         internal void ApplyCells()
         {
             foreach (UltraGridCell c in _cells.Created) c.Apply();
-            if (_appearance != null && !_appearance.BackColor.IsEmpty) _row.DefaultCellStyle.BackColor = _appearance.BackColor;
+            if (_appearance != null && _appearance.BackColor.A == 255) _row.DefaultCellStyle.BackColor = _appearance.BackColor;
             if (_selectorAppearance != null && _selectorAppearance.ImageResolved != null) _row.HeaderCell.ToolTipText = "";
         }
     }
@@ -778,7 +778,7 @@ namespace Infragistics.Win.UltraWinGrid
                 c.ReadOnly = _activation != Activation.AllowEdit;
             if (_appearance != null)
             {
-                if (!_appearance.BackColor.IsEmpty) c.Style.BackColor = _appearance.BackColor;
+                if (_appearance.BackColor.A == 255) c.Style.BackColor = _appearance.BackColor;
                 if (!_appearance.ForeColor.IsEmpty) c.Style.ForeColor = _appearance.ForeColor;
             }
         }

@@ -35,7 +35,7 @@ namespace Infragistics.Win.UltraWinTree
         public new TreeNodesCollection Nodes { get { return _nodes; } }
         public SelectedNodesCollection SelectedNodes { get { return _selected; } }
         public Override Override { get { return _override; } }
-        public Appearance Appearance { get { return _appearance ?? (_appearance = new Appearance()); } set { _appearance = value; value.ApplyTo(this); } }
+        public Appearance Appearance { get { return _appearance ?? (_appearance = new Appearance()); } set { _appearance = value; value.ApplyTo(this); FollowParent(); } }
         public new UIElementBorderStyle BorderStyle { get; set; }
         public ScrollBounds ScrollBounds { get; set; }
         public bool AllowAutoDragScrolling { get; set; }
@@ -45,6 +45,10 @@ namespace Infragistics.Win.UltraWinTree
 
         public void BeginInit() { }
         public void EndInit() { }
+
+        /// <summary>A TreeView can't be transparent: with a transparent appearance it takes its parent's colour.</summary>
+        protected override void OnParentChanged(EventArgs e) { base.OnParentChanged(e); FollowParent(); }
+        void FollowParent() { if (_appearance != null && _appearance.BackColor == Color.Transparent && Parent != null && Parent.BackColor.A == 255) BackColor = Parent.BackColor; }
 
         public UltraTreeNode GetNodeFromPoint(Point point) { return UltraTreeNode.From(GetNodeAt(point)); }
         public UltraTreeNode GetNodeFromPoint(int x, int y) { return GetNodeFromPoint(new Point(x, y)); }

@@ -334,6 +334,11 @@ namespace Security.Tests
 					EditorHarness.Field<CheckBox>(f, "_autoIncrement").Checked = !doc.LicenseFile.AutoIncrementReleaseVersion;
 					EditorHarness.Pump();
 					Assert.True(doc.LicenseFile.AutoIncrementReleaseVersion);
+					NumericUpDown release = EditorHarness.Field<NumericUpDown>(f, "_releaseVersion");
+					Assert.Equal(1m, release.Value);
+					release.Value = 4;
+					f.ValidateChildren();
+					Assert.Equal(4, doc.LicenseFile.ReleaseVersion);
 				}
 				using (FlagsEditorForm f = new FlagsEditorForm(lic))
 				{

@@ -97,6 +97,8 @@ namespace Security.Tests
 			string written = File.ReadAllText(project);
 			Assert.Contains("<Compile Include=\"ZaltaVexKeys.cs\" />", written);
 			Assert.Contains("<Reference Include=\"ZaltaVex.Licensing.v3\">", written);
+			string hint = System.Text.RegularExpressions.Regex.Match(written, "<HintPath>(.*)</HintPath>").Groups[1].Value;
+			Assert.True(File.Exists(hint.Replace('\\', '/')), hint);
 		}
 
 		[Fact]

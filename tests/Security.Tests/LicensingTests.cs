@@ -14,7 +14,7 @@ namespace Security.Tests
 		internal static LicenseFile MakeFile()
 		{
 			LicenseFile file = new LicenseFile();
-			file.ReleaseVersion = "2.1.0.0";
+			file.ReleaseVersion = 2;
 			file.Resources.SetBinary("eula.txt", new byte[] { 1, 2, 3 });
 			file.EditorState["Open"] = "0";
 			SecureLicense a = new SecureLicense();
@@ -114,7 +114,7 @@ namespace Security.Tests
 
 			file.AutoIncrementReleaseVersion = true;
 			file.Save(path, false, LicenseSaveType.Normal);
-			Assert.Equal("2.1.0.1", file.ReleaseVersion);
+			Assert.Equal(3, file.ReleaseVersion);
 			File.WriteAllText(path, "<NotALicenseFile/>");
 			Assert.Equal("E_InvalidLicenseFile", Assert.Throws<SecureLicenseException>(() => new LicenseFile().Load(path)).ErrorId);
 		}
