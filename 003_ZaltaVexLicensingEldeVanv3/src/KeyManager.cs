@@ -292,6 +292,30 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			}
 		}
 
+		/// <summary>
+		/// The TripleDES key CryptDeriveKey makes from the password. Mono has no CryptDeriveKey, so there the key is
+		/// derived as CryptoAPI documents it: the SHA1 hash of the password is XORed into 64-byte buffers of 0x36 and
+		/// 0x5C, and the hashes of the two buffers, joined, give the key.
+		/// </summary>
+		static byte[] DeriveKey(System.Security.Cryptography.PasswordDeriveBytes derivedBytes, string password, byte[] iv) {
+			try {
+				return derivedBytes.CryptDeriveKey("TripleDES", "SHA1", 0, iv);
+			} catch (NotSupportedException) {
+			}
+			using (var sha = System.Security.Cryptography.SHA1.Create()) {
+				byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(password));
+				byte[] inner = new byte[64], outer = new byte[64];
+				for (int i = 0; i < 64; i++) {
+					inner[i] = (byte)(0x36 ^ (i < hash.Length ? hash[i] : 0));
+					outer[i] = (byte)(0x5C ^ (i < hash.Length ? hash[i] : 0));
+				}
+				byte[] key = new byte[24];
+				Array.Copy(sha.ComputeHash(inner), 0, key, 0, 20);
+				Array.Copy(sha.ComputeHash(outer), 0, key, 20, 4);
+				return key;
+			}
+		}
+
 		public static bool BackupKeys(LicenseKey[] keys, string path, string password)
 		{
 			Check.NotNull(keys, "keys");
@@ -356,7 +380,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 								fs.WriteByte((byte)'C');
 								fs.Write(enc.IV, 0, enc.IV.Length);
 
-								enc.Key = derivedBytes.CryptDeriveKey("TripleDES", "SHA1", 0, enc.IV);
+								enc.Key = DeriveKey(derivedBytes, password, enc.IV);
 								content = enc.CreateEncryptor().TransformFinalBlock(content, 0, content.Length);
 								enc.Clear();
 
@@ -432,7 +456,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 								try {
 									using (var td = new System.Security.Cryptography.TripleDESCryptoServiceProvider()) {
 										System.Security.Cryptography.PasswordDeriveBytes derivedBytes = new System.Security.Cryptography.PasswordDeriveBytes(password, new byte[16]);
-										td.Key = derivedBytes.CryptDeriveKey("TripleDES", "SHA1", 0, td.IV);
+										td.Key = DeriveKey(derivedBytes, password, td.IV);
 										td.IV = iv;
 
 										unencryptedContent = td.CreateDecryptor().TransformFinalBlock(content, 0, content.Length);

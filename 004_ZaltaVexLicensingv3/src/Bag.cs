@@ -107,13 +107,13 @@ namespace ZaltaVex.Licensing.v3
 		}
 
 		/// <summary>
-		/// Makes a collection from a list of addresses separated by commas, semicolons or new lines.
+		/// Makes a collection from a list of addresses separated by bars (as the address editor joins them), commas, semicolons or new lines.
 		/// </summary>
 		public static UriCollection FromList(string list)
 		{
 			UriCollection result = new UriCollection();
 			if (list != null)
-				foreach (string item in list.Split(new char[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+				foreach (string item in list.Split(new char[] { '|', ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
 					if (item.Trim().Length > 0)
 						result.Add(item.Trim());
 			return result;

@@ -113,6 +113,16 @@ namespace Elrora.Shared
 
 				return values.Contains(setting);
 			}
+			/// <summary>
+			/// Drops the cached values, under the key, of the named element and the settings within it.
+			/// </summary>
+			public void RemoveWithin(string name, string key)
+			{
+				foreach (string n in BaseGetAllKeys())
+					if (string.Equals(n, name, StringComparison.OrdinalIgnoreCase) || n.StartsWith(name + "\\", StringComparison.OrdinalIgnoreCase))
+						foreach (RetrievedSetting setting in GetValues(n, key) ?? new RetrievedSetting[0])
+							Remove(setting);
+			}
 			public RetrievedSetting[] GetValues(string name, string key)
 			{
 				if (name == null) throw new ArgumentNullException("name");
@@ -826,6 +836,9 @@ namespace Elrora.Shared
 				if (iso == SettingIsolation.None) throw new ArgumentException("", "isolations");
 			}
 
+			// A null value removes the entry, and the values cached within it go with it.
+			if (value == null)
+				this._cache.RemoveWithin(name, key);
 			RetrievedSetting[] cached = this._cache.GetValues(name, key);
 			SettingIsolation firstIsolation = isolations[0];
 

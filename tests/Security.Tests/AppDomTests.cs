@@ -50,13 +50,12 @@ namespace Security.Tests
 					return;
 				_loaded = true;
 				string type = typeof(TestAppDomComponent).FullName;
-				if (DomSettings.Dom.Components[type] == null)
-				{
-					DomSettings.Dom.Component reg = DomSettings.Dom.Components.Add(type);
-					reg.Type = type;
-					reg.Path = typeof(TestAppDomComponent).Assembly.Location;
-				}
-				DomSettings.Dom.Components[type].Load = true;
+				// the user's settings may keep a registration of an earlier run, whose copy of this assembly is gone
+				DomSettings.Dom.Components.Delete(type);
+				DomSettings.Dom.Component reg = DomSettings.Dom.Components.Add(type);
+				reg.Type = type;
+				reg.Path = typeof(TestAppDomComponent).Assembly.Location;
+				reg.Load = true;
 				_loadErrors = DomApplication.LoadComponents();
 			}
 		}
@@ -103,6 +102,11 @@ namespace Security.Tests
 			DomSettings.Dom.Components.Delete(comp.GetType().FullName);
 			Assert.Null(DomApplication.Components.GetByType(typeof(TestAppDomComponent).FullName));
 			Assert.Null(DomSettings.Dom.Components[typeof(TestAppDomComponent).FullName]);
+			// added again, the entry holds its new values, not those of the removed one
+			DomSettings.Dom.Components.Add(comp.GetType().FullName).Path = "again.dll";
+			Assert.Equal("again.dll", DomSettings.Dom.Components[comp.GetType().FullName].Path);
+			DomSettings.Dom.Components.Delete(comp.GetType().FullName);
+			Assert.Null(DomSettings.Dom.Components[comp.GetType().FullName]);
 		}
 
 		[Fact]

@@ -185,16 +185,15 @@ namespace Security.Tests
 				Assert.Equal(alpha.MakeZaltaVexKeys(false), File.ReadAllText(cs));
 				Assert.Contains("Public Const PublicKey As String", File.ReadAllText(vb));
 				Assert.True(new LicenseKey(lsk).HasPrivateKey);
-				// Backup of all keys, delete one, restore it. The password is left blank: a password needs
-				// PasswordDeriveBytes.CryptDeriveKey, which Mono does not have ("CspParameters are not supported by Mono").
+				// Backup of all keys with a password, delete one, restore it with the password.
 				string backup = Path.Combine(_folder, "All.clsk");
-				Answering(() => Call(form, "_backupAll_Click"), f => FileDialog(f, backup), Password(""));
-				Assert.Equal((byte)'P', File.ReadAllBytes(backup)[0]);
+				Answering(() => Call(form, "_backupAll_Click"), f => FileDialog(f, backup), Password("secret"));
+				Assert.Equal((byte)'C', File.ReadAllBytes(backup)[0]);
 				Row row = list.Rows.Cast<Row>().First(r => r.Cells["Product"].Text == "Alpha");
 				Answering(() => Call(form, "_keysList_ClickCellButton", list, new Infragistics.Win.UltraWinGrid.CellEventArgs(row.Cells[0])), Result(DialogResult.Yes));
 				Assert.Equal(new[] { "Imported" }, KeyNames());
 				Assert.Equal(1, list.Rows.Count);
-				Answering(() => Call(form, "_restoreKeys_Click"), f => FileDialog(f, backup));
+				Answering(() => Call(form, "_restoreKeys_Click"), f => FileDialog(f, backup), Password("secret"));
 				Assert.Equal(new[] { "Alpha", "Imported" }, KeyNames());
 				Assert.Equal(alpha.MakeZaltaVexKeys(false), new LicenseKey(Path.Combine(Settings.EldeVan.KeyFolder, "Alpha.lsk")).MakeZaltaVexKeys(false));
 			}

@@ -253,17 +253,15 @@ namespace Security.Tests
 			Assert.Equal(logo, loaded.SuperFormTheme.Images.GetValueUrl("FooterLogo"));
 		}
 
-		const string UriListFault = "UriCollectionEditor.GetList joins the two addresses it was given with %7C instead of '|' under Mono; open in issue 13.";
-
-		[Fact(Skip = UriListFault)]
+		[Fact]
 		public void ResourceListAndAddressEditorsListWhatTheyAreGiven()
 		{
 			SecureLicense license = new SecureLicense();
 			new LicenseFile().Licenses.Add(license);
 			license.Resources.Add("Hello", System.Text.Encoding.UTF8.GetBytes("Hello"));
 			license.Resources.Add("World", System.Text.Encoding.UTF8.GetBytes("World"));
-			using (UriCollectionEditor editor = new UriCollectionEditor(license.LicenseFile, "http://127.0.0.1:8101/a|https://127.0.0.1/b", new[] { "http", "https" }))
-				Assert.Equal("http://127.0.0.1:8101/a|https://127.0.0.1/b", editor.GetList());
+			using (UriCollectionEditor editor = new UriCollectionEditor(license.LicenseFile, "http://127.0.0.1:8101/a|https://127.0.0.1:8443/b", new[] { "http", "https" }))
+				Assert.Equal("http://127.0.0.1:8101/a|https://127.0.0.1:8443/b", editor.GetList());
 			using (ResourceListEditorForm list = new ResourceListEditorForm(license.Resources, license))
 			{
 				list.Show();

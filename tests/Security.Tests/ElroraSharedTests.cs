@@ -692,7 +692,11 @@ namespace Security.Tests
 			Assert.True(ApplicationInstance.Run(new string[] { "doc one.lic", "/x" }, second));
 			Assert.False(second.Listening.WaitOne(0));
 
-			Assert.True(t.Join(20000));
+			// the hand-over runs on the thread of an open form, if an earlier test left one on this thread
+			DateTime end = DateTime.Now.AddSeconds(20);
+			while (!t.Join(50) && DateTime.Now < end)
+				Application.DoEvents();
+			Assert.False(t.IsAlive);
 			Assert.True(firstResult);
 			Assert.Equal(new string[] { "doc one.lic", "/x" }, first.Handed);
 			Assert.False(first.IsListening);
