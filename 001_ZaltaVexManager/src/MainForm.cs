@@ -971,6 +971,11 @@ namespace ZaltaVex.Manager
         urlLink.LinkClicked += new LinkLabelLinkClickedEventHandler( label_LinkClicked );
 
         messageBox.AddCustomControl( urlLink ); 
+
+        // The splash goes first: it stays on top of the message, and it refuses every close but
+        // its own, which would cancel the exit.
+        if ( SplashForm.TheForm != null )
+          SplashForm.TheForm.Invoke( (MethodInvoker)SplashForm.TheForm.CloseSplash );
         
         messageBox.ShowDialog( this );
         Application.Exit();

@@ -18,7 +18,8 @@ namespace Security.Tests
 	/// </summary>
 	public class ManagerDriver : ApplicationComponent, Elrora.Shared.ISupportDownloadableUpdates
 	{
-		public ManagerDriver() : base(false) {}
+		// Built in for the job that has only the refused licence editor as an add-on, so that no add-on of its own counts as licensed.
+		public ManagerDriver() : base(Environment.GetEnvironmentVariable("MANAGER_JOB") == "NoLicences") {}
 		public Uri UpdateManifestUrl { get { string u = Environment.GetEnvironmentVariable("MANAGER_UPDATE"); return u == null ? null : new Uri(u); } }
 
 		static StreamWriter _out;
@@ -34,6 +35,12 @@ namespace Security.Tests
 			if (job == null)
 				return;
 			_out = new StreamWriter(Environment.GetEnvironmentVariable("MANAGER_RESULT"), true);
+			if (job == "NoLicences")
+			{
+				// The start stops after the message: the boxes are answered as a click would, outside a timer's tick.
+				Answers["MessageBoxEx"] = f => ThreadPool.QueueUserWorkItem(x => f.BeginInvoke((MethodInvoker)delegate { f.DialogResult = DialogResult.OK; }));
+				DomApplication.Quitting += delegate { Say("END"); };
+			}
 			// Dialogs may open before the Manager has started (a file from the command line opens first).
 			System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer();
 			watch.Interval = 300;
@@ -442,15 +449,15 @@ namespace Security.Tests
 		/// Starts the Manager with ManagerDriver registered as an add-on (and its settings pointing the
 		/// catalogue at the embedded file), lets the driver run the job, and returns what it wrote.
 		/// </summary>
-		static string Drive(string home, string job, string args = "", string arg = null, string update = null, Action whileRunning = null)
+		static string Drive(string home, string job, string args = "", string arg = null, string update = null, Action whileRunning = null, string components = "")
 		{
 			string folder = Path.Combine(home, "data", "VENDOR INC", "ZaltaVex", "3.0");
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "ZaltaVex.Manager.settings"),
 				"<Settings><Manager componentsUrl=\"asmres://ZaltaVex/Resources/Components.xml\" checkForUpdates=\"False\" showGettingStarted=\"True\" "
 				// Mono's X11 layer is not safe with two UI threads: only the jobs that need the splash thread have it.
-				+ "showSplashScreen=\"" + (job == "Start" || job == "Options") + "\" />"
-				+ "<Dom><Component type=\"" + typeof(ManagerDriver).FullName + "\" path=\"" + typeof(ManagerDriver).Assembly.Location + "\" load=\"True\" /></Dom></Settings>");
+				+ "showSplashScreen=\"" + (job == "Start" || job == "Options" || job == "NoLicences") + "\" />"
+				+ "<Dom><Component type=\"" + typeof(ManagerDriver).FullName + "\" path=\"" + typeof(ManagerDriver).Assembly.Location + "\" load=\"True\" />" + components + "</Dom></Settings>");
 			string result = Path.Combine(home, "result.txt");
 			ProcessStartInfo info = ManagerInfo(home, args);
 			info.EnvironmentVariables["MANAGER_JOB"] = job;
@@ -465,9 +472,10 @@ namespace Security.Tests
 				var error = p.StandardError.ReadToEndAsync();
 				if (whileRunning != null)
 					whileRunning();
-				if (!p.WaitForExit(60000))
+				bool exited = p.WaitForExit(60000);
+				if (!exited)
 					p.Kill();
-				string text = File.Exists(result) ? File.ReadAllText(result) : "";
+				string text = (File.Exists(result) ? File.ReadAllText(result) : "") + (exited ? "" : "KILLED");
 				Assert.True(text.Contains("END"), text + output.Result + error.Result);
 				return text;
 			}
@@ -621,6 +629,16 @@ namespace Security.Tests
 			Assert.True(File.Exists(Path.Combine(home, "de", "Elrora.Shared.resources.dll")), result);
 			Assert.Contains("Hallo", File.ReadAllText(Path.Combine(home, "Export.de.resx")));
 			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void WithOnlyTheRefusedLicenceEditorTheManagerSaysNoComponentIsLicensedAndExits()
+		{
+			string home = ProgramTests.NewFolder();
+			string editor = Path.Combine(ProgramTests.Bin, "ZaltaVex.Licensing.EldeVan.v3.dll");
+			string result = Drive(home, "NoLicences", components: "<Component type=\"" + typeof(ZaltaVex.Licensing.EldeVan.v3.LicenseComponent).FullName + "\" path=\"" + editor + "\" load=\"True\" />");
+			Assert.Contains("FORM MessageBoxEx (No Licenses): [No licensed components could be found.", result);
+			Assert.DoesNotContain("KILLED", result);
 		}
 
 		[Fact]
