@@ -167,6 +167,9 @@ namespace Security.Tests
 			Say("MAIN " + form.Visible + " " + form.Text);
 			Say("STATUSBAR " + ((Control)ManagerDriver.Field(form, "_status")).Visible);
 			Say("AUTOHIDE " + ((Control)ManagerDriver.Field(form, "_MainFormAutoHideControl")).Visible);
+			// the splash closes on an idle pass after the start, by a call to its own thread
+			for (DateTime until = DateTime.Now.AddSeconds(10); DateTime.Now < until && ZaltaVex.Manager.SplashForm.TheForm != null; Thread.Sleep(100))
+				Application.DoEvents();
 			foreach (Form f in Application.OpenForms)
 				Say("OPENFORM " + f.GetType().Name + " " + f.Visible + " " + f.Text);
 			File.WriteAllText(ManagerDriver.Arg, "ready");
