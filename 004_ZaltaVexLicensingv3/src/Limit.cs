@@ -207,6 +207,24 @@ namespace ZaltaVex.Licensing.v3
 	}
 
 	/// <summary>
+	/// The servers and extension settings that each extendable limit has.
+	/// </summary>
+	public abstract class ExtendableLimit : Limit, IExtendableLimit
+	{
+		readonly UriCollection _servers;
+		protected ExtendableLimit() { _servers = Watch(new UriCollection(), "Servers"); }
+		public UriCollection Servers { get { return _servers; } }
+		bool _canExtend = true;
+		public bool CanExtend { get { return _canExtend; } set { _canExtend = value; OnChanged("CanExtend"); } }
+		bool _canExtendByCode = true;
+		public bool CanExtendByCode { get { return _canExtendByCode; } set { _canExtendByCode = value; OnChanged("CanExtendByCode"); } }
+		int _extensionAmount = 0;
+		public int ExtensionAmount { get { return _extensionAmount; } set { _extensionAmount = value; OnChanged("ExtensionAmount"); } }
+		CodeAlgorithm _codeAlgorithm;
+		public CodeAlgorithm CodeAlgorithm { get { return _codeAlgorithm; } set { _codeAlgorithm = value; OnChanged("CodeAlgorithm"); } }
+	}
+
+	/// <summary>
 	/// A limit that talks to license servers.
 	/// </summary>
 	public interface IServerLimit

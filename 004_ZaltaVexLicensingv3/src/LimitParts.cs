@@ -61,6 +61,12 @@ namespace ZaltaVex.Licensing.v3
 			OnInsertComplete(index, newValue);
 		}
 
+		protected override void OnClear()
+		{
+			foreach (object value in List)
+				if (value is IChange) ((IChange)value).Changed -= Item_Changed;
+		}
+
 		protected override void OnClearComplete() { OnChanged(null, CollectionChangeAction.Refresh); }
 
 		void Item_Changed(object sender, ChangeEventArgs e) { OnChanged(sender, CollectionChangeAction.Refresh); }

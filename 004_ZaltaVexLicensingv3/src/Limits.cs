@@ -283,11 +283,8 @@ namespace ZaltaVex.Licensing.v3
 	}
 
 	[LimitEditor("TimeLimitEditor", "ZaltaVex.Licensing.v3.Icons.Time.png", "General")]
-	public class TimeLimit : Limit, IExtendableLimit
+	public class TimeLimit : ExtendableLimit
 	{
-		UriCollection _servers;
-		public TimeLimit() { _servers = Watch(new UriCollection(), "Servers"); }
-		public UriCollection Servers { get { return _servers; } }
 		TimeLimitType _timeLimitType;
 		public TimeLimitType TimeLimitType { get { return _timeLimitType; } set { _timeLimitType = value; OnChanged("TimeLimitType"); } }
 		DateTime _absoluteDate = DateTime.Today.AddDays(30);
@@ -296,14 +293,6 @@ namespace ZaltaVex.Licensing.v3
 		public int Time { get { return _time; } set { _time = value; OnChanged("Time"); } }
 		int _maxTime = 0;
 		public int MaxTime { get { return _maxTime; } set { _maxTime = value; OnChanged("MaxTime"); } }
-		bool _canExtend = true;
-		public bool CanExtend { get { return _canExtend; } set { _canExtend = value; OnChanged("CanExtend"); } }
-		bool _canExtendByCode = true;
-		public bool CanExtendByCode { get { return _canExtendByCode; } set { _canExtendByCode = value; OnChanged("CanExtendByCode"); } }
-		int _extensionAmount = 0;
-		public int ExtensionAmount { get { return _extensionAmount; } set { _extensionAmount = value; OnChanged("ExtensionAmount"); } }
-		CodeAlgorithm _codeAlgorithm;
-		public CodeAlgorithm CodeAlgorithm { get { return _codeAlgorithm; } set { _codeAlgorithm = value; OnChanged("CodeAlgorithm"); } }
 
 		/// <summary>Time in whole days.</summary>
 		[System.Xml.Serialization.XmlIgnore]
@@ -323,11 +312,8 @@ namespace ZaltaVex.Licensing.v3
 	}
 
 	[LimitEditor("TrialLimitEditor", "ZaltaVex.Licensing.v3.Icons.Trial.png", "General")]
-	public class TrialLimit : Limit, IExtendableLimit
+	public class TrialLimit : ExtendableLimit
 	{
-		UriCollection _servers;
-		public TrialLimit() { _servers = Watch(new UriCollection(), "Servers"); }
-		public UriCollection Servers { get { return _servers; } }
 		string _bitmapResource;
 		public string BitmapResource { get { return _bitmapResource; } set { _bitmapResource = value; OnChanged("BitmapResource"); } }
 		int _continueDelay = 0;
@@ -352,15 +338,6 @@ namespace ZaltaVex.Licensing.v3
 		public string LogoResource { get { return _logoResource; } set { _logoResource = value; OnChanged("LogoResource"); } }
 		string _customForm;
 		public string CustomForm { get { return _customForm; } set { _customForm = value; OnChanged("CustomForm"); } }
-		bool _canExtend = true;
-		public bool CanExtend { get { return _canExtend; } set { _canExtend = value; OnChanged("CanExtend"); } }
-		bool _canExtendByCode = true;
-		public bool CanExtendByCode { get { return _canExtendByCode; } set { _canExtendByCode = value; OnChanged("CanExtendByCode"); } }
-		int _extensionAmount = 0;
-		public int ExtensionAmount { get { return _extensionAmount; } set { _extensionAmount = value; OnChanged("ExtensionAmount"); } }
-		CodeAlgorithm _codeAlgorithm;
-		public CodeAlgorithm CodeAlgorithm { get { return _codeAlgorithm; } set { _codeAlgorithm = value; OnChanged("CodeAlgorithm"); } }
-
 	}
 
 	[LimitEditor("UpgradeLimitEditor", "ZaltaVex.Licensing.v3.Icons.Upgrade.png", "General")]
@@ -381,11 +358,8 @@ namespace ZaltaVex.Licensing.v3
 	}
 
 	[LimitEditor("UseLimitEditor", "ZaltaVex.Licensing.v3.Icons.Use.png", "General")]
-	public class UseLimit : Limit, IExtendableLimit
+	public class UseLimit : ExtendableLimit
 	{
-		UriCollection _servers;
-		public UseLimit() { _servers = Watch(new UriCollection(), "Servers"); }
-		public UriCollection Servers { get { return _servers; } }
 		UseLimitType _useLimitType;
 		public UseLimitType UseLimitType { get { return _useLimitType; } set { _useLimitType = value; OnChanged("UseLimitType"); } }
 		int _maxUses = 10;
@@ -398,14 +372,6 @@ namespace ZaltaVex.Licensing.v3
 		public bool AutoUseOnValidate { get { return _autoUseOnValidate; } set { _autoUseOnValidate = value; OnChanged("AutoUseOnValidate"); } }
 		bool _autoUseOncePerSession = true;
 		public bool AutoUseOncePerSession { get { return _autoUseOncePerSession; } set { _autoUseOncePerSession = value; OnChanged("AutoUseOncePerSession"); } }
-		bool _canExtend = true;
-		public bool CanExtend { get { return _canExtend; } set { _canExtend = value; OnChanged("CanExtend"); } }
-		bool _canExtendByCode = true;
-		public bool CanExtendByCode { get { return _canExtendByCode; } set { _canExtendByCode = value; OnChanged("CanExtendByCode"); } }
-		int _extensionAmount = 0;
-		public int ExtensionAmount { get { return _extensionAmount; } set { _extensionAmount = value; OnChanged("ExtensionAmount"); } }
-		CodeAlgorithm _codeAlgorithm;
-		public CodeAlgorithm CodeAlgorithm { get { return _codeAlgorithm; } set { _codeAlgorithm = value; OnChanged("CodeAlgorithm"); } }
 
 		public override string SummaryText { get { return MaxUses + " use(s)"; } }
 	}

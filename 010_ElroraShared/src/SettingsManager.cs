@@ -890,7 +890,7 @@ namespace Elrora.Shared
 
 				// Without a writable cached value, the first writable and allowed source at this
 				// level that already holds the setting becomes the target.
-				if (retrieved == null || retrieved.Settings == null || retrieved.Settings.IsReadOnly)
+				if (retrieved == null || retrieved.Settings.IsReadOnly)
 				{
 					foreach (SettingsBase source in this._sources)
 					{
@@ -919,7 +919,7 @@ namespace Elrora.Shared
 
 				try
 				{
-					if (retrieved != null && retrieved.Settings != null)
+					if (retrieved != null)
 					{
 						try
 						{

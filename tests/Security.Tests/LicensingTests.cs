@@ -167,8 +167,12 @@ namespace Security.Tests
 			Assert.Equal("Profiles", seen.Name);
 			Assert.Same(profile, seen.CollectionItem);
 			Assert.Equal(System.ComponentModel.CollectionChangeAction.Add, seen.CollectionAction);
-
+			// a profile cleared away no longer reports its changes
+			act.Profiles.Clear();
 			seen = null;
+			profile.Tolerance = 3;
+			Assert.Null(seen);
+
 			file.Licenses.Remove(license);
 			Assert.Same(license, seen.CollectionItem);
 			seen = null;
