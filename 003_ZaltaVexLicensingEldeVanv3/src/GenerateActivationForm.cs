@@ -301,7 +301,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3 {
                         values["ActiveProfile"] = _machineIdSelect.Text;
                     }
                     values["MachineProfile"] = _machineCodeText.Text;
-                    ServerResult sresult = LicenseServer.CallServer("ACTIVATE", server, null, limit, license, values);
+                    ServerResult sresult = LicenseServer.CallServer("ACTIVATE", server, null, limit, null, values);
 
                     if (sresult.Success) {
                         success = true;

@@ -29,9 +29,6 @@ namespace LicenseServerStub
 				if (!pending.AsyncWaitHandle.WaitOne(left)) break;
 				HttpListenerContext context = listener.EndGetContext(pending);
 				Console.WriteLine("Refused " + context.Request.HttpMethod + " " + context.Request.Url);
-				// The posted form is read before the answer, as a server reads it, so that the answer never
-				// comes while the client is still sending.
-				new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
 				byte[] body = Encoding.UTF8.GetBytes(Refusal);
 				context.Response.ContentType = "text/xml; charset=utf-8";
 				context.Response.ContentLength64 = body.Length;
