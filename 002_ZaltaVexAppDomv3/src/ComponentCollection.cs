@@ -86,10 +86,5 @@ namespace ZaltaVex.AppDom.v3
 			component.Removed();
 			List.Remove(component);
 		}
-
-		public bool Contains(ApplicationComponent component)
-		{
-			return List.Contains(component);
-		}
 	}
 }

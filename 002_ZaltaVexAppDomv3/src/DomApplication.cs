@@ -135,12 +135,9 @@ namespace ZaltaVex.AppDom.v3
 				string path = Path.IsPathRooted(reg.Path) ? reg.Path : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, reg.Path);
 				return Assembly.LoadFrom(path).GetType(reg.Type, true);
 			}
-			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = asm.GetType(reg.Type, false);
-				if (t != null)
-					return t;
-			}
+			Type t = TypeHelper.FindType(reg.Type, false);
+			if (t != null)
+				return t;
 			throw new AppDomException("E_ComponentTypeNotFound", reg.Type);
 		}
 

@@ -202,7 +202,6 @@ namespace ZaltaVex.AppDom.v3
 		}
 
 		public int Add(Type type) {return List.Add(type);}
-		public void Remove(Type type) {List.Remove(type);}
 		public bool Contains(Type type) {return List.Contains(type);}
 	}
 }

@@ -9,11 +9,8 @@ namespace ZaltaVex.AppDom.v3
 	/// </summary>
 	public class ToolWindowHost : UserControl
 	{
-		ToolWindow _toolWindow;
-
 		public ToolWindowHost(ToolWindow toolWindow)
 		{
-			_toolWindow = toolWindow;
 			if (toolWindow.InitialBounds != Rectangle.Empty)
 				this.Size = toolWindow.InitialBounds.Size;
 			if (toolWindow.Control != null)
@@ -21,11 +18,6 @@ namespace ZaltaVex.AppDom.v3
 				toolWindow.Control.Dock = DockStyle.Fill;
 				this.Controls.Add(toolWindow.Control);
 			}
-		}
-
-		public ToolWindow ToolWindow
-		{
-			get {return _toolWindow;}
 		}
 	}
 }

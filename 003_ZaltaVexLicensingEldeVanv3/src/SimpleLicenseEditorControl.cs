@@ -142,12 +142,12 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			this.ResumeLayout(false);
 		}
 
-		public LicenseFile LicenseFile
+		LicenseFile LicenseFile
 		{
 			get { return Document == null ? null : Document.LiveData as LicenseFile; }
 		}
 
-		public SecureLicense ActiveLicense
+		SecureLicense ActiveLicense
 		{
 			get { return (Editor as LicenseDocumentEditor).SelectedLicense; }
 		}

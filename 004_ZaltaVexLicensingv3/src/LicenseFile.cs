@@ -51,7 +51,7 @@ namespace ZaltaVex.Licensing.v3
 			{
 				if (_superFormTheme != null) _superFormTheme.Changed -= SuperFormTheme_Changed;
 				_superFormTheme = value;
-				if (_superFormTheme != null) _superFormTheme.Changed += SuperFormTheme_Changed;
+				if (_superFormTheme != null) { _superFormTheme.Changed += SuperFormTheme_Changed; _superFormTheme.LicenseFile = this; }
 				OnChanged(new ChangeEventArgs("SuperFormTheme", this));
 			}
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Numerics;
 using System.Text;
 using System.Windows.Forms;
@@ -97,14 +96,8 @@ namespace ZaltaVex.Licensing.v3
 		/// <summary>Opens an address in the browser; with showErrors a failure is shown.</summary>
 		public static void OpenUrl(string url, bool showErrors)
 		{
-			try
-			{
-				Process.Start(url);
-			}
-			catch (Exception ex)
-			{
-				if (showErrors) MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-			}
+			if (!Elrora.Shared.Toolbox.OpenUrl(url, true) && showErrors)
+				MessageBox.Show("The address " + url + " could not be opened.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 	}
 }

@@ -32,6 +32,9 @@ namespace ZaltaVex.Licensing.v3
 			_updating--;
 		}
 
+		/// <summary>The license file the theme belongs to, whose resources licres://licensefile/ addresses name.</summary>
+		internal LicenseFile LicenseFile;
+
 		public ThemeColors Colors { get { return _colors; } }
 		public ThemeImages Images { get { return _images; } }
 		public ThemeProperties Properties { get { return _properties; } }
@@ -139,6 +142,11 @@ namespace ZaltaVex.Licensing.v3
 					return null;
 				try
 				{
+					if (url.StartsWith("licres://licensefile/", StringComparison.OrdinalIgnoreCase))
+					{
+						LicenseResource resource = _owner.LicenseFile == null ? null : _owner.LicenseFile.Resources[url.Substring(21)];
+						return resource == null || resource.Data == null ? null : Image.FromStream(new System.IO.MemoryStream(resource.Data));
+					}
 					Uri uri;
 					if (Uri.TryCreate(url, UriKind.Absolute, out uri) && !uri.IsFile)
 						return null;

@@ -11,9 +11,6 @@ using System.Windows.Forms;
 
 namespace Elrora.Shared
 {
-	/// <summary>Handles <see cref="ApplicationInstance.ParseCommandLine"/>.</summary>
-	public delegate void StartupEventHandler(object sender, StartupEventArgs e);
-
 	/// <summary>The arguments of a start of the application.</summary>
 	public class StartupEventArgs : CancelEventArgs
 	{
@@ -65,9 +62,6 @@ namespace Elrora.Shared
 		Thread _listenerThread;
 		volatile bool _stopping;
 
-		/// <summary>Occurs when a set of arguments is about to be run; handlers may cancel it.</summary>
-		public event StartupEventHandler ParseCommandLine;
-
 		/// <summary>True to keep the application to a single instance. False by default.</summary>
 		public virtual bool SingleInstance
 		{
@@ -96,11 +90,9 @@ namespace Elrora.Shared
 		/// <returns>True when the arguments were handled successfully.</returns>
 		public abstract bool Run(string[] args, bool newInstance);
 
-		/// <summary>Offers a set of arguments before it is run; raises <see cref="ParseCommandLine"/>. Set Cancel to skip the run.</summary>
+		/// <summary>Offers a set of arguments before it is run. Set Cancel to skip the run.</summary>
 		protected virtual void OnParseCommandLine(StartupEventArgs e)
 		{
-			if (ParseCommandLine != null)
-				ParseCommandLine(this, e);
 		}
 
 		/// <summary>

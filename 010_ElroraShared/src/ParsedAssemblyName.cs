@@ -59,13 +59,13 @@ namespace Elrora.Shared
 		}
 
 		/// <summary>The simple name.</summary>
-		public string Name { get { return _name; } set { _name = value; } }
+		public string Name { get { return _name; } }
 		/// <summary>The version, or null when the name gives none.</summary>
-		public Version Version { get { return _version; } set { _version = value; } }
+		public Version Version { get { return _version; } }
 		/// <summary>The culture, or null when the name gives none.</summary>
-		public string Culture { get { return _culture; } set { _culture = value; } }
+		public string Culture { get { return _culture; } }
 		/// <summary>The public key token in hexadecimal, or null for none or "null".</summary>
-		public string PublicKeyToken { get { return _publicKeyToken; } set { _publicKeyToken = value; } }
+		public string PublicKeyToken { get { return _publicKeyToken; } }
 
 		/// <summary>
 		/// Returns the display name with the parts that are known, such as

@@ -64,7 +64,8 @@ namespace Elrora.Shared
 
 		/// <summary>
 		/// True when this update is newer than the given version, or when either version is
-		/// unknown. Only the leading dotted numbers of the given text count.
+		/// unknown. Only the leading dotted numbers of the given text count; a missing build or
+		/// revision counts as 0.
 		/// </summary>
 		public bool CheckIsNewer(string currentVersion)
 		{
@@ -73,10 +74,7 @@ namespace Elrora.Shared
 			Match m = Regex.Match(currentVersion, @"\d+(\.\d+){0,3}");
 			if (!m.Success)
 				return true;
-			string text = m.Value;
-			if (text.IndexOf('.') < 0)
-				text += ".0";
-			return _version > new Version(text);
+			return new ParsedVersion(_version).CompareTo(new ParsedVersion(m.Value)) > 0;
 		}
 
 		/// <summary>

@@ -95,7 +95,6 @@ namespace Infragistics.Win.UltraWinEditors
     {
         readonly TextBox _text = new TextBox();
         readonly EditorButtonsCollection _left, _right;
-        Appearance _appearance;
 
         public event EditorButtonEventHandler EditorButtonClick;
         public event EventHandler ValueChanged;
@@ -111,35 +110,21 @@ namespace Infragistics.Win.UltraWinEditors
             Height = _text.PreferredHeight;
         }
 
-        /// <summary>The TextBox that holds the text.</summary>
-        public TextBox TextBox { get { return _text; } }
-
         [Browsable(true)]
         public override string Text { get { return _text.Text; } set { _text.Text = value; } }
-        public object Value { get { return _text.Text; } set { _text.Text = value == null ? "" : value.ToString(); } }
         public bool Multiline { get { return _text.Multiline; } set { _text.Multiline = value; } }
-        public bool ReadOnly { get { return _text.ReadOnly; } set { _text.ReadOnly = value; } }
         public CharacterCasing CharacterCasing { get { return _text.CharacterCasing; } set { _text.CharacterCasing = value; } }
         public bool AlwaysInEditMode { get; set; }
         public bool AcceptsReturn { get { return _text.AcceptsReturn; } set { _text.AcceptsReturn = value; } }
         public bool AcceptsTab { get { return _text.AcceptsTab; } set { _text.AcceptsTab = value; } }
-        public int MaxLength { get { return _text.MaxLength; } set { _text.MaxLength = value; } }
-        public char PasswordChar { get { return _text.PasswordChar; } set { _text.PasswordChar = value; } }
         public ScrollBars Scrollbars { get { return _text.ScrollBars; } set { _text.ScrollBars = value; } }
         public bool WordWrap { get { return _text.WordWrap; } set { _text.WordWrap = value; } }
-        public int SelectionStart { get { return _text.SelectionStart; } set { _text.SelectionStart = value; } }
-        public int SelectionLength { get { return _text.SelectionLength; } set { _text.SelectionLength = value; } }
-        public string SelectedText { get { return _text.SelectedText; } set { _text.SelectedText = value; } }
-        public HorizontalAlignment TextAlign { get { return _text.TextAlign; } set { _text.TextAlign = value; } }
         public EditorButtonsCollection ButtonsLeft { get { return _left; } }
         public EditorButtonsCollection ButtonsRight { get { return _right; } }
         public bool AutoSize { get; set; }
-        public UIElementBorderStyle BorderStyle { get; set; }
-        public Appearance Appearance { get { return _appearance ?? (_appearance = new Appearance()); } set { _appearance = value; value.ApplyTo(_text); } }
 
         public void BeginInit() { }
         public void EndInit() { }
-        public void SelectAll() { _text.SelectAll(); }
 
         internal void PlaceButton(EditorButton b, bool left)
         {
@@ -201,7 +186,6 @@ namespace Infragistics.Win.UltraWinEditors
             }
         }
 
-        public object Value { get { return _color; } set { Color = value is Color ? (Color)value : Color.Empty; } }
         public void BeginInit() { }
         public void EndInit() { }
     }

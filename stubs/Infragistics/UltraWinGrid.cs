@@ -16,7 +16,7 @@ namespace Infragistics.Win.UltraWinGrid
     public enum Activation { AllowEdit, ActivateOnly, NoEdit, Disabled }
     public enum ColumnStyle { Default, Edit, EditButton, CheckBox, DropDown, DropDownList, DropDownValidate, Button, Image, Date, Color, Font }
     public enum AutoFitStyle { None, ResizeAllColumns, ExtendLastColumn }
-    public enum UltraGridAction { TextDeselectAll, EnterEditMode, ExitEditMode, ActivateCell, CommitRow, UndoRow, DeleteRows, FirstRowInGrid, NextRow, PrevRow }
+    public enum UltraGridAction { TextDeselectAll, EnterEditMode, ActivateCell }
     public enum SelectType { Default, None, Single, Extended, SingleAutoDrag, ExtendedAutoDrag }
     public enum CellClickAction { Default, Edit, RowSelect, CellSelect, EditAndSelectText }
     public enum ScrollStyle { Default, Immediate, Deferred }
@@ -160,8 +160,6 @@ namespace Infragistics.Win.UltraWinGrid
             switch (action)
             {
                 case UltraGridAction.EnterEditMode: return _view.BeginEdit(true);
-                case UltraGridAction.ExitEditMode: return _view.EndEdit();
-                case UltraGridAction.CommitRow: UpdateData(); return true;
                 case UltraGridAction.ActivateCell: return _view.CurrentCell != null;
                 case UltraGridAction.TextDeselectAll:
                     TextBox t = _view.EditingControl as TextBox;

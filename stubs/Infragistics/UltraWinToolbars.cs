@@ -46,10 +46,8 @@ namespace Infragistics.Win.UltraWinToolbars
     public class PopupGalleryItemUIElement : UIElement
     {
         readonly GalleryToolItem _item;
-        readonly PopupGalleryTool _gallery;
-        public PopupGalleryItemUIElement(Control c, UIElement parent, Rectangle r, GalleryToolItem item, PopupGalleryTool gallery) : base(c, parent, r) { _item = item; _gallery = gallery; }
+        public PopupGalleryItemUIElement(Control c, UIElement parent, Rectangle r, GalleryToolItem item) : base(c, parent, r) { _item = item; }
         public GalleryToolItem Item { get { return _item; } }
-        internal PopupGalleryTool GalleryTool { get { return _gallery; } }
     }
 
     #endregion
@@ -557,7 +555,7 @@ namespace Infragistics.Win.UltraWinToolbars
             mi.MouseEnter += delegate
             {
                 ToolStrip s = mi.Owner;
-                Manager.OnMouseEnterElement(new UIElementEventArgs(new PopupGalleryItemUIElement(s, null, mi.Bounds, item, this)));
+                Manager.OnMouseEnterElement(new UIElementEventArgs(new PopupGalleryItemUIElement(s, null, mi.Bounds, item)));
             };
             mi.MouseLeave += delegate { Manager.OnMouseLeaveElement(new UIElementEventArgs(new UIElement(mi.Owner, null))); };
             return mi;

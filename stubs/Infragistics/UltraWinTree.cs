@@ -41,14 +41,13 @@ namespace Infragistics.Win.UltraWinTree
         public bool AllowAutoDragScrolling { get; set; }
         public Color NodeConnectorColor { get { return LineColor; } set { LineColor = value; } }
         public Color ImageTransparentColor { get { return ImageList.TransparentColor; } set { ImageList.TransparentColor = value; } }
-        public UltraTreeNode ActiveNode { get { return UltraTreeNode.From(SelectedNode); } set { SelectedNode = value == null ? null : value.TreeNode; } }
 
         public void BeginInit() { }
         public void EndInit() { }
 
-        /// <summary>A TreeView can't be transparent: with a transparent appearance it takes its parent's colour.</summary>
+        /// <summary>A TreeView can't be transparent: with an appearance colour that is not opaque it takes its parent's colour.</summary>
         protected override void OnParentChanged(EventArgs e) { base.OnParentChanged(e); FollowParent(); }
-        void FollowParent() { if (_appearance != null && _appearance.BackColor == Color.Transparent && Parent != null && Parent.BackColor.A == 255) BackColor = Parent.BackColor; }
+        void FollowParent() { if (_appearance != null && !_appearance.BackColor.IsEmpty && _appearance.BackColor.A < 255 && Parent != null && Parent.BackColor.A == 255) BackColor = Parent.BackColor; }
 
         public UltraTreeNode GetNodeFromPoint(Point point) { return UltraTreeNode.From(GetNodeAt(point)); }
         public UltraTreeNode GetNodeFromPoint(int x, int y) { return GetNodeFromPoint(new Point(x, y)); }

@@ -31,10 +31,8 @@ namespace Infragistics.Win
 
     public struct DefaultableInteger
     {
-        int _value; bool _set;
-        public DefaultableInteger(int value) { _value = value; _set = true; }
-        public int Value { get { return _value; } }
-        public bool IsDefault { get { return !_set; } }
+        // Only constructed by the project's code; nothing reads a value back.
+        public DefaultableInteger(int value) { }
     }
 
     public class FontData

@@ -65,7 +65,8 @@ namespace Security.Tests
 			string folder = ProgramTests.NewFolder();
 			File.WriteAllText(Path.Combine(folder, "update.xml"), "<Update><Title>Security 3.1</Title><Version>3.1.0.0</Version></Update>");
 
-			using (UpdateForm form = Check(new Uri(Path.Combine(folder, "update.xml")).AbsoluteUri, "3.1.0.0"))
+			// the installed "3.1" is the update's 3.1.0.0: missing parts count as 0
+			using (UpdateForm form = Check(new Uri(Path.Combine(folder, "update.xml")).AbsoluteUri, "3.1"))
 			{
 				Assert.Equal("No new updates.", Find<Label>(form, "_statusLabel").Text);
 				Assert.Equal("Finished", Find<Button>(form, "_cancel").Text);

@@ -127,7 +127,7 @@ namespace Security.Tests
 				Tree tree = F<Tree>(form, "_selectLimitTree");
 				Assert.Equal("PickForm", tree.FindForm().GetType().Name);
 				Node useNode = tree.Nodes[0].Nodes.Cast<Node>().First(n => n.Tag is UseLimit);
-				tree.ActiveNode = useNode;
+				useNode.Selected = true;
 				Assert.False(tree.FindForm().Visible);
 				UseLimitEditorControl uses = F<UseLimitEditorControl>(form, "_initialUse1");
 				Assert.True(uses.Visible);
@@ -296,7 +296,7 @@ namespace Security.Tests
 				form.Show();
 				Call(form, "_selectLimit1_Click", Field(form, "_selectLimit1"), EventArgs.Empty);
 				Tree tree = F<Tree>(form, "_selectLimitTree");
-				tree.ActiveNode = tree.Nodes[0].Nodes.Cast<Node>().First(n => n.Tag == uses);
+				tree.Nodes[0].Nodes.Cast<Node>().First(n => n.Tag == uses).Selected = true;
 				NumericUpDown initial = F<NumericUpDown>(form, "_initialValue1");
 				Assert.True(initial.Visible);
 				// The box shows the limit's extension amount; Mono's NumericUpDown takes shown text as its value

@@ -232,7 +232,9 @@ namespace Security.Tests
 				PictureBox preview = (PictureBox)Field(form, "_themePreviewPicture");
 				Assert.Equal(System.Drawing.Color.DarkRed, preview.BackColor);
 
-				file.SuperFormTheme.Images.AddExternalImage("FooterLogo", logo);
+				// as the editor's image picker keeps a picked image: a resource of the file, by its licres address
+				file.Resources.Add("AutoFooterLogo", File.ReadAllBytes(logo));
+				file.SuperFormTheme.Images.AddExternalImage("FooterLogo", "licres://licensefile/AutoFooterLogo");
 				tabs.SelectedTab = (TabPage)Field(form, "_themeImagesPage");
 				Application.DoEvents();
 				Assert.NotNull(preview.Image);
@@ -250,7 +252,8 @@ namespace Security.Tests
 			LicenseFile loaded = new LicenseFile();
 			loaded.Load(path);
 			Assert.Equal(System.Drawing.Color.DarkRed.ToArgb(), loaded.SuperFormTheme.Colors["Base"].ToArgb());
-			Assert.Equal(logo, loaded.SuperFormTheme.Images.GetValueUrl("FooterLogo"));
+			Assert.Equal("licres://licensefile/AutoFooterLogo", loaded.SuperFormTheme.Images.GetValueUrl("FooterLogo"));
+			Assert.Equal(40, loaded.SuperFormTheme.Images["FooterLogo"].Width);
 		}
 
 		[Fact]
