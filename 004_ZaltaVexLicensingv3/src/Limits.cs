@@ -238,7 +238,6 @@ namespace ZaltaVex.Licensing.v3
 
 		readonly Bag _properties;
 		public ScriptLimit() { _properties = Watch(new Bag(), "Properties"); }
-		[System.Xml.Serialization.XmlIgnore]
 		public Bag Properties { get { return _properties; } }
 	}
 
@@ -353,7 +352,6 @@ namespace ZaltaVex.Licensing.v3
 		readonly SerialNumberInfo _serialNumberInfo;
 		public UpgradeLimit() { _serialNumberInfo = Watch(new SerialNumberInfo(), "SerialNumberInfo"); }
 		/// <summary>The serial number rules of the license being upgraded from.</summary>
-		[System.Xml.Serialization.XmlIgnore]
 		public SerialNumberInfo SerialNumberInfo { get { return _serialNumberInfo; } }
 	}
 

@@ -257,7 +257,7 @@ namespace ZaltaVex.Licensing.v3
 					_limits.Add(Limit.ReadLimit(child));
 		}
 
-		static void WriteBag(XmlElement parent, string name, Bag bag)
+		internal static void WriteBag(XmlElement parent, string name, Bag bag)
 		{
 			if (bag.Count == 0) return;
 			XmlElement element = (XmlElement)parent.AppendChild(parent.OwnerDocument.CreateElement(name));
@@ -269,7 +269,7 @@ namespace ZaltaVex.Licensing.v3
 			}
 		}
 
-		static void ReadBag(XmlElement parent, string name, Bag bag)
+		internal static void ReadBag(XmlElement parent, string name, Bag bag)
 		{
 			XmlElement element = parent[name];
 			if (element != null)

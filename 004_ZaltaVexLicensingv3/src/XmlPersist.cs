@@ -11,7 +11,8 @@ namespace ZaltaVex.Licensing.v3
 	/// <summary>
 	/// Writes and reads the plain XML form of license parts: every public read/write property of a
 	/// simple type is an attribute, every read-only list property is a child element with one Item
-	/// per entry. Properties marked XmlIgnore are left out.
+	/// per entry, a Bag or SerialNumberInfo property a child element as the license writes its own.
+	/// Properties marked XmlIgnore are left out.
 	/// </summary>
 	internal static class XmlPersist
 	{
@@ -25,7 +26,7 @@ namespace ZaltaVex.Licensing.v3
 		internal static string ToText(object value)
 		{
 			if (value == null) return null;
-			if (value is DateTime) return XmlConvert.ToString((DateTime)value, XmlDateTimeSerializationMode.RoundtripKind);
+			if (value is DateTime) return XmlConvert.ToString((DateTime)value, XmlDateTimeSerializationMode.Unspecified);
 			if (value is TimeSpan) return XmlConvert.ToString((TimeSpan)value);
 			return TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
 		}
@@ -33,7 +34,7 @@ namespace ZaltaVex.Licensing.v3
 		internal static object FromText(string text, Type type)
 		{
 			if (type == typeof(string)) return text;
-			if (type == typeof(DateTime)) return XmlConvert.ToDateTime(text, XmlDateTimeSerializationMode.RoundtripKind);
+			if (type == typeof(DateTime)) return XmlConvert.ToDateTime(text, XmlDateTimeSerializationMode.Unspecified);
 			if (type == typeof(TimeSpan)) return XmlConvert.ToTimeSpan(text);
 			if (type.IsEnum) return Enum.Parse(type, text);
 			if (type == typeof(Version)) return new Version(text);
@@ -71,6 +72,10 @@ namespace ZaltaVex.Licensing.v3
 							Write(itemElement, item);
 					}
 				}
+				else if (p.PropertyType == typeof(Bag))
+					SecureLicense.WriteBag(element, p.Name, (Bag)p.GetValue(obj, null));
+				else if (p.PropertyType == typeof(SerialNumberInfo))
+					Write((XmlElement)element.AppendChild(element.OwnerDocument.CreateElement(p.Name)), p.GetValue(obj, null));
 			}
 		}
 
@@ -102,6 +107,10 @@ namespace ZaltaVex.Licensing.v3
 						}
 					}
 				}
+				else if (p.PropertyType == typeof(Bag))
+					SecureLicense.ReadBag(element, p.Name, (Bag)p.GetValue(obj, null));
+				else if (p.PropertyType == typeof(SerialNumberInfo) && element[p.Name] != null)
+					Read(element[p.Name], p.GetValue(obj, null));
 			}
 		}
 

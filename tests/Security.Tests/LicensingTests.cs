@@ -120,6 +120,59 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void SignedInOneTimeZoneValidInOthers()
+		{
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			try
+			{
+				SetZone("Europe/Berlin");
+				LicenseFile file = MakeFile();
+				file.Licenses[0].Limits.Add(new BetaLimit());
+				((TimeLimit)file.Licenses[0].Limits[typeof(TimeLimit)]).TimeLimitType = TimeLimitType.AbsoluteDate;
+				LicenseKey key = LicenseKey.CreateKey(1024, null);
+				key.SignLicense(file.Licenses[0]);
+				string text = file.ToXmlString(LicenseSaveType.Normal);
+				foreach (string other in new[] { "America/New_York", "Asia/Tokyo", "UTC" })
+				{
+					SetZone(other);
+					LicenseFile loaded = new LicenseFile();
+					loaded.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)));
+					Assert.Equal(VerifySignatureResult.ValidKey, key.ValidateSignature(loaded.Licenses[0]));
+				}
+			}
+			finally
+			{
+				SetZone(zone);
+			}
+		}
+
+		static void SetZone(string zone)
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
+
+		[Fact]
+		public void ScriptPropertiesAndUpgradeSerialRulesAreClonedAndSigned()
+		{
+			SecureLicense license = MakeFile().Licenses[0];
+			ScriptLimit script = new ScriptLimit();
+			script.Properties["Edition"] = "Pro";
+			UpgradeLimit upgrade = new UpgradeLimit();
+			upgrade.SerialNumberInfo.Prefix = "OLD";
+			upgrade.SerialNumberInfo.MinSeed = 5;
+			license.Limits.Add(script);
+			license.Limits.Add(upgrade);
+			Assert.Equal("Pro", ((ScriptLimit)script.Clone()).Properties["Edition"]);
+			UpgradeLimit clone = (UpgradeLimit)upgrade.Clone();
+			Assert.Equal(new object[] { "OLD", 5 }, new object[] { clone.SerialNumberInfo.Prefix, clone.SerialNumberInfo.MinSeed });
+			LicenseKey key = LicenseKey.CreateKey(1024, null);
+			key.SignLicense(license);
+			script.Properties["Edition"] = "Std";
+			Assert.Equal(VerifySignatureResult.Invalid, key.ValidateSignature(license));
+		}
+
+		[Fact]
 		public void EncryptedLicenseStaysOpaqueUntilDecrypted()
 		{
 			LicenseFile file = MakeFile();
