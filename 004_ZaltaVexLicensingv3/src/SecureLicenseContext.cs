@@ -90,12 +90,18 @@ namespace ZaltaVex.Licensing.v3
 		}
 
 		/// <summary>
-		/// Gives back the activation of an activated license so it can move to another machine.
-		/// Returns false when the license is not activated here.
+		/// Gives back the activation of a license so it can move to another machine: asks the
+		/// activation limit's servers in turn (or serverAddress when given) and returns true when one
+		/// of them agrees.
 		/// </summary>
 		public static bool Deactivate(SecureLicense license, object instance, Type type, string serverAddress)
 		{
-			if (license == null || !license.IsActivated) return false;
+			if (license == null) return false;
+			ActivationLimit limit = license.Limits[typeof(ActivationLimit)] as ActivationLimit;
+			string[] servers = serverAddress != null ? new string[] { serverAddress } : limit != null ? limit.Servers.ToArray() : new string[0];
+			foreach (string server in servers)
+				if (ZaltaVex.Licensing.Management.v3.LicenseServer.CallServer("DEACTIVATE", server, null, limit, license, null).Success)
+					return true;
 			return false;
 		}
 	}

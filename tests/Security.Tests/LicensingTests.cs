@@ -265,6 +265,27 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void DeactivateAsksTheActivationServersAndGivesTheirAnswer()
+		{
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			free.Start();
+			string server = "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port + "/";
+			free.Stop();
+			SecureLicense license = MakeFile().Licenses[0];
+			((ActivationLimit)license.Limits[typeof(ActivationLimit)]).Servers[0] = server + "activate";
+			using (System.Diagnostics.Process stub = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Bin, "LicenseServerStub.exe") + "\" " + new Uri(server).Port + " 30") { UseShellExecute = false, RedirectStandardOutput = true }))
+				try
+				{
+					Assert.Equal("Listening", stub.StandardOutput.ReadLine());
+					Assert.False(SecureLicenseManager.Deactivate(license, null, typeof(LicenseKey), null));
+					Assert.Equal("Refused POST " + server + "activate", stub.StandardOutput.ReadLine());
+					Assert.False(SecureLicenseManager.Deactivate(license, null, typeof(LicenseKey), server + "given"));
+					Assert.Equal("Refused POST " + server + "given", stub.StandardOutput.ReadLine());
+				}
+				finally { if (!stub.HasExited) stub.Kill(); }
+		}
+
+		[Fact]
 		public void AssertLicenseRefuses()
 		{
 			SecureLicenseException ex = Assert.Throws<SecureLicenseException>(() => LicenseKey.AssertLicense(null));
