@@ -60,6 +60,8 @@ namespace Security.Tests
 			Assert.Contains("SecureLicenseException: No valid license was found for ZaltaVex Licensing.", output);
 			Assert.Contains("Done, with errors.", output);
 			Assert.False(File.Exists(key));
+			// the Toolbox beside Program.cs is compiled once, into the runtime
+			Assert.Null(Assembly.LoadFrom(Path.Combine(ProgramTests.Bin, Exe)).GetType("ZaltaVex.Licensing.v3.CommandLineManager.Toolbox"));
 			// the reports the commands make come from the manager's string table
 			Assert.Equal("A key file must be given with /key.", Sr("M_NeedKey"));
 			Assert.Equal("The limit Bogus could not be found.", Sr("M_MissingLimit", "Bogus"));
