@@ -78,7 +78,7 @@ namespace TranslationCompiler
 
                         string baseName = Path.GetFileNameWithoutExtension(name);
                         string temporaryFolder = Path.GetTempPath();
-                        string baseFolder = Path.GetDirectoryName(name);
+                        string baseFolder = Path.GetDirectoryName(Path.GetFullPath(name));
                         string sourceName = Path.GetFileNameWithoutExtension(source);
 
                         Assembly assembly = TypeHelper.LoadAssemblyFrom(name);
@@ -91,12 +91,14 @@ namespace TranslationCompiler
                         if (svattr != null)
                             version = new System.Version(svattr.Version);
 
-                        Environment.CurrentDirectory = temporaryFolder;
-
                         // A command-line key path takes precedence; the project's snk attribute is
                         // used only when none was given.
                         if (_strongNameKeys == null && document.DocumentElement.Attributes["snk"] != null)
                             _strongNameKeys = document.DocumentElement.Attributes["snk"].Value;
+                        if (_strongNameKeys != null && !_strongNameKeys.StartsWith("container://"))
+                            _strongNameKeys = Path.GetFullPath(_strongNameKeys);
+
+                        Environment.CurrentDirectory = temporaryFolder;
 
                         foreach (XmlNode trans in translations)
                         {

@@ -11,9 +11,10 @@ namespace Security.Tests
 	{
 		internal static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 
-		internal static int Run(string exe, string args, out string output)
+		internal static int Run(string exe, string args, out string output, string folder = null)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + args);
+			info.WorkingDirectory = folder;
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = info.RedirectStandardError = true;
 			using (Process p = Process.Start(info))
@@ -55,9 +56,10 @@ namespace Security.Tests
 			string target = Path.Combine(folder, "Elrora.Shared.dll");
 			File.Copy(Path.Combine(Bin, "Elrora.Shared.dll"), target);
 			string project = Path.Combine(folder, "p.xml");
-			File.WriteAllText(project, "<Project target='" + target + "'><Source path='Strings.resx'><root>" +
+			string text = "<Project target='" + target + "'><Source path='Strings.resx'><root>" +
 				"<data name='Hello'><value>Hello</value></data><data name='Bye'><value>Bye</value></data></root></Source>" +
-				"<Translation code='de'><root><data name='Hello'><value>Hallo</value></data></root></Translation></Project>");
+				"<Translation code='de'><root><data name='Hello'><value>Hallo</value></data></root></Translation></Project>";
+			File.WriteAllText(project, text);
 			string output;
 			Assert.Equal(0, Run("TranslationCompiler.exe", "/nologo \"" + project + "\"", out output));
 			Assert.DoesNotContain("Copyright", output);
@@ -72,6 +74,12 @@ namespace Security.Tests
 				Assert.Equal("Hallo", values["Hello"]);
 				Assert.Equal("Bye", values["Bye"]);
 			}
+
+			// a relative target and keys are found from the folder the compiler was started in
+			File.WriteAllBytes(Path.Combine(folder, "keys.snk"), new System.Security.Cryptography.RSACryptoServiceProvider(1024).ExportCspBlob(true));
+			File.WriteAllText(project, text.Replace(target, "Elrora.Shared.dll").Replace("'de'", "'fr'"));
+			Assert.Equal(0, Run("TranslationCompiler.exe", "/nologo /snk:keys.snk p.xml", out output, folder));
+			Assert.NotEmpty(AssemblyName.GetAssemblyName(Path.Combine(folder, "fr", "Elrora.Shared.resources.dll")).GetPublicKeyToken());
 
 			File.WriteAllText(project, "<Project><Source path='s.resx'/></Project>");
 			Assert.NotEqual(0, Run("TranslationCompiler.exe", "\"" + project + "\"", out output));
