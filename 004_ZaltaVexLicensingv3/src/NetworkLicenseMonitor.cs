@@ -57,11 +57,6 @@ namespace ZaltaVex.Licensing.v3
 			set { _logger = value; }
 		}
 
-		public bool IsRunning
-		{
-			get { return _thread != null; }
-		}
-
 		public bool Sending
 		{
 			get { return _sending; }
@@ -85,7 +80,10 @@ namespace ZaltaVex.Licensing.v3
 
 				try
 				{
-					_client = new UdpClient(_endPoint);
+					// Exclusive, so that a second monitor can't take the port too (Mono shares it otherwise).
+					_client = new UdpClient(_endPoint.AddressFamily);
+					_client.ExclusiveAddressUse = true;
+					_client.Client.Bind(_endPoint);
 					_client.Client.ReceiveTimeout = 500;
 				}
 				catch (SocketException e)

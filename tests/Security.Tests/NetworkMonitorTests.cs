@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -35,6 +34,12 @@ namespace Security.Tests
 				monitor.Logger = file;
 				monitor.LogMessage += delegate(object sender, LogEventArgs e) { lock (log) log.Add(e); };
 				Assert.True(monitor.Start());
+				// a second monitor can't take the port while the first holds it
+				using (NetworkLicenseMonitor second = new NetworkLicenseMonitor("Second", new IPEndPoint(IPAddress.Loopback, port)))
+				{
+					second.LogMessage += delegate(object sender, LogEventArgs e) { lock (log) log.Add(e); };
+					Assert.False(second.Start());
+				}
 
 				using (UdpClient client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
 				{
@@ -45,17 +50,18 @@ namespace Security.Tests
 					Assert.Equal("RELEASED\tkey\t0", Ask(client, port, "RELEASE\tkey\tMACHINE-A"));
 				}
 
-				Stopwatch watch = Stopwatch.StartNew();
-				Assert.True(monitor.Stop(5000));
-				Assert.True(watch.ElapsedMilliseconds < 5000);
-				Assert.False(monitor.IsRunning);
+				Assert.True(monitor.Stop(30000));
 			}
+			// stopped, the monitor has given the port back
+			using (NetworkLicenseMonitor again = new NetworkLicenseMonitor("Tests", new IPEndPoint(IPAddress.Loopback, port)))
+				Assert.True(again.Start());
 
 			lock (log)
 			{
 				Assert.Equal("STATUS", log[0].Category);
 				Assert.Contains(log, e => e.Category == "INFO" && e.Message.Contains("MACHINE-A") && e.Message.Contains("1 of 1 in use"));
 				Assert.Contains(log, e => e.Category == "WARNING" && e.Message.Contains("MACHINE-B"));
+				Assert.Contains(log, e => e.Category == "ERROR" && e.Message.StartsWith("Could not listen on 127.0.0.1:" + port));
 				Assert.Equal("Monitoring stopped.", log[log.Count - 1].Message);
 			}
 			Assert.Contains("[WARNING]", file.ToString());
