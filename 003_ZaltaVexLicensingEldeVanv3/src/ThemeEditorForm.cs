@@ -823,7 +823,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 		{
 			if (Confirm("ThemeColors", "You will loose all custom color choices. Continue?"))
 			{
-				_licenseFile.SuperFormTheme.Colors.Dictionary.Clear();
+				((ZaltaVex.Licensing.v3.Bag)_licenseFile.SuperFormTheme.Colors).Dictionary.Clear();
 				_licenseFile.SuperFormTheme.Colors.SetBaseColor(SuperFormTheme.DefaultBaseColor, true);
 				UpdateThemeImagePreview();
 			}

@@ -33,6 +33,9 @@ namespace ZaltaVex.Licensing.v3
 
 		public int Count { get { return _values.Count; } }
 
+		/// <summary>The values by name, for a bag whose values are not strings (ThemeColors).</summary>
+		public OrderedDictionary Dictionary { get { return _values; } }
+
 		public ICollection Keys { get { return _values.Keys; } }
 
 		public bool Contains(string name) { return _values.Contains(name); }

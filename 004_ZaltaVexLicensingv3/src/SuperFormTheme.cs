@@ -66,7 +66,7 @@ namespace ZaltaVex.Licensing.v3
 	/// <summary>
 	/// Named theme colors. Reading a missing name gives Color.Empty; setting Color.Empty removes it.
 	/// </summary>
-	public class ThemeColors
+	public class ThemeColors : Bag
 	{
 		static readonly string[] LightNames = { "BaseLight", "BaseLightLight", "Panel", "PanelFade", "SidePanel", "SideFade", "Header", "HeaderFade" };
 		static readonly string[] HighNames = { "BaseHigh", "BaseHighHigh", "BaseHighHighHigh", "BaseHighlight", "SideSplitter", "SideSplitterFade", "HeaderSplitter", "HeaderSplitterFade", "SupportLabel", "SupportLabelFade" };
@@ -75,21 +75,18 @@ namespace ZaltaVex.Licensing.v3
 		static readonly string[] LightTextNames = { "GlassPanelHighlightText", "FooterText", "FooterLinkText" };
 
 		readonly SuperFormTheme _owner;
-		readonly OrderedDictionary _dictionary = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
 
 		internal ThemeColors(SuperFormTheme owner) { _owner = owner; }
 
-		public OrderedDictionary Dictionary { get { return _dictionary; } }
-
-		public Color this[string name]
+		public new Color this[string name]
 		{
-			get { object value = _dictionary[name]; return value == null ? Color.Empty : (Color)value; }
+			get { object value = Dictionary[name]; return value == null ? Color.Empty : (Color)value; }
 			set
 			{
 				if (value.IsEmpty)
-					_dictionary.Remove(name);
+					Dictionary.Remove(name);
 				else
-					_dictionary[name] = value;
+					Dictionary[name] = value;
 				_owner.OnChanged("Colors");
 			}
 		}
@@ -100,7 +97,7 @@ namespace ZaltaVex.Licensing.v3
 		/// </summary>
 		public void SetBaseColor(Color baseColor, bool overwrite)
 		{
-			_dictionary["Base"] = baseColor;
+			Dictionary["Base"] = baseColor;
 			Derive(LightNames, ControlPaint.Light(baseColor), overwrite);
 			Derive(HighNames, ControlPaint.LightLight(baseColor), overwrite);
 			Derive(DarkNames, ControlPaint.Dark(baseColor), overwrite);
@@ -112,8 +109,8 @@ namespace ZaltaVex.Licensing.v3
 		void Derive(string[] names, Color color, bool overwrite)
 		{
 			foreach (string name in names)
-				if (overwrite || !_dictionary.Contains(name))
-					_dictionary[name] = color;
+				if (overwrite || !Dictionary.Contains(name))
+					Dictionary[name] = color;
 		}
 	}
 
