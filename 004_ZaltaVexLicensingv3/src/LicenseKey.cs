@@ -171,6 +171,7 @@ namespace ZaltaVex.Licensing.Management.v3
 				throw new SecureLicenseException("E_NoPrivateKey", "A license can only be signed with a key that has its private part.");
 			if (license.IsStillEncrypted)
 				DecryptLicense(license);
+			license.KeyName = Path.GetFileNameWithoutExtension(_location);
 			license.Signature = Convert.ToBase64String(_rsa.SignData(SignedBytes(license), new SHA1CryptoServiceProvider()));
 		}
 

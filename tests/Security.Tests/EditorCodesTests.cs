@@ -237,6 +237,17 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void SignAllWithTheseKeysNamesTheKeysOnEveryLicense()
+		{
+			NewKey("All");
+			LicenseFile file = LicensingTests.MakeFile();
+			file.Licenses[0].KeyName = "All";
+			Assert.True(KeyManager.SignLicenseFile(file, false, false));
+			foreach (SecureLicense license in file.Licenses)
+				Assert.Equal(new object[] { "All", TriBoolValue.True }, new object[] { license.KeyName, KeyManager.CheckSignature(license).Value });
+		}
+
+		[Fact]
 		public void ActivationCodeFromSerialAndHashAndRefusalOfTheServerShown()
 		{
 			LicenseKey key = NewKey("Act");
