@@ -37,7 +37,20 @@ namespace ZaltaVex.Licensing.v3
 
 		public string Prefix { get { return _prefix; } set { _prefix = value; OnChanged("Prefix"); } }
 		/// <summary>The characters codes are written in; null for the default set.</summary>
-		public string CharacterSet { get { return _characterSet; } set { _characterSet = value; OnChanged("CharacterSet"); } }
+		public string CharacterSet
+		{
+			get { return _characterSet; }
+			set
+			{
+				// As the character set editor states: numbers and uppercase ASCII letters only, each once.
+				if (value != null)
+					for (int i = 0; i < value.Length; i++)
+						if (!(value[i] >= '0' && value[i] <= '9' || value[i] >= 'A' && value[i] <= 'Z') || value.IndexOf(value[i]) != i)
+							throw new ArgumentException("The custom character set can contain only numbers and uppercase ASCII letters, no whitespace and each character may appear only once.", "value");
+				_characterSet = value;
+				OnChanged("CharacterSet");
+			}
+		}
 		public int MinSeed { get { return _minSeed; } set { _minSeed = value; OnChanged("MinSeed"); } }
 		public int MaxSeed { get { return _maxSeed; } set { _maxSeed = value; OnChanged("MaxSeed"); } }
 		public int Step { get { return _step; } set { _step = value; OnChanged("Step"); } }

@@ -354,6 +354,11 @@ namespace Security.Tests
 				{
 					f.Show();
 					EditorHarness.Pump();
+					// a set with a character twice is refused, and the dialog stays
+					string before = lic.SerialNumberInfo.CharacterSet;
+					EditorHarness.Field<TextBox>(f, "_characterSet").Text = "AAB";
+					EditorHarness.Invoke(f, "_ok_Click");
+					Assert.Equal(new object[] { before, DialogResult.None }, new object[] { lic.SerialNumberInfo.CharacterSet, f.DialogResult });
 					EditorHarness.Invoke(f, "_default_Click");
 					EditorHarness.Invoke(f, "_ok_Click");
 					Assert.Equal("U9VWT2FG3Q7RS0AC1DEYMNX6P8HJ4KL5", lic.SerialNumberInfo.CharacterSet);
