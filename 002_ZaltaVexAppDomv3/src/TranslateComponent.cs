@@ -228,7 +228,7 @@ namespace ZaltaVex.AppDom.v3
 			lb.Height = 200;
 			lb.DoubleClick += lb_DoubleClick;
 			
-			CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.FrameworkCultures);
+			CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.NeutralCultures | CultureTypes.SpecificCultures);
 			Array.Sort(cultures, new CultureComparer());
 
 			foreach( CultureInfo culture in cultures )

@@ -246,6 +246,8 @@ namespace ZaltaVex.AppDom.v3
                 // Throws for unknown culture names; the catch below reports it. ci.Name gives the
                 // normalized code, so different spellings of one culture map to a single entry.
                 CultureInfo ci = CultureInfo.GetCultureInfo(culture);
+                if(ci.Name.Length == 0)
+                    throw new CultureNotFoundException("culture", "The invariant culture cannot be translated.");
                 XmlNode node = GetCulture(ci.Name);
                 if(node != null)
                     return node;

@@ -324,9 +324,7 @@ namespace Security.Tests
 			ManagerDriver.Click("FileNewTranslation");
 			ManagerDriver.Click("TranslateNewCulture");
 			TranslationDocument doc = (TranslationDocument)Document.Active;
-			// Mono lists no FrameworkCultures, so the dialog offers none: the culture is added as its OK does.
-			if (doc.GetCultures() == null)
-				((TranslateProjectEditorControl)doc.ActiveEditor.EditorControl).SelectedCulture = doc.AddCulture("de", null);
+			Say("INVARIANT " + (doc.AddCulture("", null) == null));
 			Say("CULTURES " + doc.GetCultures().Length + " " + doc.GetCultures()[0].Attributes["code"].Value);
 			Control editor = (Control)doc.ActiveEditor.EditorControl;
 			Infragistics.Win.UltraWinTree.UltraTree tree = (Infragistics.Win.UltraWinTree.UltraTree)ManagerDriver.Field(editor, "_resourcesTree");
@@ -624,6 +622,8 @@ namespace Security.Tests
 			WriteTranslation(home, "Unused");
 			File.Copy(Path.Combine(ProgramTests.Bin, "Elrora.Shared.dll"), Path.Combine(home, "Elrora.Shared.dll"));
 			string result = Drive(home, "Translation", "", home);
+			Assert.Matches("CULTURELIST [1-9][0-9]+ German \\[de\\]", result);
+			Assert.Contains("INVARIANT True", result);
 			Assert.Contains("CULTURES 1 de", result);
 			Assert.Contains("ROW Hello = Hello", result);
 			Assert.Contains("EDITED True", result);
