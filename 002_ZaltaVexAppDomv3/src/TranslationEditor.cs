@@ -35,10 +35,10 @@ namespace ZaltaVex.AppDom.v3
 
         public override bool LoadFromDocument(bool liveOk)
         {
-			// While the flag is set, every load returns true at once, because nothing here clears
-			// it.
+			// The one load caused by this editor's own save is skipped, and the flag cleared.
 			if(_skipNextLoad)
 			{
+				_skipNextLoad = false;
 				return true;
 			}
 

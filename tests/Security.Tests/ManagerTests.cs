@@ -342,6 +342,8 @@ namespace Security.Tests
 			ManagerDriver.Click("TranslateBuild");
 			_path = Path.Combine(dir, "Export.resx");
 			ManagerDriver.Click("TranslateExport");
+			doc.AddCulture("fr", null);
+			Say("CULTUREROWS " + ((ZaltaVex.AppDom.v3.Grid)ManagerDriver.Field(editor, "_cultureList")).Rows.Count);
 		}
 
 		static string _path;
@@ -631,6 +633,7 @@ namespace Security.Tests
 			Assert.Contains("Translation output complete.", result);
 			Assert.True(File.Exists(Path.Combine(home, "de", "Elrora.Shared.resources.dll")), result);
 			Assert.Contains("Hallo", File.ReadAllText(Path.Combine(home, "Export.de.resx")));
+			Assert.Contains("CULTUREROWS 2", result);
 			Assert.DoesNotContain("ERROR", result);
 		}
 
