@@ -333,10 +333,8 @@ namespace ZaltaVex.AppDom.v3
 					s.Write(e.Document.Data, 0, e.Document.Data.Length);
 					e.Success = true;
 
-					// An unsaved document has no path yet, so its display name is taken from the
-					// first file it is saved to.
-					if ( e.Document.Path == null )
-						e.Document.Name = Path.GetFileName(e.Path);
+					// The display name is taken from the file it is saved to, also on Save As.
+					e.Document.Name = Path.GetFileName(e.Path);
 				}
 			}
 		}

@@ -344,6 +344,9 @@ namespace Security.Tests
 			ManagerDriver.Click("TranslateExport");
 			doc.AddCulture("fr", null);
 			Say("CULTUREROWS " + ((ZaltaVex.AppDom.v3.Grid)ManagerDriver.Field(editor, "_cultureList")).Rows.Count);
+			_path = Path.Combine(dir, "Renamed.translation");
+			ManagerDriver.Click("FileSaveAs");
+			Say("RENAMED " + ZaltaVex.Manager.MainForm.TheForm.Text);
 		}
 
 		static string _path;
@@ -634,6 +637,7 @@ namespace Security.Tests
 			Assert.True(File.Exists(Path.Combine(home, "de", "Elrora.Shared.resources.dll")), result);
 			Assert.Contains("Hallo", File.ReadAllText(Path.Combine(home, "Export.de.resx")));
 			Assert.Contains("CULTUREROWS 2", result);
+			Assert.Contains("RENAMED Renamed.translation - ", result);
 			Assert.DoesNotContain("ERROR", result);
 		}
 
