@@ -171,12 +171,6 @@ namespace Elrora.Shared.Wizards
 			set { _incompleteStep = value; }
 		}
 
-		[Browsable(false)]
-		public WizardStep CurrentStep
-		{
-			get { return _current; }
-		}
-
 		public WizardStyle WizardStyle
 		{
 			get { return _wizardStyle; }

@@ -62,19 +62,19 @@ namespace Security.Tests
 			ProjectWizard wizard = new ProjectWizard();
 			wizard.Show();
 			Application.DoEvents();
-			Assert.Equal("Welcome", wizard.CurrentStep.Key);
+			Assert.Equal("Welcome", WizardTests.Shown(wizard).Key);
 			wizard.MoveNext();
-			Assert.Equal("SelectKeys", wizard.CurrentStep.Key);
-			Named<TextBox>(wizard.CurrentStep, "_newKeysNameText").Text = keys;
+			Assert.Equal("SelectKeys", WizardTests.Shown(wizard).Key);
+			Named<TextBox>(wizard, "_newKeysNameText").Text = keys;
 			wizard.MoveNext();
-			Assert.Equal("SelectProject", wizard.CurrentStep.Key);
-			((SelectProjectStep)wizard.CurrentStep).ProjectPath = project;
+			Assert.Equal("SelectProject", WizardTests.Shown(wizard).Key);
+			((SelectProjectStep)wizard.Steps["SelectProject"]).ProjectPath = project;
 			wizard.MoveNext();
 			if (afterSelectProject != null)
 				afterSelectProject(wizard.Steps["SelectProject"]);
-			Assert.Equal("Confirm", wizard.CurrentStep.Key);
+			Assert.Equal("Confirm", WizardTests.Shown(wizard).Key);
 			wizard.MoveNext();
-			Pump(delegate { return wizard.CurrentStep.Key != "Work"; });
+			Pump(delegate { return WizardTests.Shown(wizard).Key != "Work"; });
 			return wizard;
 		}
 
@@ -84,10 +84,10 @@ namespace Security.Tests
 			string project = MakeProject();
 			using (ProjectWizard wizard = StartProjectWizard(project, "Product", null))
 			{
-				Assert.Equal("AddCode", wizard.CurrentStep.Key);
-				Assert.Contains("ZaltaVexKeys.PublicKey", Named<TextBox>(wizard.CurrentStep, "_code").Text);
+				Assert.Equal("AddCode", WizardTests.Shown(wizard).Key);
+				Assert.Contains("ZaltaVexKeys.PublicKey", Named<TextBox>(wizard, "_code").Text);
 				wizard.MoveNext();
-				Assert.Equal("Finish", wizard.CurrentStep.Key);
+				Assert.Equal("Finish", WizardTests.Shown(wizard).Key);
 				wizard.MoveNext();
 				Assert.Equal(DialogResult.OK, wizard.DialogResult);
 			}
@@ -115,7 +115,7 @@ namespace Security.Tests
 					step.Group.Stages.Add("fail", "Fail").Tasks.Add("fail", new ExecuteDatabaseCommandTask("", null, "fails"));
 				}))
 			{
-				Assert.Equal("Incomplete", wizard.CurrentStep.Key);
+				Assert.Equal("Incomplete", WizardTests.Shown(wizard).Key);
 			}
 			Assert.Equal(original, File.ReadAllText(project));
 			Assert.False(File.Exists(Path.Combine(_folder, "Old", "ZaltaVexKeys.vb")));
@@ -151,7 +151,7 @@ namespace Security.Tests
 				wizard.MoveNext();
 				Named<TextBox>(wizard, "_keysFolder").Text = "Keys";
 				wizard.MoveNext();
-				Assert.Equal("WebOptions", wizard.CurrentStep.Key);
+				Assert.Equal("WebOptions", WizardTests.Shown(wizard).Key);
 				Assert.Equal(Path.Combine(web, "LicenseServer.asmx"), Named<Control>(wizard, "_licensePath").Text);
 				Named<Control>(wizard, "_aspVersionSelect").Text = "2.0";
 				Named<RadioButton>(wizard, "_licenseLanguageCS").Checked = true;
@@ -159,7 +159,7 @@ namespace Security.Tests
 				Named<CheckBox>(wizard, "_licenseCreateTable").Checked = false;
 				// The edition gate of the web options refuses: the product has no licence of its own.
 				Assert.Throws<ZaltaVex.Licensing.Management.v3.SecureLicenseException>(() => wizard.MoveNext());
-				Assert.Equal("WebOptions", wizard.CurrentStep.Key);
+				Assert.Equal("WebOptions", WizardTests.Shown(wizard).Key);
 
 				// Behind the gate: the queued folder work runs, and the template is written as the step fills it.
 				string template = Elrora.Shared.ResourceUtility.GetEmbeddedText("Wizards.ServerWizard.LicenseServer.asmx.cs", typeof(ServerWizard));
@@ -167,7 +167,7 @@ namespace Security.Tests
 					foreach (string placeholder in new[] { "{SERIALNUMBER}", "{KEYFOLDER}", "{CONNECTIONSTRING}", "{TABLEPREFIX}" })
 						Assert.Contains(placeholder, Elrora.Shared.ResourceUtility.GetEmbeddedText("Wizards.ServerWizard.LicenseServer.asmx." + language, typeof(ServerWizard)));
 				string service = template.Replace("{SERIALNUMBER}", "\"S-1\"").Replace("{KEYFOLDER}", "Keys").Replace("{CONNECTIONSTRING}", "Provider=SQLOLEDB").Replace("{TABLEPREFIX}", "ZV_");
-				wizard.CurrentStep.Group.Stages.Add("configure", "Create License Server").Tasks.Add("createlicenseservice", new WriteToFileTask(Path.Combine(web, "LicenseServer.asmx"), service, false));
+				wizard.Steps["WebOptions"].Group.Stages.Add("configure", "Create License Server").Tasks.Add("createlicenseservice", new WriteToFileTask(Path.Combine(web, "LicenseServer.asmx"), service, false));
 				using (WorkStep work = new WorkStep())
 					Assert.True(wizard.WizardData.Execute(work));
 			}

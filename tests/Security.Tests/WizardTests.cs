@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Elrora.Shared.Wizards;
 using Microsoft.Win32;
@@ -111,13 +112,19 @@ namespace Security.Tests
 				wizard.MoveNext();
 
 				Pump(delegate { return Directory.Exists(made); });
-				Assert.Equal("Work", wizard.CurrentStep.Key);
+				Assert.Equal("Work", Shown(wizard).Key);
 				FindButton(wizard, "Cancel").PerformClick();
-				Pump(delegate { return wizard.CurrentStep.Key == "Incomplete"; });
+				Pump(delegate { return Shown(wizard).Key == "Incomplete"; });
 
-				Assert.Equal("Incomplete", wizard.CurrentStep.Key);
+				Assert.Equal("Incomplete", Shown(wizard).Key);
 				Assert.False(Directory.Exists(made));
 			}
+		}
+
+		/// <summary>The step the wizard shows: the one of its steps placed on its form.</summary>
+		internal static WizardStep Shown(Wizard wizard)
+		{
+			return wizard.Steps.Values.Cast<WizardStep>().Single(s => s.Parent != null);
 		}
 
 		static void Pump(Func<bool> done)
