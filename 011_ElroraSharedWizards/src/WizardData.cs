@@ -5,13 +5,13 @@ using System.IO;
 namespace Elrora.Shared.Wizards
 {
 	/// <summary>
-	/// The data a wizard gathers: the Groups of work its steps queue, values the steps share, and
-	/// the run of that work for a WorkStep.
+	/// The data a wizard gathers: the Groups of work its steps queue, values the steps share (their
+	/// names in any case), and the run of that work for a WorkStep.
 	/// </summary>
 	public class WizardData : IDisposable
 	{
 		private GroupCollection _groups;
-		private Hashtable _sharedData = new Hashtable();
+		private Hashtable _sharedData = new Hashtable(StringComparer.OrdinalIgnoreCase);
 		private WorkStep _workStep;
 		private int _stageDelay;
 		private int _taskDelay;

@@ -149,6 +149,8 @@ namespace Security.Tests
 				Application.DoEvents();
 				Named<TextBox>(wizard, "_file").Text = Path.Combine(web, "Web.config");
 				wizard.MoveNext();
+				// stored as "CONFIGFILE", read by the web options step's browse button as "ConfigFile"
+				Assert.Equal(Path.Combine(web, "Web.config"), wizard.WizardData.SharedData["ConfigFile"]);
 				Named<TextBox>(wizard, "_keysFolder").Text = "Keys";
 				wizard.MoveNext();
 				Assert.Equal("WebOptions", WizardTests.Shown(wizard).Key);
