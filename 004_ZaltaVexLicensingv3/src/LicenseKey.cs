@@ -132,6 +132,8 @@ namespace ZaltaVex.Licensing.Management.v3
 
 		public void Save(string path, bool includePrivate)
 		{
+			// A new user's key folder is made with the first keys saved in it.
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 			File.WriteAllBytes(path, Export(includePrivate));
 			_location = Path.GetFullPath(path);
 		}

@@ -180,6 +180,24 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void NewKeysGoToTheDefaultKeyFolderOnFirstUse()
+		{
+			// a new user: no key folder set (the settings give the default, unless a test before stored one)
+			Settings.EldeVan.KeyFolder = null;
+			string name = "First" + Guid.NewGuid().ToString("N");
+			using (NewKeysForm form = new NewKeysForm())
+			{
+				form.Show();
+				Named<TextBox>(form, "_name").Text = name;
+				Named<Button>(form, "_ok").PerformClick();
+				Assert.Equal(DialogResult.OK, form.DialogResult);
+			}
+			string file = Path.Combine(Settings.EldeVan.KeyFolder, name + ".lsk");
+			Assert.True(File.Exists(file), file);
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void CreateNetworkMonitorWritesTheMonitorProjectInCSharpAndVisualBasic()
 		{
 			LicenseDocument document = new LicenseDocument(new DocumentType("LICENSE", "License File", "Licensing", ".lic"));
