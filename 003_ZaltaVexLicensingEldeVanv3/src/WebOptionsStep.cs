@@ -524,10 +524,9 @@ namespace ZaltaVex.Licensing.EldeVan.v3
             string webFolder = this.WizardData.SharedData["CONFIGFILE"] as string;
             webFolder = Path.GetDirectoryName(webFolder);
 
-            // Libraries are copied into the Bin folder beside the config file, the same folder the
-            // version detection inspects.
+            // The library, which holds ZaltaVex.Licensing.Management.v3 as well, is copied into the
+            // Bin folder beside the config file, the same folder the version detection inspects.
             configureStage.Tasks.Add("copylicensingdll", new Elrora.Shared.Wizards.CopyFileTask(Path.Combine(libFolder, "ZaltaVex.Licensing.v3.dll"), Path.Combine(webFolder, @"Bin\ZaltaVex.Licensing.v3.dll")));
-            configureStage.Tasks.Add("copymanagementdll", new Elrora.Shared.Wizards.CopyFileTask(Path.Combine(libFolder, "ZaltaVex.Licensing.Management.v3.dll"), Path.Combine(webFolder, @"Bin\ZaltaVex.Licensing.Management.v3.dll")));
 
             this.Group.Stages.Add("configure", configureStage);
 
