@@ -165,9 +165,10 @@ namespace Security.Tests
 
 				// Behind the gate: the queued folder work runs, and the template is written as the step fills it.
 				string template = Elrora.Shared.ResourceUtility.GetEmbeddedText("Wizards.ServerWizard.LicenseServer.asmx.cs", typeof(ServerWizard));
+				// the placeholders the step fills, and the commands and fields the editor and the runtime send
 				foreach (string language in new[] { "cs", "vb" })
-					foreach (string placeholder in new[] { "{SERIALNUMBER}", "{KEYFOLDER}", "{CONNECTIONSTRING}", "{TABLEPREFIX}" })
-						Assert.Contains(placeholder, Elrora.Shared.ResourceUtility.GetEmbeddedText("Wizards.ServerWizard.LicenseServer.asmx." + language, typeof(ServerWizard)));
+					foreach (string part in new[] { "{SERIALNUMBER}", "{KEYFOLDER}", "{CONNECTIONSTRING}", "{TABLEPREFIX}", "\"EXTEND\"", "\"DEACTIVATE\"", "\"MachineProfile\"" })
+						Assert.Contains(part, Elrora.Shared.ResourceUtility.GetEmbeddedText("Wizards.ServerWizard.LicenseServer.asmx." + language, typeof(ServerWizard)));
 				string service = template.Replace("{SERIALNUMBER}", "\"S-1\"").Replace("{KEYFOLDER}", "Keys").Replace("{CONNECTIONSTRING}", "Provider=SQLOLEDB").Replace("{TABLEPREFIX}", "ZV_");
 				wizard.Steps["WebOptions"].Group.Stages.Add("configure", "Create License Server").Tasks.Add("createlicenseservice", new WriteToFileTask(Path.Combine(web, "LicenseServer.asmx"), service, false));
 				using (WorkStep work = new WorkStep())

@@ -42,11 +42,21 @@ public class LicenseServer : WebService
 						cmd = new OleDbCommand("INSERT INTO " + ActivationTable + " (SerialNumber, ReferenceId, ProfileHash, DateActivated, AllowNewMachine) VALUES (?, ?, ?, ?, ?)", conn);
 						cmd.Parameters.AddWithValue("SerialNumber", SerialNumber);
 						cmd.Parameters.AddWithValue("ReferenceId", referenceId);
-						cmd.Parameters.AddWithValue("ProfileHash", Context.Request.Form["ProfileHash"] ?? "");
+						cmd.Parameters.AddWithValue("ProfileHash", Context.Request.Form["MachineProfile"] ?? "");
 						cmd.Parameters.AddWithValue("DateActivated", DateTime.UtcNow);
 						cmd.Parameters.AddWithValue("AllowNewMachine", false);
 						cmd.ExecuteNonQuery();
 						return Result(true, referenceId.ToString());
+					case "EXTEND":
+						return Result(true, "Extended.");
+					case "DEACTIVATE":
+						// The activations are given back: the serial number may be activated on a new machine.
+						cmd = new OleDbCommand("UPDATE " + ActivationTable + " SET AllowNewMachine = ? WHERE SerialNumber = ?", conn);
+						cmd.Parameters.AddWithValue("AllowNewMachine", true);
+						cmd.Parameters.AddWithValue("SerialNumber", SerialNumber);
+						if (cmd.ExecuteNonQuery() == 0)
+							return Result(false, "The serial number is not activated.");
+						return Result(true, "Deactivated.");
 					default:
 						return Result(false, "Unknown command.");
 				}

@@ -38,11 +38,20 @@ Public Class LicenseServer
 						cmd = New OleDbCommand("INSERT INTO " & ActivationTable & " (SerialNumber, ReferenceId, ProfileHash, DateActivated, AllowNewMachine) VALUES (?, ?, ?, ?, ?)", conn)
 						cmd.Parameters.AddWithValue("SerialNumber", SerialNumber)
 						cmd.Parameters.AddWithValue("ReferenceId", referenceId)
-						cmd.Parameters.AddWithValue("ProfileHash", If(Context.Request.Form("ProfileHash"), ""))
+						cmd.Parameters.AddWithValue("ProfileHash", If(Context.Request.Form("MachineProfile"), ""))
 						cmd.Parameters.AddWithValue("DateActivated", DateTime.UtcNow)
 						cmd.Parameters.AddWithValue("AllowNewMachine", False)
 						cmd.ExecuteNonQuery()
 						Return Result(True, referenceId.ToString())
+					Case "EXTEND"
+						Return Result(True, "Extended.")
+					Case "DEACTIVATE"
+						' The activations are given back: the serial number may be activated on a new machine.
+						cmd = New OleDbCommand("UPDATE " & ActivationTable & " SET AllowNewMachine = ? WHERE SerialNumber = ?", conn)
+						cmd.Parameters.AddWithValue("AllowNewMachine", True)
+						cmd.Parameters.AddWithValue("SerialNumber", SerialNumber)
+						If cmd.ExecuteNonQuery() = 0 Then Return Result(False, "The serial number is not activated.")
+						Return Result(True, "Deactivated.")
 					Case Else
 						Return Result(False, "Unknown command.")
 				End Select
