@@ -1366,10 +1366,10 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			{
 				if (string.Compare(cl.Type, type.FullName, true) == 0)
 				{
-					// A registered assembly path with no backslash is matched by assembly name,
-					// either the full display name or the short name. Otherwise it is matched by
-					// full file path. All comparisons ignore case.
-					if (cl.Assembly.IndexOf('\\') == -1)
+					// A registered assembly path with no slash or backslash is matched by assembly
+					// name, either the full display name or the short name. Otherwise it is matched
+					// by full file path. All comparisons ignore case.
+					if (cl.Assembly.IndexOfAny(new char[] { '\\', '/' }) == -1)
 						isSame = string.Compare(name.MakeFullName(), cl.Assembly, true) == 0 || string.Compare(name.Name, cl.Assembly, true) == 0;
 					else
 						isSame = string.Compare(type.Assembly.Location, Path.GetFullPath(cl.Assembly), true) == 0;

@@ -433,6 +433,11 @@ namespace Security.Tests
 				Assert.NotNull(Settings.EldeVan.CustomAlgorithms["Custom1"]);
 
 				LimitTemplate custom = EditorHarness.Component.RegisterCustomLimit(typeof(EditorTestLimit));
+				// the same limit again is refused: its assembly is registered by its path
+				Elrora.Shared.IMessageBoxHelper helper = Elrora.Shared.MessageBoxEx.Helper;
+				Elrora.Shared.MessageBoxEx.Helper = new AutoAnswerHelper();
+				Assert.Null(EditorHarness.Component.RegisterCustomLimit(typeof(EditorTestLimit)));
+				Elrora.Shared.MessageBoxEx.Helper = helper;
 				OptionEditor limits = licensing.SubOptions["Custom Limits"].Editor;
 				limits.LoadOptions();
 				Assert.Equal(1, EditorHarness.Field<Elrora.Shared.CollectionMapper>(limits, "_customLimitCollection").Count);
