@@ -398,6 +398,10 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
             try
             {
+                // Mono has no OLE DB: a connection made there throws, and its finalizer throws again
+                // and ends the process, so none is made and the test fails as one that can't connect.
+                if (Type.GetType("Mono.Runtime") != null)
+                    throw new NotSupportedException("OLE DB");
                 using (OleDbConnection conn = new OleDbConnection(_connectionString.Text))
                 {
                     conn.Open();
