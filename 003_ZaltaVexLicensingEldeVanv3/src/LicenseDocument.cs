@@ -186,6 +186,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			// editor with what it just saved.
 			if (_skipNextLoad)
 			{
+				_skipNextLoad = false;
 				return true;
 			}
 			

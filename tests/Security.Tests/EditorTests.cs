@@ -185,6 +185,10 @@ namespace Security.Tests
 				Assert.True(DomApplication.Save(doc, path));
 				Assert.False(doc.IsDirty);
 				Assert.True(File.Exists(path));
+				// only the load that the save itself raises is skipped: data set later is loaded
+				LicenseFile live = doc.LicenseFile;
+				doc.Data = File.ReadAllBytes(path);
+				Assert.NotSame(live, doc.LicenseFile);
 				Assert.Equal(Elrora.Shared.TriBoolValue.True, KeyManager.CheckSignature(doc.LicenseFile.Licenses[0]).Value);
 				string saved = doc.LicenseFile.ToXmlString(default(LicenseSaveType));
 
