@@ -53,6 +53,25 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			return true;
 		}
 
+		/// <summary>
+		/// The editor of the style the user picks in LicenseEditorFirstTimeForm for a new file while
+		/// PickEditorType is set; otherwise, and for a file that is opened, of the default style.
+		/// </summary>
+		public override DocumentEditor CreateEditor()
+		{
+			bool advanced = Settings.EldeVan.AdvancedEditorIsDefault;
+			if (Settings.EldeVan.PickEditorType && Path == null)
+			{
+				using (LicenseEditorFirstTimeForm form = new LicenseEditorFirstTimeForm())
+				{
+					form.UseAdvanced = advanced;
+					form.ShowDialog(DocumentEditor.ActiveHostControl);
+					advanced = form.UseAdvanced;
+				}
+			}
+			return advanced ? new AdvancedLicenseDocumentEditor() : new LicenseDocumentEditor();
+		}
+
 		public override void UpdateDataFromLive()
 		{
 			using (MemoryStream stream = new MemoryStream())

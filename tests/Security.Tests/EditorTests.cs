@@ -241,6 +241,53 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void NewFileAsksForTheEditorStyleAndAnOpenedFileTakesTheDefault()
+		{
+			EditorHarness.Load();
+			bool pick = Settings.EldeVan.PickEditorType, advanced = Settings.EldeVan.AdvancedEditorIsDefault;
+			int asked = 0;
+			string notice = null;
+			// the user picks Advanced and no longer wants to be asked
+			Timer answer = new Timer { Interval = 100 };
+			answer.Tick += delegate
+			{
+				LicenseEditorFirstTimeForm f = Application.OpenForms.OfType<LicenseEditorFirstTimeForm>().FirstOrDefault();
+				if (f == null || !f.Visible)
+					return;
+				asked++;
+				notice = EditorHarness.Field<Control>(f, "_diffNotice").Text;
+				f.UseAdvanced = true;
+				EditorHarness.Field<CheckBox>(f, "_letMeChooseOption").Checked = false;
+				EditorHarness.Field<Button>(f, "_select").PerformClick();
+			};
+			answer.Start();
+			try
+			{
+				Settings.EldeVan.PickEditorType = true;
+				Settings.EldeVan.AdvancedEditorIsDefault = false;
+				// as the Manager gives a shown document its editor
+				Assert.IsType<AdvancedLicenseDocumentEditor>(DomApplication.NewEditor(new LicenseDocument(DomApplication.DocumentTypes["LICENSE"])));
+				Assert.Equal(1, asked);
+				Assert.NotEmpty(notice);
+				Assert.False(Settings.EldeVan.PickEditorType);
+				Assert.True(Settings.EldeVan.AdvancedEditorIsDefault);
+
+				Settings.EldeVan.PickEditorType = true;
+				Settings.EldeVan.AdvancedEditorIsDefault = false;
+				LicenseDocument opened = new LicenseDocument(DomApplication.DocumentTypes["LICENSE"]);
+				opened.Path = Path.Combine(ProgramTests.NewFolder(), "Opened.lic");
+				Assert.IsType<LicenseDocumentEditor>(DomApplication.NewEditor(opened));
+				Assert.Equal(1, asked);
+			}
+			finally
+			{
+				answer.Dispose();
+				Settings.EldeVan.PickEditorType = pick;
+				Settings.EldeVan.AdvancedEditorIsDefault = advanced;
+			}
+		}
+
+		[Fact]
 		public void LimitsGalleryEditorsEditsAndCustomLimits()
 		{
 			EditorHarness.Load();
