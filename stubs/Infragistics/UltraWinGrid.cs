@@ -37,8 +37,8 @@ namespace Infragistics.Win.UltraWinGrid
         readonly Selected _selected;
         object _dataSource;
         string _dataMember = "";
-        bool _initializing, _bound, _syncing;
-        DataGridViewRow _lastActive;
+        bool _initializing, _bound, _syncing, _binding;
+        object _lastActive;
         Point _dragStart;
         readonly Dictionary<DataGridViewRow, UltraGridRow> _rowMap = new Dictionary<DataGridViewRow, UltraGridRow>();
 
@@ -73,13 +73,7 @@ namespace Infragistics.Win.UltraWinGrid
             _view.CurrentCellDirtyStateChanged += View_CurrentCellDirtyStateChanged;
             _view.RowValidated += View_RowValidated;
             _view.SelectionChanged += delegate { if (!_syncing && AfterSelectChange != null) AfterSelectChange(this, new AfterSelectChangeEventArgs(typeof(UltraGridRow))); };
-            _view.CurrentCellChanged += delegate
-            {
-                DataGridViewRow r = _view.CurrentRow;
-                if (r == _lastActive) return;
-                _lastActive = r;
-                if (!_syncing && r != null && AfterRowActivate != null) AfterRowActivate(this, EventArgs.Empty);
-            };
+            _view.CurrentCellChanged += delegate { if (!_binding) RowActivated(); };
             _view.MouseDown += delegate(object s, MouseEventArgs e) { _dragStart = e.Button == MouseButtons.Left && _view.HitTest(e.X, e.Y).RowIndex >= 0 ? e.Location : Point.Empty; };
             _view.MouseMove += View_MouseMove;
             _view.DataError += delegate(object s, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; };
@@ -131,6 +125,16 @@ namespace Infragistics.Win.UltraWinGrid
 
         public RowUpdateCancelAction RowUpdateCancelAction { get; set; }
         public bool UseAppStyling { get; set; }
+
+        /// <summary>AfterRowActivate follows the active item, not the row objects a reset makes anew.</summary>
+        void RowActivated()
+        {
+            DataGridViewRow r = _view.CurrentRow;
+            object item = r == null ? null : r.DataBoundItem ?? r;
+            if (item == _lastActive) return;
+            _lastActive = item;
+            if (!_syncing && r != null && AfterRowActivate != null) AfterRowActivate(this, EventArgs.Empty);
+        }
 
         /// <summary>A drag of selected rows raises SelectionDrag once the mouse moves past the drag size.</summary>
         void View_MouseMove(object sender, MouseEventArgs e)
@@ -205,6 +209,12 @@ namespace Infragistics.Win.UltraWinGrid
         {
             if (e.ListChangedType == ListChangedType.Reset && _view.AllowUserToAddRows)
                 _view.AllowUserToAddRows = false;
+            // As in the real grid, a reset's row is activated once the rows are bound again, not while they are.
+            if (e.ListChangedType == ListChangedType.Reset && !_binding && IsHandleCreated)
+            {
+                _binding = true;
+                BeginInvoke(new MethodInvoker(delegate { _binding = false; RowActivated(); }));
+            }
         }
 
         internal UltraGridRow GetRow(DataGridViewRow viewRow)

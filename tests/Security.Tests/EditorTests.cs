@@ -288,6 +288,46 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void AddLimitFormPicksALimitAndItsRowStaysActiveThroughAReset()
+		{
+			EditorHarness.Load();
+			// as the Manager loads the component: added to the components, then refused by its Initialize
+			if (DomApplication.Components[typeof(LicenseComponent)] == null)
+			{
+				DomApplication.Components.Add(EditorHarness.Component);
+				DomSettings.Dom.Components.Delete(typeof(LicenseComponent).FullName);
+			}
+			using (AddLimitForm form = new AddLimitForm())
+			{
+				form.Show();
+				EditorHarness.Pump();
+				Grid list = EditorHarness.Field<Grid>(form, "_limitList");
+				Elrora.Shared.CollectionMapper limits = EditorHarness.Field<Elrora.Shared.CollectionMapper>(form, "_limitCollection");
+				// as the Advanced editor's licence list does, the activation clears the list's errors, which resets the list
+				int activations = 0, whileMapping = 0;
+				bool mapping = false;
+				list.AfterRowActivate += delegate { whileMapping += mapping ? 1 : 0; if (++activations < 5) limits.ClearErrors(); };
+				list.ActiveRow = list.Rows[2];
+				EditorHarness.Pump();
+				Assert.Equal(1, activations);
+
+				// as the Advanced editor maps a file's licences while it holds its change events back: the row is activated once they are bound
+				System.Collections.ArrayList again = new System.Collections.ArrayList();
+				foreach (LimitTemplate t in EditorHarness.Component.GetLimitTemplates().Reverse())
+					again.Add(new object[] { t.Name, t.Description, t });
+				mapping = true;
+				limits.MapCollection(again);
+				mapping = false;
+				EditorHarness.Pump();
+				Assert.Equal(0, whileMapping);
+				Assert.Equal(2, activations);
+				Assert.Same(((LimitTemplate)((object[])limits.GetRealObject(list.ActiveRow.ListObject))[2]).Limit, form.SelectedLimit);
+				EditorHarness.Invoke(form, "_ok_Click");
+				Assert.Equal(DialogResult.OK, form.DialogResult);
+			}
+		}
+
+		[Fact]
 		public void LimitsGalleryEditorsEditsAndCustomLimits()
 		{
 			EditorHarness.Load();
