@@ -166,7 +166,8 @@ namespace ZaltaVex.Licensing.v3
 			SecureLicense license = context == null ? null : context.License;
 			if (address.StartsWith("licres://", StringComparison.OrdinalIgnoreCase))
 			{
-				string[] parts = address.Substring(9).Split(new char[] { '/' }, 2);
+				// A query (the preview form adds its id) is not part of the resource's name.
+				string[] parts = address.Substring(9).Split('?')[0].Split(new char[] { '/' }, 2);
 				LicenseResource resource = null;
 				if (parts.Length == 2 && license != null)
 				{

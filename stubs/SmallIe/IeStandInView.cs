@@ -2,7 +2,9 @@
 // Internet Explorer can't be had here, so this plain control shows a page as its text, with its
 // links as clickable links. Every navigation, including a clicked link, first raises
 // BeforeNavigate, which is where SmallIe's own code handles html:// pages and custom schemes.
-// It runs no scripts and draws no styles; file and web addresses are read with WebClient.
+// It runs no scripts and draws no styles, but a page whose script opens an address in its own window
+// (window.open(address, '_self')) goes on to it shortly after it is shown, as a redirect page does in
+// Internet Explorer. File and web addresses are read with WebClient.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -46,6 +48,8 @@ namespace IeStandIn
 		{
 			this.AutoScroll = true;
 			this.BackColor = Color.White;
+			// A page's text has its own colour, not the host form's.
+			this.ForeColor = SystemColors.WindowText;
 			_page = new LinkLabel();
 			_page.AutoSize = true;
 			_page.Location = new Point(4, 4);
@@ -114,6 +118,14 @@ namespace IeStandIn
 			Render(_documentText);
 			if (DocumentCompleted != null)
 				DocumentCompleted(this, EventArgs.Empty);
+			Match open = Regex.Match(_documentText, @"<script[^>]*>.*?window\.open\(\s*'([^']*)'\s*,\s*'_self'", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			if (open.Success)
+			{
+				Timer redirect = new Timer();
+				redirect.Interval = 100;
+				redirect.Tick += delegate { redirect.Dispose(); if (!IsDisposed) Navigate(Resolve(open.Groups[1].Value)); };
+				redirect.Start();
+			}
 		}
 
 		protected override void OnResize(EventArgs eventargs)

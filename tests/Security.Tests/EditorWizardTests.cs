@@ -344,6 +344,12 @@ namespace Security.Tests
 			{
 				preview.Show();
 				Assert.True(((Control)Field(preview, "_previewBrowser")).Visible);
+				// the loading page's script sends the view on to the resource
+				Control page = ((Control)Field(preview, "_previewBrowser")).Controls[0].Controls[0];
+				for (DateTime end = DateTime.Now.AddSeconds(20); page.Text != "Hello world" && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+					Application.DoEvents();
+				Assert.Equal("Hello world", page.Text);
+				Assert.Equal(System.Drawing.SystemColors.WindowText, page.ForeColor);
 			}
 
 			string path = Path.Combine(_folder, "resources.lic");
