@@ -68,18 +68,6 @@ namespace IeStandIn
 			get { return _documentTitle; }
 		}
 
-		/// <summary>The page as shown: its text without markup.</summary>
-		public string PageText
-		{
-			get { return _page.Text; }
-		}
-
-		/// <summary>Follows a link as a click on it does.</summary>
-		public void FollowLink(int index)
-		{
-			Navigate(Resolve(_links[index]));
-		}
-
 		public void Navigate(string url)
 		{
 			IeNavigatingEventArgs e = new IeNavigatingEventArgs(url);
@@ -146,7 +134,8 @@ namespace IeStandIn
 			List<LinkArea> areas = new List<LinkArea>();
 			_links.Clear();
 			int last = 0;
-			foreach (Match a in Regex.Matches(s, @"<a\s[^>]*?href\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))[^>]*>(.*?)</a\s*>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+			// A link left open ends where the next starts or where its table cell ends, as browsers end it.
+			foreach (Match a in Regex.Matches(s, @"<a\s[^>]*?href\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))[^>]*>(.*?)(?:</a\s*>|(?=<a\s|</td))", RegexOptions.IgnoreCase | RegexOptions.Singleline))
 			{
 				text.Append(Plain(s.Substring(last, a.Index - last)));
 				string label = Plain(a.Groups[4].Value);
@@ -197,7 +186,7 @@ namespace IeStandIn
 
 		private void Page_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			FollowLink((int)e.Link.LinkData);
+			Navigate(Resolve(_links[(int)e.Link.LinkData]));
 		}
 	}
 }

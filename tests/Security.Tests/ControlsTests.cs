@@ -1,9 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Elrora.Shared;
-using IeStandIn;
 using Xunit;
 
 namespace Security.Tests
@@ -96,7 +97,7 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void SmallIeLinkRaisesCustomSchemeHandler()
+		public void SmallIeLinksRaiseCustomSchemesAndEndWhereTheNextStarts()
 		{
 			Protocol act = new Protocol { Name = "garrovel" };
 			Protocol page = new Protocol { Name = "dls", Page = "<title>Script</title><p>Script page</p>" };
@@ -112,22 +113,24 @@ namespace Security.Tests
 					string title = null;
 					ie.TitleChanged += delegate(object sender, string text) { title = text; };
 					host.Show();
+					// The first link is left open, as the Manager's "Buy Now" is: it ends where the next starts.
 					ie.Navigate("html://<html><head><title>Start</title></head><body><p>The Use Limit</p>" +
-						"<p><a href='garrovel:DomApplication.ShowHelp(\"limits/use\")'>Reference</a> <a href=\"dls:script/x\">Script</a></p></body></html>");
+						"<table><tr><td><a href='garrovel:DomApplication.ShowHelp(\"limits/use\")'>Reference</td><td><a href=\"dls:script/x\">Script</a></td></tr></table></body></html>");
 					Application.DoEvents();
-					IeStandInView view = (IeStandInView)ie.Controls[0];
+					LinkLabel view = (LinkLabel)ie.Controls[0].Controls[0];
 					Assert.Equal("Start", title);
+					Assert.Equal(new[] { "Reference", "Script" }, view.Links.Cast<LinkLabel.Link>().Select(l => view.Text.Substring(l.Start, l.Length)));
 
 					// A scheme that only acts leaves the page as it was.
-					view.FollowLink(0);
+					Click(view, 0);
 					Assert.Equal("garrovel:DomApplication.ShowHelp(\"limits/use\")", act.Followed);
-					Assert.StartsWith("The Use Limit", view.PageText);
+					Assert.StartsWith("The Use Limit", view.Text);
 					Assert.Null(page.Followed);
 
 					// A scheme that navigates shows its stream as the page.
-					view.FollowLink(1);
+					Click(view, 1);
 					Assert.Equal("dls:script/x", page.Followed);
-					Assert.Equal("Script page", view.PageText);
+					Assert.Equal("Script page", view.Text);
 					Assert.Equal("Script", title);
 				}
 			}
@@ -136,6 +139,12 @@ namespace Security.Tests
 				SmallIe.RegisterCustomProtocol("garrovel", null);
 				SmallIe.RegisterCustomProtocol("dls", null);
 			}
+		}
+
+		/// <summary>Clicks a link of the page: the link control raises LinkClicked as a mouse click on the link does.</summary>
+		static void Click(LinkLabel view, int link)
+		{
+			typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new LinkLabelLinkClickedEventArgs(view.Links[link]) });
 		}
 
 		static void Pump(Func<bool> done)
