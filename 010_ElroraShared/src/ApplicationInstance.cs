@@ -15,27 +15,18 @@ namespace Elrora.Shared
 	public class StartupEventArgs : CancelEventArgs
 	{
 		string[] _arguments;
-		bool _newInstance;
 
 		/// <summary>Creates the arguments of a start.</summary>
 		/// <param name="arguments">The command line arguments.</param>
-		/// <param name="newInstance">True when the arguments come from a later start handed over to the running instance.</param>
-		public StartupEventArgs(string[] arguments, bool newInstance)
+		public StartupEventArgs(string[] arguments)
 		{
 			_arguments = arguments == null ? new string[0] : arguments;
-			_newInstance = newInstance;
 		}
 
 		/// <summary>The command line arguments.</summary>
 		public string[] Arguments
 		{
 			get { return _arguments; }
-		}
-
-		/// <summary>True when the arguments come from a later start handed over to the running instance.</summary>
-		public bool NewInstance
-		{
-			get { return _newInstance; }
 		}
 	}
 
@@ -78,12 +69,6 @@ namespace Elrora.Shared
 			}
 		}
 
-		/// <summary>True while this object is the running first instance and listens for later starts.</summary>
-		public bool IsListening
-		{
-			get { return _listener != null; }
-		}
-
 		/// <summary>Runs the application with a set of arguments.</summary>
 		/// <param name="args">The command line arguments.</param>
 		/// <param name="newInstance">False for the first start; true for arguments handed over by a later start.</param>
@@ -119,7 +104,7 @@ namespace Elrora.Shared
 
 			try
 			{
-				StartupEventArgs e = new StartupEventArgs(args, false);
+				StartupEventArgs e = new StartupEventArgs(args);
 				instance.OnParseCommandLine(e);
 				if (e.Cancel)
 					return false;
@@ -164,7 +149,7 @@ namespace Elrora.Shared
 
 		void RunHandedOver(string[] args)
 		{
-			StartupEventArgs e = new StartupEventArgs(args, true);
+			StartupEventArgs e = new StartupEventArgs(args);
 			OnParseCommandLine(e);
 			if (!e.Cancel)
 				Run(args, true);

@@ -58,9 +58,7 @@ namespace Elrora.Shared
 		{
 		}
 
-		static string _reportFolder;
 		static string _reportPassword = "Elrora.Shared.ErrorReport";
-		static bool? _isInteractive;
 		[ThreadStatic]
 		static bool _processing;
 
@@ -75,28 +73,23 @@ namespace Elrora.Shared
 		{
 			get
 			{
-				if (_reportFolder != null)
-					return _reportFolder;
 				return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Elrora"), "ErrorReports");
 			}
-			set { _reportFolder = value; }
 		}
 
 		/// <summary>The password reports are encrypted with; open one with <see cref="SecurePackage.Load(string, string)"/>.</summary>
 		public static string ReportPassword
 		{
 			get { return _reportPassword; }
-			set { _reportPassword = value; }
 		}
 
 		/// <summary>
-		/// True when errors are shown to a person; by default when the process is interactive.
-		/// Set it false for services and tests.
+		/// True when errors are shown to a person: when the process is interactive, or when the
+		/// thread runs the program's message loop (Mono calls no process interactive).
 		/// </summary>
 		public static bool IsInteractive
 		{
-			get { return _isInteractive.HasValue ? _isInteractive.Value : Environment.UserInteractive; }
-			set { _isInteractive = value; }
+			get { return Environment.UserInteractive || Application.MessageLoop; }
 		}
 
 		/// <summary>Reports an exception: saves a report, and shows the error when interactive.</summary>

@@ -598,10 +598,6 @@ namespace Security.Tests
 		[Fact]
 		public void ExceptionReportHoldsInfoAndFiles()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "elrora-reports-" + Guid.NewGuid().ToString("N"));
-			string oldFolder = ExceptionManager.ReportFolder;
-			ExceptionManager.ReportFolder = folder;
-			ExceptionManager.IsInteractive = false;
 			AdditionalInfoEventHandler handler = delegate(object s, AdditionalInfoEventArgs e)
 			{
 				e.AdditionalInfo.Add("Test Version", "1.2");
@@ -611,9 +607,9 @@ namespace Security.Tests
 				e.Files.Add(f);
 			};
 			ExceptionManager.NeedAdditionalInfo += handler;
+			string path = null, system = null;
 			try
 			{
-				string path;
 				try
 				{
 					throw new InvalidOperationException("outer", new FormatException("inner"));
@@ -633,14 +629,15 @@ namespace Security.Tests
 				Assert.Contains("Test Version", xml);
 				Assert.Equal("extra data", Encoding.UTF8.GetString(report.Files["extra.txt"].Data));
 
-				string system = ExceptionManager.GenerateSystemReport();
+				system = ExceptionManager.GenerateSystemReport();
 				Assert.NotNull(system);
 			}
 			finally
 			{
 				ExceptionManager.NeedAdditionalInfo -= handler;
-				ExceptionManager.ReportFolder = oldFolder;
-				try { Directory.Delete(folder, true); } catch { }
+				foreach (string report in new string[] { path, system })
+					if (report != null)
+						File.Delete(report);
 			}
 		}
 
@@ -650,7 +647,6 @@ namespace Security.Tests
 			public readonly ManualResetEvent Received = new ManualResetEvent(false);
 			public readonly ManualResetEvent Listening = new ManualResetEvent(false);
 			public string[] Handed;
-			public bool CancelNext;
 
 			public TestInstance(string name) { _name = name; }
 			public override bool SingleInstance { get { return true; } }
@@ -668,13 +664,6 @@ namespace Security.Tests
 				// The first instance waits for a later start's arguments.
 				return Received.WaitOne(20000);
 			}
-
-			protected override void OnParseCommandLine(StartupEventArgs e)
-			{
-				base.OnParseCommandLine(e);
-				if (CancelNext && e.NewInstance)
-					e.Cancel = true;
-			}
 		}
 
 		[Fact]
@@ -686,7 +675,6 @@ namespace Security.Tests
 			Thread t = new Thread(delegate() { firstResult = ApplicationInstance.Run(new string[] { "first" }, first); });
 			t.Start();
 			Assert.True(first.Listening.WaitOne(10000));
-			Assert.True(first.IsListening);
 
 			TestInstance second = new TestInstance(name);
 			Assert.True(ApplicationInstance.Run(new string[] { "doc one.lic", "/x" }, second));
@@ -699,7 +687,6 @@ namespace Security.Tests
 			Assert.False(t.IsAlive);
 			Assert.True(firstResult);
 			Assert.Equal(new string[] { "doc one.lic", "/x" }, first.Handed);
-			Assert.False(first.IsListening);
 		}
 	}
 }

@@ -589,6 +589,7 @@ namespace Security.Tests
 			string result = Drive(home, "SupportPackage");
 			string[] reports = Directory.GetFiles(Path.Combine(home, "data", "Elrora", "ErrorReports"));
 			Assert.Single(reports);
+			Assert.Contains("FORM MessageBoxEx (ZaltaVex): [A system report was saved to " + reports[0] + ".]", result);
 			Elrora.Shared.SecurePackage package = new Elrora.Shared.SecurePackage();
 			package.Load(reports[0], "Elrora.Shared.ErrorReport");
 			Assert.Contains("SystemReport", System.Text.Encoding.UTF8.GetString(package.Files[0].Data));
@@ -615,6 +616,7 @@ namespace Security.Tests
 			string[] reports = Directory.GetFiles(Path.Combine(home, "data", "Elrora", "ErrorReports"));
 			Assert.Single(reports);
 			Assert.Contains("THROWN True", result);
+			Assert.Contains("FORM MessageBoxEx (Error): [ManagerDriver crash  An error report was saved to " + reports[0], result);
 			Elrora.Shared.SecurePackage package = new Elrora.Shared.SecurePackage();
 			package.Load(reports[0], "Elrora.Shared.ErrorReport");
 			Assert.Contains("ManagerDriver crash", System.Text.Encoding.UTF8.GetString(package.Files[0].Data));
