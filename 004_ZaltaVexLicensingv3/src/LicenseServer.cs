@@ -50,12 +50,7 @@ namespace ZaltaVex.Licensing.Management.v3
 					form["SerialNumber"] = license.SerialNumber;
 				}
 				if (values != null) form.Add(values);
-				// The call waits on the caller's thread: without its synchronization context, so that
-				// no part of the web request waits to run on that thread (a form's UI thread) meanwhile.
-				System.Threading.SynchronizationContext caller = System.Threading.SynchronizationContext.Current;
-				System.Threading.SynchronizationContext.SetSynchronizationContext(null);
 				using (WebClient client = new WebClient())
-				try
 				{
 					byte[] response = client.UploadValues(server, "POST", form);
 					XmlDocument doc = new XmlDocument();
@@ -63,10 +58,6 @@ namespace ZaltaVex.Licensing.Management.v3
 					XmlElement root = doc.DocumentElement;
 					bool success = root.Name == "Result" && string.Compare(root.GetAttribute("Success"), "true", true) == 0;
 					return new ServerResult(success, root.InnerText, success ? null : new SecureLicenseException("E_ServerRefused", root.InnerText));
-				}
-				finally
-				{
-					System.Threading.SynchronizationContext.SetSynchronizationContext(caller);
 				}
 			}
 			catch (Exception ex)

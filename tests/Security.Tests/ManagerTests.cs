@@ -416,16 +416,25 @@ namespace Security.Tests
 				info.EnvironmentVariables.Remove("DISPLAY");
 			using (Process p = Process.Start(info))
 			{
-				var stdout = p.StandardOutput.ReadToEndAsync();
-				var stderr = p.StandardError.ReadToEndAsync();
+				Func<string> stdout = ReadToEnd(p.StandardOutput), stderr = ReadToEnd(p.StandardError);
 				if (!p.WaitForExit(60000))
 				{
 					p.Kill();
 					throw new TimeoutException("ZaltaVex.Manager did not exit");
 				}
-				output = stdout.Result + stderr.Result;
+				output = stdout() + stderr();
 				return p.ExitCode;
 			}
+		}
+
+		/// <summary>Reads a child's output to its end on a thread of its own: a pool thread waiting for the child would be missed by the pool's other work.</summary>
+		static Func<string> ReadToEnd(StreamReader reader)
+		{
+			string text = null;
+			Thread t = new Thread(() => text = reader.ReadToEnd());
+			t.IsBackground = true;
+			t.Start();
+			return () => { t.Join(); return text; };
 		}
 
 		/// <summary>True when some file under the folder mentions the text (settings files and the Mono registry).</summary>
@@ -474,15 +483,14 @@ namespace Security.Tests
 				info.EnvironmentVariables["MANAGER_UPDATE"] = update;
 			using (Process p = Process.Start(info))
 			{
-				var output = p.StandardOutput.ReadToEndAsync();
-				var error = p.StandardError.ReadToEndAsync();
+				Func<string> output = ReadToEnd(p.StandardOutput), error = ReadToEnd(p.StandardError);
 				if (whileRunning != null)
 					whileRunning();
 				bool exited = p.WaitForExit(60000);
 				if (!exited)
 					p.Kill();
 				string text = (File.Exists(result) ? File.ReadAllText(result) : "") + (exited ? "" : "KILLED");
-				Assert.True(text.Contains("END"), text + output.Result + error.Result);
+				Assert.True(text.Contains("END"), text + output() + error());
 				return text;
 			}
 		}
