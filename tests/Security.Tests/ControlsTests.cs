@@ -147,7 +147,7 @@ namespace Security.Tests
 			typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new LinkLabelLinkClickedEventArgs(view.Links[link]) });
 		}
 
-		static void Pump(Func<bool> done)
+		internal static void Pump(Func<bool> done)
 		{
 			DateTime end = DateTime.Now.AddSeconds(20);
 			while (!done() && DateTime.Now < end)

@@ -356,18 +356,19 @@ namespace Security.Tests
 		public void CompareThisMachinesHashWithAProfilesOverEditedHardware()
 		{
 			string mine = MachineProfile.Profile.Hash;
-			string profile = new MachineProfile(new[] { new MachineProfileEntry(MachineProfileEntryType.MachineName, 1, 1), new MachineProfileEntry(MachineProfileEntryType.Cpu, 1, 1) }).Hash;
+			// Another machine: this one's hardware but for its name, which every machine has.
+			string profile = new MachineProfile(new[] { MachineProfileEntryType.Cpu, MachineProfileEntryType.Memory, MachineProfileEntryType.HardDisk, MachineProfileEntryType.NetworkAdapter, MachineProfileEntryType.MachineId }.Select(t => new MachineProfileEntry(t, 1, 1))).Hash;
 			using (CompareMachineHashesForm form = new CompareMachineHashesForm(null))
 			{
 				form.Show();
-				// Select Hardware, by hand: the machine id weighs nothing.
+				// Select Hardware, by hand: the machine name weighs 4.
 				Answering(() => Call(form, "_selectHardware_Click"), Result(DialogResult.Retry), f =>
 				{
 					Assert.IsType<HardwareListEditorForm>(f);
 					Mapper entries = F<Mapper>(f, "_hardwareCollection");
 					foreach (Row row in F<Grid>(f, "_hardwareList").Rows)
-						if (((MachineProfileEntry)entries.GetRealObject(row.ListObject)).Type == MachineProfileEntryType.MachineId)
-							row.Cells["Weight"].Value = 0;
+						if (((MachineProfileEntry)entries.GetRealObject(row.ListObject)).Type == MachineProfileEntryType.MachineName)
+							row.Cells["Weight"].Value = 4;
 					Call(f, "_ok_Click");
 				});
 				F<Control>(form, "_machineOneText").Text = mine;
@@ -377,10 +378,10 @@ namespace Security.Tests
 					F<Control>(form, "_machineTwoText").Text = other;
 					Call(form, "_compare_Click");
 					string rows = string.Join(";", Enumerable.Range(0, results.Count).Select(i => string.Join("=", (object[])results.GetRealObject(results[i]))));
-					Assert.Equal(other == mine ? "0" : "3", F<Control>(form, "_differenceRating").Text);
-					Assert.Equal("No", F<Control>(form, "_requiresActivation").Text);
+					Assert.Equal(other == mine ? "0" : "4", F<Control>(form, "_differenceRating").Text);
+					Assert.Equal(other == mine ? "No" : "Yes", F<Control>(form, "_requiresActivation").Text);
 					Assert.Equal(MachineProfile.IsLaptopHash(mine) ? "Laptop" : "Desktop", F<Control>(form, "_machineType").Text);
-					Assert.Equal(other == mine ? "Identical=" : "Memory=No Match;HardDisk=No Match;NetworkAdapter=No Match;MachineId=No Match", rows);
+					Assert.Equal(other == mine ? "Identical=" : "MachineName=No Match", rows);
 				}
 			}
 			Assert.Empty(_shown.Where(x => x.StartsWith("MessageBoxEx: Error")));

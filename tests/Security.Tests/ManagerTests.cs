@@ -46,20 +46,21 @@ namespace Security.Tests
 			watch.Interval = 300;
 			watch.Tick += delegate { Answer(); };
 			watch.Start();
-			DomApplication.Started += delegate
+		}
+
+		/// <summary>The Manager has started and is idle: the job runs next, outside the lazy initialization of the components.</summary>
+		public override void LazyInitialize()
+		{
+			string job = Environment.GetEnvironmentVariable("MANAGER_JOB");
+			if (job == null)
+				return;
+			ZaltaVex.Manager.MainForm.TheForm.BeginInvoke((MethodInvoker)delegate
 			{
-				System.Windows.Forms.Timer start = new System.Windows.Forms.Timer();
-				start.Interval = 1500;
-				start.Tick += delegate
-				{
-					start.Stop();
-					try { typeof(ManagerJobs).GetMethod(job).Invoke(null, null); }
-					catch (TargetInvocationException e) { Say("ERROR " + e.InnerException); }
-					Say("END");
-					Environment.Exit(0);
-				};
-				start.Start();
-			};
+				try { typeof(ManagerJobs).GetMethod(job).Invoke(null, null); }
+				catch (TargetInvocationException e) { Say("ERROR " + e.InnerException); }
+				Say("END");
+				Environment.Exit(0);
+			});
 		}
 
 		static void Answer()
@@ -90,17 +91,6 @@ namespace Security.Tests
 			t.Interval = 200;
 			t.Tick += delegate { t.Stop(); t.Dispose(); action(); };
 			t.Start();
-		}
-
-		/// <summary>Takes a screenshot of the display into MANAGER_SHOT-name.png when MANAGER_SHOT is set.</summary>
-		public static void Shot(string name)
-		{
-			string prefix = Environment.GetEnvironmentVariable("MANAGER_SHOT");
-			if (prefix == null)
-				return;
-			for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(100); }
-			using (Process p = Process.Start("mono", "/tmp/fm/tools/shot.exe " + prefix + "-" + name + ".png"))
-				p.WaitForExit(20000);
 		}
 
 		public static string Texts(Control c)
@@ -189,7 +179,6 @@ namespace Security.Tests
 		{
 			ManagerDriver.Answers["AboutForm"] = delegate(Form f)
 			{
-				ManagerDriver.Shot("about");
 				foreach (ListViewItem item in ((ListView)ManagerDriver.Field(f, "_assemblyList")).Items)
 					Say("ASSEMBLY " + item.Text + " " + (item.SubItems.Count > 1 ? item.SubItems[1].Text : ""));
 				((Button)ManagerDriver.Field(f, "_copy")).PerformClick();
@@ -241,7 +230,6 @@ namespace Security.Tests
 			};
 			ManagerDriver.Answers["OptionsForm"] = delegate(Form f)
 			{
-				ManagerDriver.Shot("options");
 				Control general = Page(f, "General");
 				((TextBox)ManagerDriver.Field(general, "_historyCount")).Text = "3";
 				((CheckBox)ManagerDriver.Field(general, "_saveWindowPosition")).Checked = false;
@@ -284,7 +272,7 @@ namespace Security.Tests
 		{
 			ManagerDriver.Answers["UpdateForm"] = delegate(Form f)
 			{
-				for (int i = 0; i < 50; i++) { Application.DoEvents(); Thread.Sleep(100); }
+				ControlsTests.Pump(() => ((Control)ManagerDriver.Field(f, "_statusLabel")).Text != "Checking for updates..." || ((Control)ManagerDriver.Field(f, "_updateFoundGroup")).Visible);
 				Say("UPDATEFORM " + ManagerDriver.Texts(f));
 				f.DialogResult = DialogResult.Cancel;
 			};
@@ -299,7 +287,7 @@ namespace Security.Tests
 			bool thrown = false;
 			ZaltaVex.Manager.MainForm.TheForm.Paint += delegate { if (!thrown) { thrown = true; throw new InvalidOperationException("ManagerDriver crash"); } };
 			ZaltaVex.Manager.MainForm.TheForm.Invalidate();
-			for (int i = 0; i < 50; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			ControlsTests.Pump(() => thrown);
 			Say("THROWN " + thrown);
 		}
 
