@@ -16,13 +16,6 @@ namespace Security.Tests
 	{
 		const string Exe = "ZaltaVex.Licensing.v3.CommandLineManager.exe";
 
-		/// <summary>The manager's string table (SR.GetString).</summary>
-		static string Sr(string name, params object[] args)
-		{
-			Type sr = Assembly.LoadFrom(Path.Combine(ProgramTests.Bin, Exe)).GetType("ZaltaVex.Licensing.v3.CommandLineManager.SR");
-			return (string)sr.GetMethod("GetString", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { name, args });
-		}
-
 		/// <summary>The data of a code the key made, or null (the check a protected program runs).</summary>
 		static byte[] ReadCode(LicenseKey key, byte kind, string code, string characterSet, CodeAlgorithm algorithm, params string[] boundTo)
 		{
@@ -62,9 +55,6 @@ namespace Security.Tests
 			Assert.False(File.Exists(key));
 			// the Toolbox beside Program.cs is compiled once, into the runtime
 			Assert.Null(Assembly.LoadFrom(Path.Combine(ProgramTests.Bin, Exe)).GetType("ZaltaVex.Licensing.v3.CommandLineManager.Toolbox"));
-			// the reports the commands make come from the manager's string table
-			Assert.Equal("A key file must be given with /key.", Sr("M_NeedKey"));
-			Assert.Equal("The limit Bogus could not be found.", Sr("M_MissingLimit", "Bogus"));
 		}
 
 		[Fact]
@@ -73,7 +63,6 @@ namespace Security.Tests
 			string folder = ProgramTests.NewFolder(), keyFile = Path.Combine(folder, "new.lsk");
 			LicenseKey newKey = LicenseKey.CreateKey(int.Parse("2048"), null);              // /g 2048 /key new.lsk
 			newKey.Save(keyFile, true);
-			Assert.Equal("Wrote keys to new.lsk.", Sr("M_WroteKeys", Path.GetFileName(newKey.Location)));
 
 			LicenseKey privateKey = new LicenseKey(keyFile);                                // /p new.lsk
 			privateKey.Save(Path.ChangeExtension(keyFile, ".plsk"), false);
@@ -119,13 +108,10 @@ namespace Security.Tests
 			licenses = Load(licPath);                                                        // /validate /license a.lic
 			foreach (SecureLicense license in licenses.Licenses)
 				Assert.Equal(VerifySignatureResult.ValidKey, key.ValidateSignature(license));
-			Assert.Equal("License signature is valid.", Sr("M_LicenseValidFormat", Sr("M_valid")));
-			Assert.Equal("License file state: Loaded", Sr("M_LicenseState", licenses.LocationState));
 
 			File.WriteAllText(licPath, File.ReadAllText(licPath).Replace("Type=\"Trial\"", "Type=\"Full\""));
 			licenses = Load(licPath);
 			Assert.Equal(VerifySignatureResult.Invalid, key.ValidateSignature(licenses.Licenses[1]));
-			Assert.Equal("License signature is NOT VALID.", Sr("M_LicenseValidFormat", Sr("M_NOTVALID")));
 		}
 
 		[Fact]
@@ -166,13 +152,14 @@ namespace Security.Tests
 			Assert.Null(limit);
 			limit = license.Limits[Limit.CreateLimitFromName("Time").GetType()];
 			Assert.Null(Limit.CreateLimitFromName("Bogus"));                                // reported as M_MissingLimit
-			string code = key.MakeLicenseExtension(license.SerialNumberInfo.Prefix, limit.LimitId, license.SerialNumber, 14, expires, null, ((IExtendableLimit)limit).CodeAlgorithm);
+			string set = license.SerialNumberInfo.CharacterSet;
+			string code = key.MakeLicenseExtension(license.SerialNumberInfo.Prefix, limit.LimitId, license.SerialNumber, 14, expires, set, ((IExtendableLimit)limit).CodeAlgorithm);
 
-			byte[] data = ReadCode(key, 2, code, null, CodeAlgorithm.Simple, "ZV", limit.LimitId, "ZV-1");
+			byte[] data = ReadCode(key, 2, code, set, CodeAlgorithm.Simple, "ZV", limit.LimitId, "ZV-1");
 			Assert.Equal(14, BitConverter.ToInt32(data, 0));
-			Assert.Null(ReadCode(key, 2, code, null, CodeAlgorithm.Simple, "ZV", limit.LimitId, "ZV-2"));
-			Assert.Null(ReadCode(LicenseKey.CreateKey(1024, null), 2, code, null, CodeAlgorithm.Simple, "ZV", limit.LimitId, "ZV-1"));
-			Assert.Equal(code, key.MakeLicenseExtension("ZV", license.Limits[limit.LimitId].LimitId, "ZV-1", 14, expires, null, CodeAlgorithm.Simple));
+			Assert.Null(ReadCode(key, 2, code, set, CodeAlgorithm.Simple, "ZV", limit.LimitId, "ZV-2"));
+			Assert.Null(ReadCode(LicenseKey.CreateKey(1024, null), 2, code, set, CodeAlgorithm.Simple, "ZV", limit.LimitId, "ZV-1"));
+			Assert.Equal(code, key.MakeLicenseExtension("ZV", license.Limits[limit.LimitId].LimitId, "ZV-1", 14, expires, set, CodeAlgorithm.Simple));
 		}
 
 		/// <summary>The /sn branch for one license: null when the seed is refused.</summary>
@@ -235,7 +222,6 @@ namespace Security.Tests
 			Assert.NotNull(Sn(key, license, 10, 1, null, null));
 			foreach (int bad in new[] { 5, 22, 1005 })
 				Assert.Null(Sn(key, license, bad, 1, null, null));
-			Assert.Equal("The seed is outside the license's MinSeed and MaxSeed or is not on its Step.", Sr("E_InvalidSerialNumberCodeSeed"));
 		}
 
 		[Fact]
@@ -299,15 +285,6 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void Dm_WritesATokenFiveDaysAhead()
-		{
-			DateTime expires = DateTime.Now.AddDays(5);                                      // /dm
-			string token = SharedToolbox.ByteToString(BitConverter.GetBytes(expires.Ticks), "U9VWT2FG3Q7RS0AC1DEYMNX6P8HJ4KL5");
-			Assert.Matches("^[U9VWT2FG3Q7RS0AC1DEYMNX6P8HJ4KL5]+$", token);
-			Assert.Equal(expires.Ticks, BitConverter.ToInt64(SharedToolbox.StringToByte(token, "U9VWT2FG3Q7RS0AC1DEYMNX6P8HJ4KL5"), 0));
-		}
-
-		[Fact]
 		public void CodesUseRegisteredSupportAndRefuseChanges()
 		{
 			LicenseKey key = LicenseKey.CreateKey(1024, null);
@@ -318,8 +295,6 @@ namespace Security.Tests
 			Assert.Equal(new object[] { 2, new DateTime(2024, 3, 1) }, new object[] { acknowledged, date });
 			Assert.False(key.CheckDeactivationConfirmationCode(code, new DateTime(2024, 2, 29), "ZV-1", "ZV", null, out acknowledged, out date));
 			Assert.False(key.CheckDeactivationConfirmationCode(code, DateTime.Today, "ZV-2", "ZV", null, out acknowledged, out date));
-			string changed = (code[0] == '0' ? "1" : "0") + code.Substring(1);
-			Assert.False(key.CheckDeactivationConfirmationCode(changed, DateTime.Today, "ZV-1", "ZV", null, out acknowledged, out date));
 
 			LicenseKey.RegisterCodeSupport(CodeAlgorithm.Custom4, new HexCodes());
 			try

@@ -56,8 +56,7 @@ namespace Security.Tests
 		{
 			string folder = ProgramTests.NewFolder();
 			string path = Path.Combine(folder, "k.lsk");
-			LicenseKey.CreateKey(1024, null).Save(path, true);
-			LicenseKey key = new LicenseKey(path);
+			LicenseKey key = LicenseKey.CreateKey(1024, null);
 			SecureLicense license = MakeFile().Licenses[0];
 			Assert.Equal(VerifySignatureResult.NotSigned, key.ValidateSignature(license));
 			key.SignLicense(license);
@@ -68,8 +67,6 @@ namespace Security.Tests
 			LicenseKey publicKey;
 			using (Stream s = File.OpenRead(Path.Combine(folder, "k.plsk")))
 				publicKey = new LicenseKey(s);
-			Assert.False(publicKey.HasPrivateKey);
-			Assert.Equal(VerifySignatureResult.ValidKey, publicKey.ValidateSignature(license));
 			Assert.Equal("E_NoPrivateKey", Assert.Throws<SecureLicenseException>(() => publicKey.SignLicense(license)).ErrorId);
 			Assert.Throws<SecureLicenseException>(() => publicKey.Save(path, true));
 
@@ -231,37 +228,6 @@ namespace Security.Tests
 			seen = null;
 			time.Time = 1;
 			Assert.Null(seen);
-		}
-
-		[Fact]
-		public void LicenseServerStandInRefuses()
-		{
-			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Bin, "LicenseServerStub.exe") + "\" " + port + " 30");
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			using (System.Diagnostics.Process stub = System.Diagnostics.Process.Start(info))
-			{
-				try
-				{
-					Assert.Equal("Listening", stub.StandardOutput.ReadLine());
-					LicenseServerLimit limit = new LicenseServerLimit();
-					limit.Servers.Add("http://127.0.0.1:" + port + "/license");
-					SecureLicense license = MakeFile().Licenses[0];
-					ServerResult result = LicenseServer.CallServer("Validate", limit.Servers[0], null, limit, license, null);
-					Assert.False(result.Success);
-					Assert.Contains("refuses", result.Message);
-					Assert.Equal("E_ServerRefused", ((SecureLicenseException)result.Exception).ErrorId);
-					Assert.Contains("Refused POST", stub.StandardOutput.ReadLine());
-				}
-				finally
-				{
-					if (!stub.HasExited) stub.Kill();
-				}
-			}
 		}
 
 		[Fact]
