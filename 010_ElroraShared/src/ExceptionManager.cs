@@ -48,7 +48,7 @@ namespace Elrora.Shared
 
 	/// <summary>
 	/// Turns exceptions into error reports: a <see cref="SecurePackage"/>, compressed and
-	/// encrypted with <see cref="ReportPassword"/>, holding Report.xml (the exception, the
+	/// encrypted with the password "Elrora.Shared.ErrorReport", holding Report.xml (the exception, the
 	/// machine and the application, and the facts handlers of <see cref="NeedAdditionalInfo"/>
 	/// add) and the files those handlers add. Reports are saved in <see cref="ReportFolder"/>.
 	/// </summary>
@@ -66,8 +66,8 @@ namespace Elrora.Shared
 		public static event AdditionalInfoEventHandler NeedAdditionalInfo;
 
 		/// <summary>
-		/// The folder reports are saved in; by default "Elrora\ErrorReports" in the user's local
-		/// application data.
+		/// The folder reports are saved in: "Elrora\ErrorReports" in the user's local application
+		/// data.
 		/// </summary>
 		public static string ReportFolder
 		{
@@ -75,12 +75,6 @@ namespace Elrora.Shared
 			{
 				return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Elrora"), "ErrorReports");
 			}
-		}
-
-		/// <summary>The password reports are encrypted with; open one with <see cref="SecurePackage.Load(string, string)"/>.</summary>
-		public static string ReportPassword
-		{
-			get { return _reportPassword; }
 		}
 
 		/// <summary>

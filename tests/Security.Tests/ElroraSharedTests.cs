@@ -622,7 +622,7 @@ namespace Security.Tests
 				Assert.True(File.Exists(path));
 
 				SecurePackage report = new SecurePackage();
-				report.Load(path, ExceptionManager.ReportPassword);
+				report.Load(path, "Elrora.Shared.ErrorReport");
 				string xml = Encoding.UTF8.GetString(report.Files["Report.xml"].Data);
 				Assert.Contains("outer", xml);
 				Assert.Contains("inner", xml);
