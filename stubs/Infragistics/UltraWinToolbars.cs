@@ -554,8 +554,8 @@ namespace Infragistics.Win.UltraWinToolbars
             mi.Click += delegate { if (R.GalleryToolItemClick != null) R.GalleryToolItemClick(this, new GalleryToolItemEventArgs(item)); };
             mi.MouseEnter += delegate
             {
-                ToolStrip s = mi.Owner;
-                Manager.OnMouseEnterElement(new UIElementEventArgs(new PopupGalleryItemUIElement(s, null, mi.Bounds, item)));
+                Control host = UltraToolbarsManager.OnForm(mi.Owner);
+                Manager.OnMouseEnterElement(new UIElementEventArgs(new PopupGalleryItemUIElement(host, null, host.RectangleToClient(mi.Owner.RectangleToScreen(mi.Bounds)), item)));
             };
             mi.MouseLeave += delegate { Manager.OnMouseLeaveElement(new UIElementEventArgs(new UIElement(mi.Owner, null))); };
             return mi;
@@ -1060,11 +1060,20 @@ namespace Infragistics.Win.UltraWinToolbars
                     ToolStrip owner = item.Owner;
                     if (owner == null) return;
                     tool.Bounds = owner.RectangleToScreen(item.Bounds);
-                    OnMouseEnterElement(new UIElementEventArgs(new ToolUIElement(owner, new UltraToolbarsDockAreaUIElement(owner), item.Bounds, tool)));
+                    Control host = OnForm(owner);
+                    OnMouseEnterElement(new UIElementEventArgs(new ToolUIElement(host, new UltraToolbarsDockAreaUIElement(host), host.RectangleToClient(tool.Bounds), tool)));
                 };
                 item.MouseLeave += delegate { OnMouseLeaveElement(new UIElementEventArgs(new ToolUIElement(item.Owner, null, item.Bounds, tool))); };
                 items.Add(item);
             }
+        }
+
+        /// <summary>The control on a form that the items of <paramref name="c"/> are reported in: a drop-down reports the strip or control it dropped from, as the real drop-downs belong to a form.</summary>
+        internal static Control OnForm(Control c)
+        {
+            while (c is ToolStripDropDown)
+                c = ((ToolStripDropDown)c).OwnerItem != null ? ((ToolStripDropDown)c).OwnerItem.Owner : c is ContextMenuStrip ? ((ContextMenuStrip)c).SourceControl : null;
+            return c;
         }
 
         void Attach(ToolStrip s)

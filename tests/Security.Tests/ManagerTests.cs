@@ -380,6 +380,16 @@ namespace Security.Tests
 			ManagerDriver.Click("FileRecentFilesList");
 			Say("REOPENED " + DomApplication.Documents.Count + " " + Document.Active.Path);
 		}
+
+		/// <summary>Points at an item of the application menu for longer than the tip's delay.</summary>
+		public static void Hover()
+		{
+			ToolStripMenuItem app = (ToolStripMenuItem)ManagerDriver.Find<MenuStrip>(ZaltaVex.Manager.MainForm.TheForm, m => true).Items[0];
+			app.ShowDropDown();
+			typeof(ToolStripItem).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[1], new object[] { EventArgs.Empty });
+			for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			Say("TIP " + ((ZaltaVex.Manager.ToolbarMapper)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mapper")).IsTipVisible);
+		}
 	}
 
 	/// <summary>
@@ -702,6 +712,14 @@ namespace Security.Tests
 				Assert.NotNull(s);
 				Assert.Contains("<Components>", new StreamReader(s).ReadToEnd());
 			}
+		}
+
+		[Fact]
+		public void ATipOverADropDownMenuItemKeepsTheManagerRunning()
+		{
+			string result = Drive(ProgramTests.NewFolder(), "Hover");
+			Assert.Contains("TIP True", result);
+			Assert.DoesNotContain("ERROR", result);
 		}
 	}
 }
