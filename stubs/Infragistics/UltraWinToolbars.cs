@@ -855,7 +855,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public int InitialResizeAreaExtent { get; set; }
     }
 
-    public class UltraToolbarsManager : Component, ISupportInitialize
+    public class UltraToolbarsManager : Component, ISupportInitialize, IMessageFilter
     {
         [ThreadStatic] internal static UltraToolbarsManager Current;
         readonly Ribbon _ribbon;
@@ -880,6 +880,7 @@ namespace Infragistics.Win.UltraWinToolbars
             _ribbon = new Ribbon(this);
             _toolbars = new UltraToolbarsCollection(this);
             _tools = new ToolsCollection(this, null, true);
+            Application.AddMessageFilter(this);
         }
 
         public UltraToolbarsManager(IContainer container) : this() { if (container != null) container.Add(this); }
@@ -898,6 +899,28 @@ namespace Infragistics.Win.UltraWinToolbars
         public bool ShowQuickCustomizeButton { get; set; }
         public bool ShowToolTips { get; set; }
         public ToolTipDisplayStyle ToolTipDisplayStyle { get; set; }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) Application.RemoveMessageFilter(this);
+            base.Dispose(disposing);
+        }
+
+        /// <summary>A key pressed anywhere in the form runs the enabled tool with that shortcut, as the real manager does.</summary>
+        bool IMessageFilter.PreFilterMessage(ref Message m)
+        {
+            if (m.Msg != 0x100 && m.Msg != 0x104) return false; // WM_KEYDOWN, WM_SYSKEYDOWN
+            Control c = Control.FromChildHandle(m.HWnd), host = (Control)_top ?? DockWithinContainer;
+            if (c == null || host == null || c.TopLevelControl != host.TopLevelControl) return false;
+            Keys keys = (Keys)(int)(long)m.WParam | Control.ModifierKeys;
+            foreach (ToolBase t in _tools)
+                if (t.SharedProps.Shortcut != Shortcut.None && (Keys)t.SharedProps.Shortcut == keys && t.EnabledResolved)
+                {
+                    t.OnClick(null);
+                    return true;
+                }
+            return false;
+        }
 
         public void BeginInit() { _updating++; }
         public void EndInit() { EndUpdate(); }

@@ -390,6 +390,23 @@ namespace Security.Tests
 			for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(100); }
 			Say("TIP " + ((ZaltaVex.Manager.ToolbarMapper)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mapper")).IsTipVisible);
 		}
+
+		/// <summary>Closes the documents other than translations (the Getting Started page), so that a translation is active.</summary>
+		static void CloseOthers()
+		{
+			for (int i = DomApplication.Documents.Count - 1; i >= 0; i--)
+				if (DomApplication.Documents[i].DocumentType.TypeId != "TRANSLATION")
+					DomApplication.Documents[i].Close();
+			Application.DoEvents();
+		}
+
+		/// <summary>F5 pressed in the translation editor, handed to the message filters as the message loop does.</summary>
+		public static void Shortcut()
+		{
+			CloseOthers();
+			Message m = Message.Create(((Control)Document.Active.ActiveEditor.EditorControl).Handle, 0x100, (IntPtr)Keys.F5, IntPtr.Zero);
+			Say("F5 " + Application.FilterMessage(ref m));
+		}
 	}
 
 	/// <summary>
@@ -720,6 +737,15 @@ namespace Security.Tests
 			string result = Drive(ProgramTests.NewFolder(), "Hover");
 			Assert.Contains("TIP True", result);
 			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void ARibbonToolsShortcutRunsFromTheEditor()
+		{
+			string home = ProgramTests.NewFolder();
+			string result = Drive(home, "Shortcut", "\"" + WriteTranslation(home, "Keys") + "\"");
+			Assert.Contains("F5 True", result);
+			Assert.Contains("[Please add at least one culture.]", result);
 		}
 	}
 }
