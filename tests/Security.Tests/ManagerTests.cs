@@ -391,6 +391,16 @@ namespace Security.Tests
 			Say("TIP " + ((ZaltaVex.Manager.ToolbarMapper)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mapper")).IsTipVisible);
 		}
 
+		/// <summary>Opens the first file of the command line again, once the later ones are in front.</summary>
+		public static void Reopen()
+		{
+			DomApplication.Open(ManagerDriver.Arg);
+			for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			TabControl tabs = (TabControl)ManagerDriver.Field(ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mdiTabs"), "_tabs");
+			Form form = ZaltaVex.Manager.MainForm.TheForm.ActiveMdiChild;
+			Say("ACTIVE " + Document.Active.Name + " " + tabs.SelectedTab.Text + " " + form.Text + " " + form.WindowState);
+		}
+
 		/// <summary>Closes the documents other than translations (the Getting Started page), so that a translation is active.</summary>
 		static void CloseOthers()
 		{
@@ -737,6 +747,15 @@ namespace Security.Tests
 			string result = Drive(ProgramTests.NewFolder(), "Hover");
 			Assert.Contains("TIP True", result);
 			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void OpeningAnOpenFileActivatesItsTab()
+		{
+			string home = ProgramTests.NewFolder();
+			string first = WriteTranslation(home, "First"), second = WriteTranslation(home, "Second");
+			string result = Drive(home, "Reopen", "\"" + first + "\" \"" + second + "\"", first);
+			Assert.Contains("ACTIVE First.translation First.translation First.translation Maximized", result);
 		}
 
 		[Fact]
