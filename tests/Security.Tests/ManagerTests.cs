@@ -410,6 +410,17 @@ namespace Security.Tests
 			Application.DoEvents();
 		}
 
+		/// <summary>The Translate tab while a translation document is the only one, and once it has closed.</summary>
+		public static void CloseLast()
+		{
+			Infragistics.Win.UltraWinToolbars.Ribbon ribbon = ((Infragistics.Win.UltraWinToolbars.UltraToolbarsManager)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mergedToolbars")).Ribbon;
+			Infragistics.Win.UltraWinToolbars.ContextualTabGroup translate = ribbon.ContextualTabGroups[ribbon.ContextualTabGroups.IndexOf("TRANSLATION")];
+			CloseOthers();
+			Say("OPEN " + Document.Active.Name + " " + translate.Visible);
+			ManagerDriver.Click("FileClose");
+			Say("CLOSED " + DomApplication.Documents.Count + " " + translate.Visible);
+		}
+
 		/// <summary>F5 pressed in the translation editor, handed to the message filters as the message loop does.</summary>
 		public static void Shortcut()
 		{
@@ -756,6 +767,15 @@ namespace Security.Tests
 			string first = WriteTranslation(home, "First"), second = WriteTranslation(home, "Second");
 			string result = Drive(home, "Reopen", "\"" + first + "\" \"" + second + "\"", first);
 			Assert.Contains("ACTIVE First.translation First.translation First.translation Maximized", result);
+		}
+
+		[Fact]
+		public void TheTranslateTabHidesOnceTheLastDocumentCloses()
+		{
+			string home = ProgramTests.NewFolder();
+			string result = Drive(home, "CloseLast", "\"" + WriteTranslation(home, "Only") + "\"");
+			Assert.Contains("OPEN Only.translation True", result);
+			Assert.Contains("CLOSED 0 False", result);
 		}
 
 		[Fact]
