@@ -726,6 +726,10 @@ namespace Elrora.Shared
 			root.SetColumnSpan(buttons, 2);
 
 			Controls.Add(root);
+			// Custom controls are as wide as their text needs in the box's font, up to the message's
+			// width; their height stays as the caller set it.
+			foreach (Control c in _customControls)
+				c.Width = Math.Max(c.Width, Math.Min(c.PreferredSize.Width, 460));
 			AutoSize = true;
 			AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			MinimumSize = new Size(280, 0);

@@ -141,6 +141,20 @@ namespace Security.Tests
 			}
 		}
 
+		[Fact]
+		public void MessageBoxExShowsTheWholeTextOfItsCustomControls()
+		{
+			LinkLabel link = new LinkLabel();
+			link.Text = "http://www.examplesoft.example";
+			using (MessageBoxEx box = new MessageBoxEx(null, "No licensed components could be found.", "No Licenses"))
+			{
+				box.AddCustomControl(link);
+				box.Show();
+				Application.DoEvents();
+				Assert.True(link.Width >= link.PreferredSize.Width, link.Width + " < " + link.PreferredSize.Width);
+			}
+		}
+
 		/// <summary>Clicks a link of the page: the link control raises LinkClicked as a mouse click on the link does.</summary>
 		static void Click(LinkLabel view, int link)
 		{
