@@ -175,6 +175,12 @@ namespace ZaltaVex.Manager
 		/// </summary>
 		static public SplashForm ShowOnNewThread(Bitmap bmp, bool doFadeIn)
 		{
+			// The splash thread's message loop reads the X connection that the main thread's windows
+			// share, and filters each event through the X input method while the main thread creates
+			// its windows' input contexts; libX11 does not survive both at once (Mono crashed in
+			// XFilterEvent on this thread). Mono opens no input method when told so before its first
+			// window, which the splash is.
+			Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
 			Starter starter = new Starter(bmp, doFadeIn);
 			Thread t = new Thread(new ThreadStart(starter.Start));
 			t.Name = "Splash Thread";
