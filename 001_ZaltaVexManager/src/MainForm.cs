@@ -639,9 +639,6 @@ namespace ZaltaVex.Manager
         if ( DomApplication.Documents.Count > 0 )
           return;
 
-        // No document is left to be selected, so the handler sees no active document and hides
-        // the contextual tab groups.
-        Documents_ItemSelectedChanged( sender, e );
         _selectTaskPrompt.Visible = true;
       }
     }

@@ -370,12 +370,14 @@ namespace ZaltaVex.AppDom.v3
 			Document doc = e.Element as Document;
 			if (doc == null)
 				return;
-			_documents.Remove(doc);
 			if (_activeDocument == doc)
 			{
+				// Deselected while still in the collection, so that its selection handlers see no active document.
 				_activeDocument = null;
+				doc.IsSelected = false;
 				UpdateCommandStatus(null);
 			}
+			_documents.Remove(doc);
 		}
 
 		#endregion
