@@ -31,7 +31,11 @@ namespace Security.Tests
 			// The test host declares no settings source, as the editor's host application does; the key folder and the seeds the serial form remembers go to a file here.
 			if (!Elrora.Shared.SettingsManager.Application.Sources.Cast<Elrora.Shared.SettingsBase>().Any(x => !x.IsReadOnly))
 				Elrora.Shared.SettingsManager.Application.Sources.Add(new Elrora.Shared.XmlSettings { Source = Path.Combine(ProgramTests.NewFolder(), "editor.settings"), Isolation = Elrora.Shared.SettingIsolation.User });
+			// the key folder is not stored, so that a later test still finds the default
+			bool persist = Settings.PersistChanges;
+			Settings.PersistChanges = false;
 			Settings.EldeVan.KeyFolder = Directory.CreateDirectory(Path.Combine(_folder, "keys")).FullName;
+			Settings.PersistChanges = persist;
 		}
 
 		static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }

@@ -183,7 +183,7 @@ namespace Security.Tests
 		[Fact]
 		public void NewKeysGoToTheDefaultKeyFolderOnFirstUse()
 		{
-			// a new user: no key folder set (the settings give the default, unless a test before stored one)
+			// a new user: no key folder set: the settings give the default
 			Settings.EldeVan.KeyFolder = null;
 			string name = "First" + Guid.NewGuid().ToString("N");
 			using (NewKeysForm form = new NewKeysForm())
