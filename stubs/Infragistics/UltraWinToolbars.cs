@@ -46,8 +46,11 @@ namespace Infragistics.Win.UltraWinToolbars
     public class PopupGalleryItemUIElement : UIElement
     {
         readonly GalleryToolItem _item;
-        public PopupGalleryItemUIElement(Control c, UIElement parent, Rectangle r, GalleryToolItem item) : base(c, parent, r) { _item = item; }
+        readonly PopupGalleryTool _gallery;
+        public PopupGalleryItemUIElement(Control c, UIElement parent, Rectangle r, GalleryToolItem item, PopupGalleryTool gallery) : base(c, parent, r) { _item = item; _gallery = gallery; }
         public GalleryToolItem Item { get { return _item; } }
+        /// <summary>The gallery the item is in; the project's tip code reads it by reflection.</summary>
+        internal PopupGalleryTool GalleryTool { get { return _gallery; } }
     }
 
     #endregion
@@ -555,7 +558,7 @@ namespace Infragistics.Win.UltraWinToolbars
             mi.MouseEnter += delegate
             {
                 Control host = UltraToolbarsManager.OnForm(mi.Owner);
-                Manager.OnMouseEnterElement(new UIElementEventArgs(new PopupGalleryItemUIElement(host, null, host.RectangleToClient(mi.Owner.RectangleToScreen(mi.Bounds)), item)));
+                Manager.OnMouseEnterElement(new UIElementEventArgs(new PopupGalleryItemUIElement(host, null, host.RectangleToClient(mi.Owner.RectangleToScreen(mi.Bounds)), item, this)));
             };
             mi.MouseLeave += delegate { Manager.OnMouseLeaveElement(new UIElementEventArgs(new UIElement(mi.Owner, null))); };
             return mi;
