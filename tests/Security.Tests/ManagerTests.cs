@@ -438,15 +438,7 @@ namespace Security.Tests
 	{
 		static int RunManager(string home, string args, out string output, bool display = true)
 		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Bin, "ZaltaVex.Manager.exe") + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = info.RedirectStandardError = true;
-			info.EnvironmentVariables["HOME"] = home;
-			info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, "data");
-			info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, "config");
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			// The single-instance port follows the user name: one of its own per home keeps test runs apart.
-			info.EnvironmentVariables["USER"] = "t" + Path.GetFileName(home);
+			ProcessStartInfo info = ManagerInfo(home, args);
 			// With no display the error box cannot show (and so cannot wait for a click); the error report is saved all the same.
 			if (!display)
 				info.EnvironmentVariables.Remove("DISPLAY");
