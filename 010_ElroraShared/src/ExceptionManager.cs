@@ -79,11 +79,12 @@ namespace Elrora.Shared
 
 		/// <summary>
 		/// True when errors are shown to a person: when the process is interactive, or when the
-		/// thread runs the program's message loop (Mono calls no process interactive).
+		/// program has a UI: its message loop runs or it has forms open (Mono calls no process
+		/// interactive, and calls the loop ended once a modal dialog has closed).
 		/// </summary>
 		public static bool IsInteractive
 		{
-			get { return Environment.UserInteractive || Application.MessageLoop; }
+			get { return Environment.UserInteractive || Application.MessageLoop || Application.OpenForms.Count > 0; }
 		}
 
 		/// <summary>Reports an exception: saves a report, and shows the error when interactive.</summary>

@@ -264,6 +264,8 @@ namespace Security.Tests
 		public static void SupportPackage()
 		{
 			ManagerDriver.Answers["MessageBoxEx"] = f => f.DialogResult = DialogResult.OK;
+			// a modal box before it: Mono calls the message loop ended once such a box has closed
+			Elrora.Shared.MessageBoxEx.Show("Before", "ZaltaVex");
 			ManagerDriver.Click("HelpGenerateSystemReport");
 		}
 
