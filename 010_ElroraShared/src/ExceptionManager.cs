@@ -79,12 +79,25 @@ namespace Elrora.Shared
 
 		/// <summary>
 		/// True when errors are shown to a person: when the process is interactive, or when the
-		/// program has a UI: its message loop runs or it has forms open (Mono calls no process
-		/// interactive, and calls the loop ended once a modal dialog has closed).
+		/// program has a UI: its message loop runs, or it is a Windows program with forms open
+		/// (Mono calls no process interactive, and calls the loop ended once a modal dialog has
+		/// closed).
 		/// </summary>
 		public static bool IsInteractive
 		{
-			get { return Environment.UserInteractive || Application.MessageLoop || Application.OpenForms.Count > 0; }
+			get { return Environment.UserInteractive || Application.MessageLoop || (Application.OpenForms.Count > 0 && IsWindowsProgram()); }
+		}
+
+		/// <summary>True when the program's PE header names the Windows GUI subsystem, not the console.</summary>
+		static bool IsWindowsProgram()
+		{
+			Assembly entry = Assembly.GetEntryAssembly();
+			if (entry == null)
+				return false;
+			byte[] head = new byte[1024];
+			using (FileStream file = File.OpenRead(entry.Location))
+				file.Read(head, 0, head.Length);
+			return BitConverter.ToUInt16(head, BitConverter.ToInt32(head, 0x3C) + 0x5C) == 2;
 		}
 
 		/// <summary>Reports an exception: saves a report, and shows the error when interactive.</summary>
