@@ -31,6 +31,8 @@ namespace ZaltaVex.Manager
   public class MainForm : System.Windows.Forms.Form
   {
     private bool _firstTimeActivation = true;
+    // Mono raises Idle on every thread that runs a message loop, the splash's too.
+    private readonly System.Threading.Thread _thread = System.Threading.Thread.CurrentThread;
     #region UI Events
     private Infragistics.Win.UltraWinDock.AutoHideControl _MainFormAutoHideControl;
     private Infragistics.Win.UltraWinDock.UltraDockManager _dockManager;
@@ -1064,6 +1066,9 @@ namespace ZaltaVex.Manager
     /// </summary>
     void Application_Idle( object sender, EventArgs e )
     {
+      if ( System.Threading.Thread.CurrentThread != _thread )
+        return;
+
       if ( _firstTimeActivation )
       {
         _firstTimeActivation = false;

@@ -483,6 +483,9 @@ namespace ZaltaVex.Manager
         private static bool _started = false;
         private static ApplicationContext _context;
         private static SplashForm _splash;
+        // Mono raises Idle on every thread that runs a message loop, the splash's too: the idle
+        // work is the main thread's.
+        private static readonly System.Threading.Thread _mainThread = System.Threading.Thread.CurrentThread;
         private StartupOptions _options;
 
         /// <summary>
@@ -491,6 +494,9 @@ namespace ZaltaVex.Manager
         /// </summary>
         private static void Application_Idle(object sender, EventArgs e)
         {
+            if (System.Threading.Thread.CurrentThread != _mainThread)
+                return;
+
             if (!_started)
             {
                 _started = true;

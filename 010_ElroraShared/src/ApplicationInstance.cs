@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
@@ -38,9 +39,9 @@ namespace Elrora.Shared
 	/// <para>Derive a class, override <see cref="Run(string[], bool)"/> and call
 	/// <see cref="Run(string[], ApplicationInstance)"/> from Main. The first start is run with
 	/// newInstance false; arguments handed over by later starts arrive in the running instance
-	/// as another call with newInstance true, on the thread of its first open form when there is
-	/// one. Every set of arguments is offered to <see cref="OnParseCommandLine"/> first, which may
-	/// cancel it.</para>
+	/// as another call with newInstance true, on the thread that started it, through one of its
+	/// open forms, or on the listener's thread when no form is open. Every set of arguments is
+	/// offered to <see cref="OnParseCommandLine"/> first, which may cancel it.</para>
 	/// <para>The first instance listens on a loopback port derived from
 	/// <see cref="ApplicationName"/> and the user's name; holding that port is what makes it the
 	/// first. A later start that cannot reach it runs on its own.</para>
@@ -51,6 +52,7 @@ namespace Elrora.Shared
 
 		TcpListener _listener;
 		Thread _listenerThread;
+		Thread _startingThread;
 		volatile bool _stopping;
 
 		/// <summary>True to keep the application to a single instance. False by default.</summary>
@@ -91,6 +93,7 @@ namespace Elrora.Shared
 				throw new ArgumentNullException("instance");
 			if (args == null)
 				args = new string[0];
+			instance._startingThread = Thread.CurrentThread;
 
 			if (instance.SingleInstance)
 			{
@@ -117,34 +120,57 @@ namespace Elrora.Shared
 		}
 
 		/// <summary>
-		/// Handles the arguments handed over by a later start: on the thread of the first open
-		/// form, if any, they are parsed and run with newInstance true.
+		/// Handles the arguments handed over by a later start: they are parsed and run with
+		/// newInstance true on the thread that started the instance, through one of its open forms.
+		/// While only other threads' forms are open (a splash screen's), it waits for one; with no
+		/// form open they run on the listener's thread.
 		/// </summary>
 		protected virtual void OnArgumentsReceived(string[] args)
 		{
-			Form form = null;
-			try
-			{
-				if (Application.OpenForms.Count > 0)
-					form = Application.OpenForms[0];
-			}
-			catch (Exception)
-			{
-				form = null;
-			}
 			ThreadStart run = delegate { RunHandedOver(args); };
-			if (form != null && !form.IsDisposed && form.IsHandleCreated)
+			while (!_stopping)
 			{
+				ArrayList forms;
 				try
 				{
-					form.BeginInvoke(run);
-					return;
+					forms = new ArrayList(Application.OpenForms);
 				}
 				catch (Exception)
 				{
+					forms = new ArrayList();
 				}
+				if (forms.Count == 0)
+				{
+					run();
+					return;
+				}
+				foreach (Form form in forms)
+				{
+					if (IsOnStartingThread(form))
+					{
+						form.BeginInvoke(run);
+						return;
+					}
+				}
+				Thread.Sleep(100);
 			}
-			run();
+		}
+
+		/// <summary>
+		/// True when the form belongs to the thread that started the instance; a form whose thread
+		/// does not answer within a second counts as another thread's.
+		/// </summary>
+		bool IsOnStartingThread(Form form)
+		{
+			try
+			{
+				IAsyncResult result = form.BeginInvoke(new Func<Thread>(delegate { return Thread.CurrentThread; }));
+				return result.AsyncWaitHandle.WaitOne(1000) && form.EndInvoke(result) == _startingThread;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		void RunHandedOver(string[] args)

@@ -647,6 +647,7 @@ namespace Security.Tests
 			public readonly ManualResetEvent Received = new ManualResetEvent(false);
 			public readonly ManualResetEvent Listening = new ManualResetEvent(false);
 			public string[] Handed;
+			public Thread HandedOn;
 
 			public TestInstance(string name) { _name = name; }
 			public override bool SingleInstance { get { return true; } }
@@ -657,12 +658,19 @@ namespace Security.Tests
 				if (newInstance)
 				{
 					Handed = args;
+					HandedOn = Thread.CurrentThread;
 					Received.Set();
 					return true;
 				}
 				Listening.Set();
-				// The first instance waits for a later start's arguments.
-				return Received.WaitOne(20000);
+				// The first instance shows a form and runs its messages until a later start's arguments arrive.
+				using (Form form = new Form())
+				{
+					form.Show();
+					for (DateTime end = DateTime.Now.AddSeconds(20); !Received.WaitOne(20) && DateTime.Now < end; )
+						Application.DoEvents();
+				}
+				return Received.WaitOne(0);
 			}
 		}
 
@@ -672,6 +680,13 @@ namespace Security.Tests
 			string name = "ElroraTest-" + Guid.NewGuid().ToString("N");
 			TestInstance first = new TestInstance(name);
 			bool firstResult = false;
+			// another thread's form opens first, as a splash screen does
+			Form splash = null;
+			bool done = false;
+			Thread other = new Thread(delegate() { using (splash = new Form()) { splash.Show(); while (!done) { Application.DoEvents(); Thread.Sleep(20); } } });
+			other.Start();
+			while (splash == null || !splash.Visible)
+				Thread.Sleep(20);
 			Thread t = new Thread(delegate() { firstResult = ApplicationInstance.Run(new string[] { "first" }, first); });
 			t.Start();
 			Assert.True(first.Listening.WaitOne(10000));
@@ -680,13 +695,15 @@ namespace Security.Tests
 			Assert.True(ApplicationInstance.Run(new string[] { "doc one.lic", "/x" }, second));
 			Assert.False(second.Listening.WaitOne(0));
 
-			// the hand-over runs on the thread of an open form, if an earlier test left one on this thread
-			DateTime end = DateTime.Now.AddSeconds(20);
+			DateTime end = DateTime.Now.AddSeconds(30);
 			while (!t.Join(50) && DateTime.Now < end)
 				Application.DoEvents();
+			done = true;
+			other.Join();
 			Assert.False(t.IsAlive);
 			Assert.True(firstResult);
 			Assert.Equal(new string[] { "doc one.lic", "/x" }, first.Handed);
+			Assert.Same(t, first.HandedOn);
 		}
 	}
 }

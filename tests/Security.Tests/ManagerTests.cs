@@ -162,6 +162,11 @@ namespace Security.Tests
 				Application.DoEvents();
 			foreach (Form f in Application.OpenForms)
 				Say("OPENFORM " + f.GetType().Name + " " + f.Visible + " " + f.Text);
+			// the splash's thread ends with it, and the main form is not its
+			Thread splash = (Thread)ManagerDriver.Field(typeof(ZaltaVex.Manager.Program).GetField("_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "_thread");
+			for (DateTime until = DateTime.Now.AddSeconds(10); DateTime.Now < until && splash.IsAlive; Thread.Sleep(100))
+				Application.DoEvents();
+			Say("SPLASHTHREAD " + splash.IsAlive + " " + (splash == Thread.CurrentThread));
 			File.WriteAllText(ManagerDriver.Arg, "ready");
 			DateTime end = DateTime.Now.AddSeconds(40);
 			while (DateTime.Now < end && DomApplication.Documents.Count < 3)
@@ -544,16 +549,17 @@ namespace Security.Tests
 			string ready = Path.Combine(home, "ready");
 			string secondOutput = null;
 			int secondExit = -1;
-			string result = Drive(home, "Start", "\"" + first + "\"", ready, null, delegate
+			string result = Drive(home, "Start", "", ready, null, delegate
 			{
 				for (int i = 0; i < 400 && !File.Exists(ready); i++)
 					Thread.Sleep(100);
-				secondExit = RunManager(home, "\"" + second + "\"", out secondOutput);
+				secondExit = RunManager(home, "\"" + first + "\" \"" + second + "\"", out secondOutput);
 			});
 			Assert.Equal(0, secondExit);
 			Assert.Contains("MAIN True Getting Started - ZaltaVex Software Protection System", result);
 			Assert.Contains("AUTOHIDE False", result);
 			Assert.DoesNotContain("OPENFORM SplashForm True", result);
+			Assert.Contains("SPLASHTHREAD False False", result);
 			Assert.Contains("DOC BROWSER", result);
 			Assert.Contains("DOC TRANSLATION First.translation " + first, result);
 			Assert.Contains("DOC TRANSLATION Second.translation " + second, result);
