@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -73,7 +74,8 @@ namespace IeStandIn
 			IeNavigatingEventArgs e = new IeNavigatingEventArgs(url);
 			if (BeforeNavigate != null)
 				BeforeNavigate(this, e);
-			if (e.Cancel)
+			// An address in the page (#name) keeps the page, as a browser does.
+			if (e.Cancel || (url != null && url.StartsWith("#")))
 				return;
 			string html;
 			if (url == null || url.StartsWith("about:", StringComparison.OrdinalIgnoreCase))
@@ -157,6 +159,11 @@ namespace IeStandIn
 				areas[i] = new LinkArea(Math.Max(0, areas[i].Start - lead), areas[i].Length);
 			string pageText = text.ToString().TrimEnd();
 
+			// Mono's LinkLabel keeps the index of its focused link when its links change, and later
+			// fails on it when it has fewer: the index goes with the links.
+			FieldInfo focused = typeof(LinkLabel).GetField("focused_index", BindingFlags.NonPublic | BindingFlags.Instance);
+			if (focused != null)
+				focused.SetValue(_page, -1);
 			_page.Links.Clear();
 			_page.Text = pageText;
 			for (int i = 0; i < areas.Count; i++)

@@ -115,11 +115,11 @@ namespace Security.Tests
 					host.Show();
 					// The first link is left open, as the Manager's "Buy Now" is: it ends where the next starts.
 					ie.Navigate("html://<html><head><title>Start</title></head><body><p>The Use Limit</p>" +
-						"<table><tr><td><a href='garrovel:DomApplication.ShowHelp(\"limits/use\")'>Reference</td><td><a href=\"dls:script/x\">Script</a></td></tr></table></body></html>");
+						"<table><tr><td><a href='garrovel:DomApplication.ShowHelp(\"limits/use\")'>Reference</td><td><a href=\"dls:script/x\">Script</a></td></tr></table><a href='#Top'>Top</a></body></html>");
 					Application.DoEvents();
 					LinkLabel view = (LinkLabel)ie.Controls[0].Controls[0];
 					Assert.Equal("Start", title);
-					Assert.Equal(new[] { "Reference", "Script" }, view.Links.Cast<LinkLabel.Link>().Select(l => view.Text.Substring(l.Start, l.Length)));
+					Assert.Equal(new[] { "Reference", "Script", "Top" }, view.Links.Cast<LinkLabel.Link>().Select(l => view.Text.Substring(l.Start, l.Length)));
 
 					// A scheme that only acts leaves the page as it was.
 					Click(view, 0);
@@ -127,11 +127,20 @@ namespace Security.Tests
 					Assert.StartsWith("The Use Limit", view.Text);
 					Assert.Null(page.Followed);
 
-					// A scheme that navigates shows its stream as the page.
+					// An address in the page keeps the page, as a browser does.
+					Click(view, 2);
+					Assert.StartsWith("The Use Limit", view.Text);
+
+					// A scheme that navigates shows its stream as the page, here a page with no links, while a link has the focus.
+					view.Focus();
 					Click(view, 1);
 					Assert.Equal("dls:script/x", page.Followed);
 					Assert.Equal("Script page", view.Text);
 					Assert.Equal("Script", title);
+					TextBox next = new TextBox();
+					host.Controls.Add(next);
+					next.Focus();
+					Assert.True(next.Focused);
 				}
 			}
 			finally
