@@ -1090,7 +1090,14 @@ namespace Infragistics.Win.UltraWinToolbars
                     OnMouseEnterElement(new UIElementEventArgs(new ToolUIElement(host, new UltraToolbarsDockAreaUIElement(host), host.RectangleToClient(tool.Bounds), tool)));
                 };
                 item.MouseLeave += delegate { OnMouseLeaveElement(new UIElementEventArgs(new ToolUIElement(item.Owner, null, item.Bounds, tool))); };
-                items.Add(item);
+                // A list tool shows its items in the menu itself; its caption is not for the user.
+                if (inMenu && t is ListTool)
+                {
+                    ToolStripItem[] listItems = new ToolStripItem[((ToolStripDropDownItem)item).DropDownItems.Count];
+                    ((ToolStripDropDownItem)item).DropDownItems.CopyTo(listItems, 0);
+                    items.AddRange(listItems);
+                }
+                else items.Add(item);
             }
         }
 

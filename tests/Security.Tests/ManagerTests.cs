@@ -380,11 +380,14 @@ namespace Security.Tests
 			ManagerDriver.Click("FileOpen");
 			Say("OPENED " + Document.Active.Path);
 			ManagerDriver.Click("FileCloseAll");
-			CommandList mru = (CommandList)DomApplication.Commands["FileRecentFilesList"];
-			foreach (string v in mru.Values)
-				Say("MRU " + v);
-			mru.SelectedValue = saved;
-			ManagerDriver.Click("FileRecentFilesList");
+			Application.DoEvents();
+			// the recent files are items of the application menu itself
+			ToolStripMenuItem app = (ToolStripMenuItem)ManagerDriver.Find<MenuStrip>(ZaltaVex.Manager.MainForm.TheForm, m => true).Items[0];
+			foreach (ToolStripItem item in app.DropDownItems)
+				Say("MENU " + item.Text);
+			foreach (ToolStripItem item in app.DropDownItems)
+				if (item.Text == saved)
+					item.PerformClick();
 			Say("REOPENED " + DomApplication.Documents.Count + " " + Document.Active.Path);
 		}
 
@@ -580,7 +583,8 @@ namespace Security.Tests
 			Assert.Contains("AFTERNO 1", result);
 			Assert.Contains("*.translation", result.Substring(result.IndexOf("CLICK FileOpen")));
 			Assert.Contains("OPENED " + saved, result);
-			Assert.Contains("MRU " + saved, result);
+			Assert.Contains("MENU " + saved, result);
+			Assert.DoesNotContain("[[", result);
 			Assert.Contains("REOPENED 1 " + saved, result);
 			Assert.DoesNotContain("ERROR", result);
 		}
