@@ -165,7 +165,10 @@ namespace Infragistics.Win.UltraWinToolbars
             i.Enabled = _shared.Enabled;
             i.Visible = _shared.Visible;
             if (!(i is ToolStripTextBox) && !(i is ToolStripControlHost)) i.Text = _shared.Caption;
-            i.ToolTipText = _shared.ToolTipText;
+            // The strips' own tips show only while the manager's ShowToolTips is on; its users may show their own.
+            bool tips = Manager != null && Manager.ShowToolTips;
+            i.ToolTipText = tips ? _shared.ToolTipText : null;
+            if (!tips) i.AutoToolTip = false;
         }
 
         internal Image SmallImage { get { return _shared.AppearancesSmall.Image ?? _shared.AppearancesLarge.Image; } }
@@ -1089,7 +1092,11 @@ namespace Infragistics.Win.UltraWinToolbars
                     Control host = OnForm(owner);
                     OnMouseEnterElement(new UIElementEventArgs(new ToolUIElement(host, new UltraToolbarsDockAreaUIElement(host), host.RectangleToClient(tool.Bounds), tool)));
                 };
-                item.MouseLeave += delegate { OnMouseLeaveElement(new UIElementEventArgs(new ToolUIElement(item.Owner, null, item.Bounds, tool))); };
+                EventHandler leave = delegate { OnMouseLeaveElement(new UIElementEventArgs(new ToolUIElement(item.Owner, null, item.Bounds, tool))); };
+                item.MouseLeave += leave;
+                // A press leaves the tool too, as the real tools' dialogs take the mouse: a tip still
+                // waiting to show does not show over the dialog the click opens.
+                item.MouseDown += delegate { leave(item, EventArgs.Empty); };
                 // A list tool shows its items in the menu itself; its caption is not for the user.
                 if (inMenu && t is ListTool)
                 {

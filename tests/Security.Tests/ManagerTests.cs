@@ -391,14 +391,33 @@ namespace Security.Tests
 			Say("REOPENED " + DomApplication.Documents.Count + " " + Document.Active.Path);
 		}
 
-		/// <summary>Points at an item of the application menu for longer than the tip's delay.</summary>
+		/// <summary>
+		/// Points at an item of the application menu for longer than the tip's delay, then at the tip; then presses
+		/// the next item before its delay is up. Notes the tools that have tips of their own.
+		/// </summary>
 		public static void Hover()
 		{
 			ToolStripMenuItem app = (ToolStripMenuItem)ManagerDriver.Find<MenuStrip>(ZaltaVex.Manager.MainForm.TheForm, m => true).Items[0];
+			ZaltaVex.Manager.ToolbarMapper mapper = (ZaltaVex.Manager.ToolbarMapper)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mapper");
 			app.ShowDropDown();
 			typeof(ToolStripItem).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[1], new object[] { EventArgs.Empty });
 			for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(100); }
-			Say("TIP " + ((ZaltaVex.Manager.ToolbarMapper)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mapper")).IsTipVisible);
+			Say("TIP " + mapper.IsTipVisible);
+			foreach (Form f in Application.OpenForms)
+				if (f.GetType().Name == "TipWindow")
+				{
+					typeof(Control).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+					break;
+				}
+			Say("REACHED " + mapper.IsTipVisible);
+			typeof(ToolStripItem).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[2], new object[] { EventArgs.Empty });
+			typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[2], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+			for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			Say("PRESSED " + mapper.IsTipVisible);
+			foreach (ToolStrip strip in new[] { ManagerDriver.Find<ToolStrip>(ZaltaVex.Manager.MainForm.TheForm, t => !(t is MenuStrip)), app.DropDown })
+				foreach (ToolStripItem item in strip.Items)
+					if (item.AutoToolTip || !string.IsNullOrEmpty(item.ToolTipText))
+						Say("OWNTIP " + item.Text);
 		}
 
 		/// <summary>Opens the first file of the command line again, once the later ones are in front.</summary>
@@ -757,10 +776,14 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void ATipOverADropDownMenuItemKeepsTheManagerRunning()
+		public void TipsOverMenusKeepTheManagerRunningAndTakeNoClicks()
 		{
 			string result = Drive(ProgramTests.NewFolder(), "Hover");
 			Assert.Contains("TIP True", result);
+			// a tip never takes a click: it closes when the pointer reaches it or the tool is pressed, and the strips show none of their own
+			Assert.Contains("REACHED False", result);
+			Assert.Contains("PRESSED False", result);
+			Assert.DoesNotContain("OWNTIP", result);
 			Assert.DoesNotContain("ERROR", result);
 		}
 
