@@ -71,6 +71,9 @@ namespace ZaltaVex.Manager
 		public void CloseSplash()
 		{
 			_canClose =  true;
+			// A modal dialog of the main thread can leave the splash disabled (Mono), and a disabled
+			// form ignores Close.
+			this.Enabled = true;
 			this.Close();
 		}
 

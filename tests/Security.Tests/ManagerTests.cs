@@ -23,6 +23,7 @@ namespace Security.Tests
 		public Uri UpdateManifestUrl { get { string u = Environment.GetEnvironmentVariable("MANAGER_UPDATE"); return u == null ? null : new Uri(u); } }
 
 		static StreamWriter _out;
+		public static Thread LazyThread;
 		public static string Arg { get { return Environment.GetEnvironmentVariable("MANAGER_ARG"); } }
 		public static void Say(string line) { _out.WriteLine(line); _out.Flush(); }
 		/// <summary>Answers for the dialogs that open: form type name to action; others are noted and cancelled.</summary>
@@ -54,6 +55,7 @@ namespace Security.Tests
 			string job = Environment.GetEnvironmentVariable("MANAGER_JOB");
 			if (job == null)
 				return;
+			LazyThread = Thread.CurrentThread;
 			ZaltaVex.Manager.MainForm.TheForm.BeginInvoke((MethodInvoker)delegate
 			{
 				try { typeof(ManagerJobs).GetMethod(job).Invoke(null, null); }
@@ -162,11 +164,11 @@ namespace Security.Tests
 				Application.DoEvents();
 			foreach (Form f in Application.OpenForms)
 				Say("OPENFORM " + f.GetType().Name + " " + f.Visible + " " + f.Text);
-			// the splash's thread ends with it, and the main form is not its
+			// the splash's thread ends with it, and the idle work (the components' lazy start) is not its
 			Thread splash = (Thread)ManagerDriver.Field(typeof(ZaltaVex.Manager.Program).GetField("_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "_thread");
 			for (DateTime until = DateTime.Now.AddSeconds(10); DateTime.Now < until && splash.IsAlive; Thread.Sleep(100))
 				Application.DoEvents();
-			Say("SPLASHTHREAD " + splash.IsAlive + " " + (splash == Thread.CurrentThread));
+			Say("SPLASHTHREAD " + splash.IsAlive + " " + (splash == ManagerDriver.LazyThread));
 			File.WriteAllText(ManagerDriver.Arg, "ready");
 			DateTime end = DateTime.Now.AddSeconds(40);
 			while (DateTime.Now < end && DomApplication.Documents.Count < 3)
@@ -571,11 +573,11 @@ namespace Security.Tests
 			string ready = Path.Combine(home, "ready");
 			string secondOutput = null;
 			int secondExit = -1;
-			string result = Drive(home, "Start", "", ready, null, delegate
+			string result = Drive(home, "Start", "\"" + first + "\"", ready, null, delegate
 			{
 				for (int i = 0; i < 400 && !File.Exists(ready); i++)
 					Thread.Sleep(100);
-				secondExit = RunManager(home, "\"" + first + "\" \"" + second + "\"", out secondOutput);
+				secondExit = RunManager(home, "\"" + second + "\"", out secondOutput);
 			});
 			Assert.Equal(0, secondExit);
 			Assert.Contains("MAIN True Getting Started - ZaltaVex Software Protection System", result);
