@@ -267,7 +267,7 @@ namespace Infragistics.Win.UltraWinToolbars
 
         internal override ToolStripItem CreateItem(bool inMenu, bool large)
         {
-            ToolStripMenuItem holder = new ToolStripMenuItem(SharedProps.Caption, SmallImage);
+            ToolStripDropDownItem holder = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem(SharedProps.Caption, SmallImage) : new ToolStripDropDownButton(SharedProps.Caption, SmallImage);
             foreach (ListToolItem li in ListToolItems)
             {
                 ListToolItem item = li;
@@ -276,10 +276,7 @@ namespace Infragistics.Win.UltraWinToolbars
                 mi.Click += delegate { SelectedItemIndex = item.Index; OnClick(item); };
                 holder.DropDownItems.Add(mi);
             }
-            if (inMenu) return holder;
-            ToolStripDropDownButton b = new ToolStripDropDownButton(SharedProps.Caption, SmallImage);
-            while (holder.DropDownItems.Count > 0) b.DropDownItems.Add(holder.DropDownItems[0]);
-            return b;
+            return holder;
         }
 
         internal override void UpdateItem(ToolStripItem i) { base.UpdateItem(i); }

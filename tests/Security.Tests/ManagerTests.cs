@@ -401,8 +401,9 @@ namespace Security.Tests
 		{
 			ToolStripMenuItem app = (ToolStripMenuItem)ManagerDriver.Find<MenuStrip>(ZaltaVex.Manager.MainForm.TheForm, m => true).Items[0];
 			ZaltaVex.Manager.ToolbarMapper mapper = (ZaltaVex.Manager.ToolbarMapper)ManagerDriver.Field(ZaltaVex.Manager.MainForm.TheForm, "_mapper");
+			MethodInfo enter = typeof(ToolStripItem).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance);
 			app.ShowDropDown();
-			typeof(ToolStripItem).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[1], new object[] { EventArgs.Empty });
+			enter.Invoke(app.DropDownItems[1], new object[] { EventArgs.Empty });
 			for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(100); }
 			Say("TIP " + mapper.IsTipVisible);
 			foreach (Form f in Application.OpenForms)
@@ -412,7 +413,7 @@ namespace Security.Tests
 					break;
 				}
 			Say("REACHED " + mapper.IsTipVisible);
-			typeof(ToolStripItem).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[2], new object[] { EventArgs.Empty });
+			enter.Invoke(app.DropDownItems[2], new object[] { EventArgs.Empty });
 			typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.DropDownItems[2], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
 			for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(100); }
 			Say("PRESSED " + mapper.IsTipVisible);
