@@ -1080,6 +1080,14 @@ namespace Infragistics.Win.UltraWinToolbars
                 ToolStripItem item = t.CreateItem(inMenu, t.InstanceProps.PreferredSizeOnRibbon == RibbonToolSize.Large && !inMenu);
                 t.Root.Items.Add(item);
                 t.UpdateItem(item);
+                // A list tool shows its items in the menu itself; its caption is not for the user.
+                if (inMenu && t is ListTool)
+                {
+                    ToolStripItem[] listItems = new ToolStripItem[((ToolStripDropDownItem)item).DropDownItems.Count];
+                    ((ToolStripDropDownItem)item).DropDownItems.CopyTo(listItems, 0);
+                    items.AddRange(listItems);
+                    continue;
+                }
                 ToolBase tool = t;
                 item.MouseEnter += delegate
                 {
@@ -1094,14 +1102,7 @@ namespace Infragistics.Win.UltraWinToolbars
                 // A press leaves the tool too, as the real tools' dialogs take the mouse: a tip still
                 // waiting to show does not show over the dialog the click opens.
                 item.MouseDown += delegate { leave(item, EventArgs.Empty); };
-                // A list tool shows its items in the menu itself; its caption is not for the user.
-                if (inMenu && t is ListTool)
-                {
-                    ToolStripItem[] listItems = new ToolStripItem[((ToolStripDropDownItem)item).DropDownItems.Count];
-                    ((ToolStripDropDownItem)item).DropDownItems.CopyTo(listItems, 0);
-                    items.AddRange(listItems);
-                }
-                else items.Add(item);
+                items.Add(item);
             }
         }
 
