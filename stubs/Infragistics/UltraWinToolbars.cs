@@ -953,7 +953,7 @@ namespace Infragistics.Win.UltraWinToolbars
             Invalidate();
         }
 
-        /// <summary>Rebuilds the strips now, or once the update ends, or on the next message when a strip is in use.</summary>
+        /// <summary>Rebuilds the strips now, or once the update ends, or on the next message when a strip is in use (unless the host is disposed by then).</summary>
         internal void Invalidate()
         {
             _dirty = true;
@@ -962,7 +962,7 @@ namespace Infragistics.Win.UltraWinToolbars
             if (host != null && host.IsHandleCreated)
             {
                 _posted = true;
-                host.BeginInvoke(new MethodInvoker(delegate { _posted = false; if (_updating == 0 && _dirty) Rebuild(); }));
+                host.BeginInvoke(new MethodInvoker(delegate { _posted = false; if (_updating == 0 && _dirty && !host.IsDisposed) Rebuild(); }));
             }
             else Rebuild();
         }

@@ -61,7 +61,9 @@ namespace Security.Tests
 				try { typeof(ManagerJobs).GetMethod(job).Invoke(null, null); }
 				catch (TargetInvocationException e) { Say("ERROR " + e.InnerException); }
 				Say("END");
-				Environment.Exit(0);
+				// Exit ends the Manager as a user's does: the process must end of itself.
+				if (job != "Exit")
+					Environment.Exit(0);
 			});
 		}
 
@@ -442,6 +444,13 @@ namespace Security.Tests
 			Application.DoEvents();
 		}
 
+		/// <summary>Exit with the Getting Started page open, as its shortcut runs it: no DoEvents after it takes the quit message.</summary>
+		public static void Exit()
+		{
+			Command exit = DomApplication.Commands["FileExit"];
+			exit.OnClick(new TargetElementEventArgs(exit, null));
+		}
+
 		/// <summary>The Translate tab while a translation document is the only one, and once it has closed.</summary>
 		public static void CloseLast()
 		{
@@ -788,6 +797,15 @@ namespace Security.Tests
 			Assert.Contains("PRESSED False", result);
 			Assert.DoesNotContain("OWNTIP", result);
 			Assert.DoesNotContain("ERROR", result);
+		}
+
+		[Fact]
+		public void ExitWithADocumentOpenEndsTheManagerAndReportsNoError()
+		{
+			string home = ProgramTests.NewFolder();
+			string result = Drive(home, "Exit");
+			Assert.DoesNotContain("KILLED", result);
+			Assert.Empty(Directory.GetFiles(home, "ErrorReport-*.report", SearchOption.AllDirectories));
 		}
 
 		[Fact]
