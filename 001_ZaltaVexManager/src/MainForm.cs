@@ -132,7 +132,7 @@ namespace ZaltaVex.Manager
 
           // The full path goes into the Open call ({1}) and the tooltip ({3}). The visible text
           // ({2}) is the file name without its extension.
-          sbMru.AppendFormat( "<div><img src='{0}' align=\"middle\"> <a href='garrovel:DomApplication.Open(@\"{1}\")' title='{3}'>{2}</a></div>\r\n", icon, mru, Path.GetFileNameWithoutExtension( mru ), mru );
+          sbMru.AppendFormat( "<div><img src='{0}' align=\"middle\"> <a href='garrovel:DomApplication.Open(@\"{1}\")' title='{3}'>{2}</a></div>\r\n", icon, WebUtility.HtmlEncode( mru.Replace( "\"", "\"\"" ) ), WebUtility.HtmlEncode( Path.GetFileNameWithoutExtension( mru ) ), WebUtility.HtmlEncode( mru ) );
         }
       }
       sb.Replace( "{RECENTDOCUMENTS}", sbMru.ToString() );
@@ -236,7 +236,15 @@ namespace ZaltaVex.Manager
                   break;
 
                 case "Icon":
-                  component.Icon = reader.ReadElementContentAsString();
+                  {
+                    string iconValue = reader.ReadElementContentAsString();
+                    Uri iconUri;
+                    // An absolute icon address is kept only for http, https or file. Relative
+                    // values are kept as they are.
+                    if ( !Uri.TryCreate( iconValue, UriKind.Absolute, out iconUri )
+                      || iconUri.Scheme == Uri.UriSchemeHttp || iconUri.Scheme == Uri.UriSchemeHttps || iconUri.Scheme == Uri.UriSchemeFile )
+                      component.Icon = iconValue;
+                  }
                   break;
               }
               continue;
