@@ -151,7 +151,7 @@ namespace ZaltaVex.Manager
 				OptionSet os = n.Tag as OptionSet;
 
 				this._hasErrors = false;
-				if (os.Editor != null)
+				if (os.Editor != null && _shownEditors.Contains(os.Editor))
 				{
 					os.Editor.ValidateOptions(new ErrorReporter(this.ErrorCollector));
 					if (_hasErrors)
