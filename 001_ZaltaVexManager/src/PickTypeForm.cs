@@ -96,7 +96,16 @@ namespace ZaltaVex.Manager
                 dlg.Filter = "Assembly Files (*.dll;*.exe)|*.dll;*.exe";
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
-                    Assembly asm = Assembly.LoadFrom(dlg.FileName);
+                    Assembly asm;
+                    try
+                    {
+                        asm = Assembly.LoadFrom(dlg.FileName);
+                    }
+                    catch (BadImageFormatException ex)
+                    {
+                        ExceptionManager.Process(ex, true);
+                        return;
+                    }
                     UpdateFromAssembly(asm);
                 }
             }
