@@ -34,10 +34,9 @@ namespace ZaltaVex.Manager
         [STAThread]
         static int Main(string[] args)
         {
-            // This must be called before any window is created. In ThrowException mode, UI-thread
-            // exceptions leave Application.Run and reach the catch in Run instead of the
-            // ThreadException handler.
-            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+            // This must be called before any window is created. In CatchException mode, UI-thread
+            // exceptions go to the ThreadException handler and the message loop keeps running.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             // This is registered before anything else loads, so that assemblies missing during
