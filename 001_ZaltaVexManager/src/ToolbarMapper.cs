@@ -904,10 +904,12 @@ namespace ZaltaVex.Manager {
                 gallery.ItemPadding.Bottom = 0;
                 gallery.ItemPadding.Top = 0;
                 gallery.SharedProps.AppearancesLarge.AppearanceOnRibbonGroup.Image = ((Command)galCmd).LargestIcon;
-                gallery.SharedProps.AppearancesSmall.AppearanceOnRibbonGroup.Image = ((Command)galCmd).Icon.ToImage();
-                gallery.SharedProps.AppearancesSmall.Appearance.Image = ((Command)galCmd).Icon.ToImage();
-                gallery.SharedProps.AppearancesSmall.AppearanceOnMenu.Image = ((Command)galCmd).Icon.ToImage();
-                gallery.SharedProps.AppearancesSmall.AppearanceOnToolbar.Image = ((Command)galCmd).Icon.ToImage();
+                if(((Command)galCmd).Icon != null) {
+                    gallery.SharedProps.AppearancesSmall.AppearanceOnRibbonGroup.Image = ((Command)galCmd).Icon.ToImage();
+                    gallery.SharedProps.AppearancesSmall.Appearance.Image = ((Command)galCmd).Icon.ToImage();
+                    gallery.SharedProps.AppearancesSmall.AppearanceOnMenu.Image = ((Command)galCmd).Icon.ToImage();
+                    gallery.SharedProps.AppearancesSmall.AppearanceOnToolbar.Image = ((Command)galCmd).Icon.ToImage();
+                }
                 switch(galCmd.TextAlign) {
 					case System.Drawing.ContentAlignment.BottomCenter:
 						gallery.ItemSettings.TextPlacement = TextPlacement.BottomCenter;
@@ -1356,7 +1358,7 @@ namespace ZaltaVex.Manager {
 					// Forms other than the main form get F1 and help handlers the first time one
 					// of their tools is hovered. _attachedForms keeps each form from being
 					// subscribed twice.
-					if(f != MainForm.TheForm && !_attachedForms.Contains(f)) {
+					if(f != null && f != MainForm.TheForm && !_attachedForms.Contains(f)) {
 						f.HelpRequested += new System.Windows.Forms.HelpEventHandler(frm_HelpRequested);
 						f.KeyDown += new KeyEventHandler(frm_KeyDown);
 						_attachedForms.Add(f);
