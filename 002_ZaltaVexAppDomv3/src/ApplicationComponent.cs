@@ -45,9 +45,13 @@ namespace ZaltaVex.AppDom.v3
 
         public bool LoadAtStartup
         {
-            // Unlike the setter, the getter does not add a missing settings entry before reading
-            // Load.
-            get { return DomSettings.Dom.Components[this.GetType().FullName].Load; }
+            // A component with no settings entry yet reads as false; only the setter adds the
+            // entry.
+            get
+            {
+                DomSettings.Dom.Component comp = DomSettings.Dom.Components[this.GetType().FullName];
+                return comp != null && comp.Load;
+            }
             set
             {
                 // Settings are keyed by the component's full type name, so renaming or moving the
