@@ -314,10 +314,9 @@ namespace ZaltaVex.AppDom.v3
         public string SubTitle
         {
             get { return _subtitleLabel.Text; }
-            // Unlike Title, this sets the header visibility directly and does not change the
-            // window height. It is corrected by SetHeaderVisible when the form next becomes
-            // visible.
-            set { this._subtitleLabel.Text = value; _headerPanel.Visible = Title.Length > 0 || SubTitle.Length > 0; }
+            // Like Title, this updates the header through SetHeaderVisible, so the window height
+            // follows the header visibility.
+            set { this._subtitleLabel.Text = value; SetHeaderVisible(Title.Length > 0 || SubTitle.Length > 0); }
         }
 
         /// <summary>Bold font based off of the control's current font.</summary>
