@@ -654,6 +654,9 @@ namespace ZaltaVex.Manager {
                         TextBoxTool tbt = tool as TextBoxTool;
                         tbt.Text = tb.Text;
                     }
+                    else if(cmd is CommandLabel) {
+                        tool.SharedProps.Caption = ((CommandLabel)cmd).Text;
+                    }
                 }
                 break;
             }

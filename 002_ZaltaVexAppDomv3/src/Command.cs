@@ -57,7 +57,7 @@ namespace ZaltaVex.AppDom.v3
 		public string Text
 		{
 			get { return _text; }
-			set { _text = value; }
+			set { if (_text != value) { _text = value; OnChanged("Text"); } }
 		}
 
 		private int _width;
