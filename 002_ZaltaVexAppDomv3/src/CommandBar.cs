@@ -468,9 +468,10 @@ namespace ZaltaVex.AppDom.v3
 				for (int i = 0; i < count; i++)
 				{
 					CommandBar cb = this[i];
-					// A null CommandBarId would make the Hashtable throw. A duplicate id keeps the
+					// Bars without a CommandBarId are not indexed. A duplicate id keeps the
 					// index of the last bar with it.
-					_keyCache [cb.CommandBarId] = i;
+					if (cb.CommandBarId != null)
+						_keyCache [cb.CommandBarId] = i;
 				}
 			}
 		}
