@@ -380,7 +380,11 @@ namespace ZaltaVex.AppDom.v3
 				DomApplication.ActiveDocument = this;
 
 			if ( e.Element.IsSelected )
+			{
 				this.ActiveEditor = e.Element as DocumentEditor;
+				if ( !this.IsSelected )
+					this.IsSelected = true;
+			}
 			else if ( this.IsSelected )
 			{
 				//Check for selected editor
