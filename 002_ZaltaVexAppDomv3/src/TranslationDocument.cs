@@ -14,8 +14,8 @@ namespace ZaltaVex.AppDom.v3
 	public class TranslationDocument : Document
 	{
         /// <summary>
-        /// Cached on first read of SourceNode and never cleared, so it can still point into a
-        /// replaced or reloaded Project.
+        /// Cached on first read of SourceNode and cleared when live data is reloaded, but it can
+        /// still point into a replaced Project.
         /// </summary>
         XmlNode _sourceNode;
 
@@ -190,6 +190,7 @@ namespace ZaltaVex.AppDom.v3
                 return;
             }
             
+            _sourceNode = null;
             using(MemoryStream stream = new MemoryStream(Data))
             {
                 // An existing XmlDocument is reloaded in place so that references to Project stay
@@ -354,11 +355,18 @@ namespace ZaltaVex.AppDom.v3
             info.UseShellExecute = false;
 
             Process proc = Process.Start(info);
-            // Stdout is read and discarded so the child cannot block on a full pipe. Reading
-            // stdout fully before stderr can still hang if stderr fills first.
+            // Stdout is read and discarded so the child cannot block on a full pipe. Stderr is
+            // collected asynchronously at the same time.
+            System.Text.StringBuilder errorText = new System.Text.StringBuilder();
+            proc.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
+            {
+                if(e.Data != null)
+                    errorText.AppendLine(e.Data);
+            };
+            proc.BeginErrorReadLine();
             proc.StandardOutput.ReadToEnd();
-            string error = proc.StandardError.ReadToEnd();
             proc.WaitForExit();
+            string error = errorText.ToString();
             // A nonzero exit code is treated as failure, and stderr text is shown as the message.
             if(proc.ExitCode != 0)
             {
