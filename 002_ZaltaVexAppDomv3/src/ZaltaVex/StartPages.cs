@@ -72,6 +72,8 @@ namespace ZaltaVex
             // The command line is cut down to the executable path. A leading quote takes the text
             // up to the closing quote, e.g. "\"C:\\A B\\x.exe\" \"%1\"" gives C:\A B\x.exe; a
             // quote later in the line takes the text before the first space.
+            if (command == null)
+                return;
             int start = command.IndexOf('"');
             if (start != -1)
             {
