@@ -187,12 +187,14 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				{
 					bool copyKeys = true;
 					// Copying needs the target to exist. If it is missing and creation is off, the
-					// user is asked; answering "Yes" only allows the copy stage, and no create
-					// task is added here.
+					// user is asked; answering "Yes" adds a create task and allows the copy
+					// stage.
 					if (!Directory.Exists(keysfolder) && !this._keysCreate.Checked)
 					{
 						if (MessageBoxEx.Show(this, string.Format(CultureInfo.InvariantCulture, "{0} does not exist. It must be created to copy existing keys. Would you like to create it?", this._keysFolder.Text), "Error", MessageBoxButtons.YesNo, MessageBoxIcon.Error) != DialogResult.Yes)
 							copyKeys = false;
+						else
+							s.Tasks.Add("createfolder", new CreateFolderTask(keysfolder));
 					}
 					if (copyKeys)
 						this.Group.Stages.Add("keysfolder", new CopyFolderStage("Copy Keys", ZaltaVex.Licensing.EldeVan.v3.Settings.EldeVan.KeyFolder, keysfolder, true, false));
