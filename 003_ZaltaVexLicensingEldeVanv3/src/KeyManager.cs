@@ -351,6 +351,8 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
 				if (ask.ShowDialog() == DialogResult.OK) {
 					password = txtPassword.Text.Length > 0 ? txtPassword.Text : null;
+				} else {
+					return false;
 				}
 			}
 
