@@ -258,6 +258,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			}
 			// The list is reloaded because the key manager may have added or removed keys.
 			_keysCollection.MapCollection(KeyManager.GetKnownKeys());
+			_keysList.Visible = _keysCollection.Count > 0;
 		}
 
 		protected override void Dispose(bool disposing)
