@@ -55,7 +55,12 @@ namespace ZaltaVex.Licensing.EldeVan.v3 {
 				if (od.ShowDialog(this) == System.Windows.Forms.DialogResult.OK) {
 					// LoadFrom keeps the assembly loaded in this domain for the life of the
 					// process.
-					_pickAssembly = Assembly.LoadFrom(od.FileName);
+					try {
+						_pickAssembly = Assembly.LoadFrom(od.FileName);
+					} catch (BadImageFormatException) {
+						ShowError(_assembly, "The selected file is not a .NET assembly.");
+						return;
+					}
 					UpdateFromAssembly(_pickAssembly);
 				}
 			}
