@@ -417,11 +417,28 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 		// * Event Handlers *
 		private void _registrationFieldsCollection_BeforeAddNew(object sender, CollectionMapperEventArgs e)
 		{
-			// The first new field gets the key "customfield0", the next "customfield1", and so on.
-			// The display name is always "Custom Field" and the type is Text.
+			// New fields get the keys "customfield0", "customfield1", and so on, skipping any key
+			// the limit already uses. The display name is always "Custom Field" and the type is Text.
+			RegistrationLimit limit = this.Limit as RegistrationLimit;
 			string key = "customfield" + this._registrationFieldCount++;
+			while (limit != null && IsFieldNameUsed(limit, key))
+			{
+				key = "customfield" + this._registrationFieldCount++;
+			}
 			CustomRegistrationField item = new CustomRegistrationField(key, "Custom Field", CustomFieldType.Text, null);
 			e.Instance = item;
+		}
+
+		private static bool IsFieldNameUsed(RegistrationLimit limit, string name)
+		{
+			foreach (CustomRegistrationField field in limit.CustomFields)
+			{
+				if (string.Compare(field.Name, name, true) == 0)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private void _registrationFieldsCollection_Validate(object sender, CollectionMapperEventArgs e)
