@@ -232,7 +232,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
                     {
                         // Text resources are stored as UTF-8 bytes, the same encoding GetValue
                         // decodes with, so an edit in the grid round-trips unchanged.
-                        resource.Data = System.Text.Encoding.UTF8.GetBytes(e.Value as string);
+                        resource.Data = System.Text.Encoding.UTF8.GetBytes(e.Value as string ?? "");
                         e.Handled = true;
                     }
                     else
