@@ -35,7 +35,11 @@ namespace ZaltaVex.Licensing.v3
             }
             catch (Exception ex)
             {
-                if (this._dontRetryWorkOnFailed) throw;
+                if (this._dontRetryWorkOnFailed)
+                {
+                    Elrora.Shared.MessageBoxEx.ShowException(ex);
+                    return;
+                }
 
                 try
                 {
@@ -50,7 +54,7 @@ namespace ZaltaVex.Licensing.v3
             }
             finally
             {
-                // Runs on rethrow too, so GoAndWait callers are released.
+                // Runs on every path, so GoAndWait callers are released.
                 this._complete.Set();
             }
         }
