@@ -183,8 +183,8 @@ namespace ZaltaVex.AppDom.v3
             if (source == null) return null;
 
             // The result keeps the source pixel format and is a new bitmap the caller owns;
-            // Graphics.FromImage fails for indexed formats.
-            Bitmap i = new Bitmap(newSize.Width, newSize.Height, source.PixelFormat);
+            // Graphics.FromImage fails for indexed formats, so those use 32 bpp ARGB instead.
+            Bitmap i = new Bitmap(newSize.Width, newSize.Height, (source.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0 ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : source.PixelFormat);
             using (Graphics g = Graphics.FromImage(i))
             {
                 g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
