@@ -89,9 +89,10 @@ namespace ZaltaVex.NLM.v3
 
 		protected override void OnClosing(CancelEventArgs e)
 		{
-			// Closing only hides the form until Exit sets _allowClose. The balloon tip appears
-			// just the first time.
-			if (!_allowClose)
+			// Closing only hides the form until Exit sets _allowClose or Windows ends the session.
+			// The balloon tip appears just the first time.
+			FormClosingEventArgs closingArgs = e as FormClosingEventArgs;
+			if (!_allowClose && (closingArgs == null || closingArgs.CloseReason != CloseReason.WindowsShutDown))
 			{
 				e.Cancel = true;
 				Hide ();
