@@ -477,7 +477,7 @@ namespace Elrora.Shared
 											g.DrawLine(darkPen, 0, gsp + gs - 1, Width, gsp + gs - 1);
 										}
 
-										if(IsCollapsible)
+										if(IsCollapsible && _showArrows)
 										{
 											// Reserves 16 px at each end of the gripper for the
 											// arrows. A 100 px gripper leaves 68 px of dots
@@ -556,7 +556,7 @@ namespace Elrora.Shared
 											g.DrawLine(darkPen2, hw + gs - 1, 0, hw + gs - 1, Height);
 										}
 
-										if(IsCollapsible)
+										if(IsCollapsible && _showArrows)
 										{
 											gs -= 32;
 											hw += 16;
