@@ -363,7 +363,7 @@ namespace Elrora.Shared
 					retval += 'X';
 
 			keylen = Encoding.Unicode.GetByteCount( retval ) * 8;
-			while( (keylen % SkipSize) != 0 && keylen < MaxSize )
+			while( SkipSize != 0 && (keylen % SkipSize) != 0 && keylen < MaxSize )
 			{
 				retval += 'X';
 				keylen = Encoding.Unicode.GetByteCount( retval ) * 8;
