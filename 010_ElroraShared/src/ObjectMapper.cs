@@ -666,7 +666,7 @@ namespace Elrora.Shared {
 						if (String.Compare(((System.Collections.DictionaryEntry)e.CollectionItem).Key as string, _key, true)!=0)
 							return;
 					}				
-					if (String.Compare(_key, e.CollectionItem as string, true)!=0) 
+					else if (String.Compare(_key, e.CollectionItem as string, true)!=0) 
 						return;				
 				}				
 				SetControlValue(false);
@@ -904,10 +904,10 @@ namespace Elrora.Shared {
 
 			private void _control_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
 				
-				// Once more than three failed commits are counted, the handler returns without
-				// committing.
+				// Once more than three failed commits are counted, the next three calls return
+				// without committing, and then the count starts again.
 				if (failCount > 3) {
-					if (failCount > 6)
+					if (++failCount > 6)
 						failCount=0;
 					return;
 				}
@@ -949,7 +949,7 @@ namespace Elrora.Shared {
 			private void _control_CheckedChanged(object sender, EventArgs e) {
 				
 				if (failCount > 3) {
-					if (failCount > 6)
+					if (++failCount > 6)
 						failCount=0;
 					return;
 				}					
@@ -976,7 +976,7 @@ namespace Elrora.Shared {
 			private void _control_SelectedIndexChanged(object sender, EventArgs e) {
 				
 				if (failCount > 3) {
-					if (failCount > 6)
+					if (++failCount > 6)
 						failCount=0;
 					return;
 				}					
