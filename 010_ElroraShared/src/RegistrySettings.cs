@@ -293,8 +293,8 @@ namespace Elrora.Shared
 
 					RegistryKey subKey = null;
 					// Counts the subkeys whose name starts with the element name. That count
-					// becomes the suffix of a new subkey, e.g. two existing "Item" keys give
-					// "Item2".
+					// is the first suffix tried for a new subkey, e.g. two existing "Item" keys
+					// give "Item2", moving up past any suffix already in use.
 					int subKeyIx = 0;		// the subkey name is the same as the name with a number tacked onto it
 
 					if (keys != null && keys.Length > 0)
@@ -333,7 +333,11 @@ namespace Elrora.Shared
 					{
 						if (createIfDoesntExist)
 						{
-							keyName = element.Name + subKeyIx.ToString();
+							do
+							{
+								keyName = element.Name + (subKeyIx++).ToString();
+							}
+							while (keys != null && Array.IndexOf(keys, keyName) >= 0);
 
 							child = parent.CreateSubKey(keyName);
 							// The key text is stored inside the new subkey, because the subkey
