@@ -67,7 +67,10 @@ namespace Elrora.Shared
 				{
 					return null;
 				}
-				img = Image.FromStream(s, true);
+				MemoryStream ms = new MemoryStream();
+				s.CopyTo(ms);
+				ms.Position = 0;
+				img = Image.FromStream(ms, true);
 			}
 			return img;
 		}
