@@ -42,12 +42,12 @@ namespace Elrora.Shared
 						continue;
 					}
 
-					while (!file.Path.StartsWith(commonPath, true, null))
+					while (!IsUnderPath(file.Path, commonPath))
 					{
 						string newCommon = Path.GetDirectoryName(commonPath);
 						if (newCommon == commonPath || newCommon == null)
 						{
-							commonPath = null;
+							commonPath = "";
 							break;
 						}
 						else
@@ -62,7 +62,12 @@ namespace Elrora.Shared
 			{
 				if (commonPath != null && commonPath.Length > 0)
 				{
-					file.Path = file.Path.Substring(commonPath.Length + 1);
+					int cut = commonPath.Length;
+					if (!commonPath.EndsWith(Path.DirectorySeparatorChar.ToString()) && !commonPath.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
+					{
+						cut++;
+					}
+					file.Path = file.Path.Substring(cut);
 				}
 				byte[] pathbytes = Encoding.Unicode.GetBytes(file.Path);
 				dataOffset += pathbytes.Length + 4;
@@ -285,6 +290,25 @@ namespace Elrora.Shared
 		public void Load(string path, string password)
 		{
 			Load(path, GenerateKey(password));
+		}
+
+		private static bool IsUnderPath(string path, string dir)
+		{
+			if (!path.StartsWith(dir, true, null))
+			{
+				return false;
+			}
+			if (dir.Length == 0 || path.Length == dir.Length)
+			{
+				return true;
+			}
+			char last = dir[dir.Length - 1];
+			if (last == Path.DirectorySeparatorChar || last == Path.AltDirectorySeparatorChar)
+			{
+				return true;
+			}
+			char next = path[dir.Length];
+			return next == Path.DirectorySeparatorChar || next == Path.AltDirectorySeparatorChar;
 		}
 
 		private static byte[] GenerateKey(string password)
