@@ -192,7 +192,7 @@ namespace Elrora.Shared
 				{
 					using (TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider())
 					{
-						tdes.IV = new byte[8];
+						tdes.GenerateIV();
 						tdes.Key = key;
 						byte[] encrypted = tdes.CreateEncryptor().TransformFinalBlock(storedData, 0, storedData.Length);
 						byte[] withiv = new byte[tdes.IV.Length + encrypted.Length];
@@ -254,7 +254,7 @@ namespace Elrora.Shared
 							{
 								count = gzs.Read(tempbuf, 0, tempbuf.Length);
 								ms.Write(tempbuf, 0, count);
-							} while (count == tempbuf.Length);
+							} while (count > 0);
 						}
 					}
 					_data = ms.ToArray();
