@@ -44,22 +44,22 @@ namespace Elrora.Shared
 			// otherwise, we convert them to strings and compare the numeric portions
 			// of the numbers, if any.
 
-			int i1;
+			long i1;
 			// Integer types are compared by value. Anything else, including long, is compared by
 			// the digits found in its text.
 			if (x is int || x is short || x is ushort || x is uint)
 			{
-				i1 = Convert.ToInt32(x);
+				i1 = Convert.ToInt64(x);
 			}
 			else
 			{
 				i1 = GetNumericValue(x.ToString());
 			}
 
-			int i2;
+			long i2;
 			if (y is int || y is short || y is ushort || y is uint)
 			{
-				i2 = Convert.ToInt32(y);
+				i2 = Convert.ToInt64(y);
 			}
 			else
 			{
@@ -105,7 +105,8 @@ namespace Elrora.Shared
 			}
 
 			// otherwise, convert that to an integer and return it.
-			return int.Parse(value.Substring(begin, end - begin));
+			int result;
+			return int.TryParse(value.Substring(begin, end - begin), out result) ? result : int.MaxValue;
 		}
 	}
 }
