@@ -22,35 +22,45 @@ namespace Elrora.Shared
 
                     using (System.IO.MemoryStream ms = new System.IO.MemoryStream(bytes))
                     {
-                        // Dispose the previous picture before replacing it so its handle is not
-                        // left open.
-                        if (Pb.Image != null)
+                        Pb.Invoke((MethodInvoker)delegate
                         {
-                            Pb.Image.Dispose();
-                        }
-                        Pb.Image = Image.FromStream(ms);
+                            // Dispose the previous picture before replacing it so its handle is not
+                            // left open.
+                            if (Pb.Image != null)
+                            {
+                                Pb.Image.Dispose();
+                            }
+                            Pb.Image = Image.FromStream(ms);
 
-                        // Keep the downloaded image with the update information
-                        Update.DownloadedImage = Pb.Image;
+                            // Keep the downloaded image with the update information
+                            Update.DownloadedImage = Pb.Image;
 
-                        // The downloaded picture is drawn at its own size from the top-left
-                        // corner.
-                        Pb.SizeMode = PictureBoxSizeMode.Normal;
+                            // The downloaded picture is drawn at its own size from the top-left
+                            // corner.
+                            Pb.SizeMode = PictureBoxSizeMode.Normal;
+                        });
                     }
                 }
                 catch
                 {
-                    if (Pb.Image != null)
+                    // The form, and the picture box with it, may have closed before the download
+                    // ended.
+                    if (!Pb.IsHandleCreated)
+                        return;
+                    Pb.Invoke((MethodInvoker)delegate
                     {
-                        Pb.Image.Dispose();
-                    }
+                        if (Pb.Image != null)
+                        {
+                            Pb.Image.Dispose();
+                        }
 
-                    using (System.IO.MemoryStream ms = new System.IO.MemoryStream(Images.failed_png))
-                    {
-                        Pb.Image = Image.FromStream(ms);
-                    }
-                    // The failed picture is shown centred.
-                    Pb.SizeMode = PictureBoxSizeMode.CenterImage;
+                        using (System.IO.MemoryStream ms = new System.IO.MemoryStream(Images.failed_png))
+                        {
+                            Pb.Image = Image.FromStream(ms);
+                        }
+                        // The failed picture is shown centred.
+                        Pb.SizeMode = PictureBoxSizeMode.CenterImage;
+                    });
                 }
             }
         }
