@@ -472,7 +472,8 @@ namespace Elrora.Shared
 						{
 							if (this._downloadImage.Image != update.DownloadedImage)
 							{
-								this._downloadImage.Image.Dispose();
+								if (this._downloadImage.Image != null)
+									this._downloadImage.Image.Dispose();
 								this._downloadImage.Image = update.DownloadedImage;
 							}
 						}
@@ -678,7 +679,12 @@ namespace Elrora.Shared
 					Application.Exit();
 					Environment.Exit(0);
 				}
-				catch (Exception) { }
+				catch (Exception ex)
+				{
+					Thread.CurrentThread.IsBackground = true;
+					this._allowClose = true;
+					MessageBoxEx.Show(this, ex.Message, "Install Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
 			}
 		}
 
