@@ -17,6 +17,7 @@ namespace Elrora.Shared.Wizards
 		private bool _folderExisted = false;
 		private bool _promptExisting = true;
 		private bool _promptNewer = true;
+		private bool _copyStarted = false;
 		#endregion
 
 		#region Constructors & Destructors
@@ -137,6 +138,7 @@ namespace Elrora.Shared.Wizards
 			// Resolved first so that the existence checks and the copy below use the final file
 			// path when Destination names a folder.
 			this.Destination = GetDestinationFilename();
+			this._copyStarted = false;
 
 			if (File.Exists(Source) == false)
 			{
@@ -234,6 +236,7 @@ namespace Elrora.Shared.Wizards
 			this._fileExisted = File.Exists(Destination);
 			this._folderExisted = Directory.Exists(Path.GetDirectoryName(Destination));
 			BackupFile(Destination, true);
+			this._copyStarted = true;
 
 			Task.CopyFile(Source, Destination);
 			return true;
@@ -241,6 +244,11 @@ namespace Elrora.Shared.Wizards
 
 		protected override bool RollBack()
 		{
+			if (this._copyStarted == false)
+			{
+				return true; // Nothing was copied.
+			}
+
 			if (this._fileExisted)
 			{
 				RestoreFile(this.Destination);
