@@ -241,12 +241,13 @@ namespace Elrora.Shared.Wizards
 					length += bytesRead;
 				
 					// For example, 512 of 2048 bytes gives 25.
-					currentProgress = (int)Math.Floor((double)length/response.ContentLength*100);
+					currentProgress = response.ContentLength > 0 ? (int)Math.Floor((double)length/response.ContentLength*100) : 0;
 					WorkStep.UpdateSubProgress(string.Format("{0}% of {1}KB", currentProgress, response.ContentLength / 1024), currentProgress);
 
 					elapsedTime = DateTime.Now.Ticks - startTicks;
 
-					EstimatedTimeRemaining = (int) (length / (double) elapsedTime * ((double) response.ContentLength - length)); 
+					if (length > 0 && response.ContentLength > 0)
+						EstimatedTimeRemaining = (int) (elapsedTime / (double) TimeSpan.TicksPerMillisecond * ((double) response.ContentLength - length) / length); 
 
 					this.WizardData.RefreshTimeRemaining();
 
