@@ -121,6 +121,8 @@ namespace Elrora.Shared.Wizards
 
 						if (promptResult == FilePromptResult.Cancel)
 							return false;
+						if (promptResult == FilePromptResult.No || promptResult == FilePromptResult.NoToAll)
+							return true;
 					}
 				}
 			}
