@@ -11,7 +11,7 @@ namespace Elrora.Shared.Wizards
         MyComputer = 17,
         MyDocuments = 5,
         MyPictures = 39,
-        NetAndDialupConnections = 50,
+        NetAndDialupConnections = 49,
         NetoworkNeighborhood = 18,
         Printers = 4,
         Recent = 8,
