@@ -131,6 +131,10 @@ namespace Elrora.Shared.Wizards
             // The key must already exist and be writable. It is opened for writing, and this task
             // never creates it.
             RegistryKey regkey = this.ParentKey.OpenSubKey(this.KeyName, true);
+            if (regkey == null && this.Value == null)
+            {
+                return true;
+            }
            
             if (this.Value == null )
             {
