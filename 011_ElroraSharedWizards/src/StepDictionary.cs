@@ -85,14 +85,14 @@ namespace Elrora.Shared.Wizards
             // The key is inserted before the step is linked, so a duplicate key makes
             // Hashtable.Add throw and leaves the step's Wizard and Key untouched.
             this.Dictionary.Add(key, step);
-            // Reads this.Wizard, so a dictionary built without a wizard throws when FirstStep is
-            // read below, after the step is already stored.
+            // Reads this.Wizard, so a dictionary built without a wizard skips the FirstStep
+            // update below.
             step.Wizard = this.Wizard;
             step.Key = key;
             // FirstStep is set only when the wizard has none (null), or when it is empty and this
             // is the only step, so an existing non-empty first step is never replaced by later
             // additions.
-            if (this.Wizard.FirstStep == null || (this.Wizard.FirstStep == "" && this.Count == 1))
+            if (this.Wizard != null && (this.Wizard.FirstStep == null || (this.Wizard.FirstStep == "" && this.Count == 1)))
             {
                 this.Wizard.FirstStep = key;
             }
