@@ -246,9 +246,8 @@ namespace Elrora.Shared.Wizards
 
         public bool Working
         {
-            // True when no work thread is recorded, which is the opposite of what the name
-            // suggests.
-            get { return _workThread == null; }
+            // True while a work thread is recorded.
+            get { return _workThread != null; }
         }
 
         public bool IsCanceled
@@ -313,6 +312,10 @@ namespace Elrora.Shared.Wizards
             {
                 this.Wizard.CancelEnabled = false;
                 _canceled.Set();
+                if ((_workThread.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
+                {
+                    _workThread.Resume();
+                }
                 while (_workThread != null && _workThread.IsAlive)
                 {
                     // Polls in 100 ms slices and pumps messages between them, because the worker
