@@ -110,6 +110,8 @@ namespace Elrora.Shared.Wizards
             // restore the file if it existed
             if (_fileExisted)
                 RestoreFile(this.Filename);
+            else
+                File.Delete(this.Filename);
 
             // remove the folder if it did not exist
             if (!_folderExisted)
