@@ -193,6 +193,10 @@ namespace Security.Tests
 				string backup = Path.Combine(_folder, "All.clsk");
 				Answering(() => Call(form, "_backupAll_Click"), f => FileDialog(f, backup), Password("secret"));
 				Assert.Equal((byte)'C', File.ReadAllBytes(backup)[0]);
+				// Cancel at the password prompt writes no backup.
+				string cancelled = Path.Combine(_folder, "Cancelled.clsk");
+				Answering(() => Call(form, "_backupAll_Click"), f => FileDialog(f, cancelled), Result(DialogResult.Cancel));
+				Assert.False(File.Exists(cancelled));
 				Row row = list.Rows.Cast<Row>().First(r => r.Cells["Product"].Text == "Alpha");
 				Answering(() => Call(form, "_keysList_ClickCellButton", list, new Infragistics.Win.UltraWinGrid.CellEventArgs(row.Cells[0])), Result(DialogResult.Yes));
 				Assert.Equal(new[] { "Imported" }, KeyNames());

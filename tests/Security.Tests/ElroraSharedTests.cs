@@ -265,6 +265,21 @@ namespace Security.Tests
 				string outFolder = Path.Combine(folder, "out");
 				loaded.Expand(outFolder);
 				Assert.True(File.Exists(Path.Combine(Path.Combine(outFolder, "docs"), "readme.txt")));
+
+				// Files in top-level folders whose names share a start keep their folders under the root.
+				SecurePackage rooted = new SecurePackage();
+				foreach (string name in new[] { "/app/one.txt", "/application/two.txt" })
+				{
+					SecurePackageFile file = new SecurePackageFile();
+					file.Path = name;
+					file.Data = new byte[] { 1 };
+					rooted.Files.Add(file);
+				}
+				rooted.Save(path, "password");
+				loaded = new SecurePackage();
+				loaded.Load(path, "password");
+				Assert.Equal("app/one.txt", loaded.Files[0].Path);
+				Assert.Equal("application/two.txt", loaded.Files[1].Path);
 			}
 			finally
 			{

@@ -71,20 +71,27 @@ namespace Security.Tests
 			string made = Path.Combine(root, "made");
 			string kept = Path.Combine(root, "kept");
 			string file = Path.Combine(root, "file.txt");
+			string same = Path.Combine(root, "same.txt");
 			Directory.CreateDirectory(kept);
 			File.WriteAllText(Path.Combine(kept, "k.txt"), "k");
 			File.WriteAllText(file, "old");
+			File.WriteAllText(same, "same");
 
 			// A database command without a connection string fails (returns false) without a prompt.
 			Assert.False(Work(
 				new CreateFolderTask(made),
 				new WriteToFileTask(file, "new", false),
 				new CopyFileTask(file, Path.Combine(made, "copy.txt")),
+				new WriteToFileTask(Path.Combine(root, "new.txt"), "new", false),
+				// a copy onto itself copies nothing, so its roll back leaves the file
+				new CopyFileTask(same, same),
 				new DeleteFolderTask(kept, true),
 				new ExecuteDatabaseCommandTask("", null, "fails")));
 
 			Assert.False(Directory.Exists(made));
 			Assert.Equal("old", File.ReadAllText(file));
+			Assert.False(File.Exists(Path.Combine(root, "new.txt")));
+			Assert.Equal("same", File.ReadAllText(same));
 			Assert.Equal("k", File.ReadAllText(Path.Combine(kept, "k.txt")));
 		}
 
