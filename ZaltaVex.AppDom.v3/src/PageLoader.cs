@@ -21,7 +21,7 @@ namespace ZaltaVex.AppDom.v3
                 if (!_pages.ContainsKey(name))
                     return null;
 
-                PageRenderer renderer = _pages[name] as PageRenderer;
+                PageRenderer renderer = _pages[name];
                 if (renderer == null)
                     return null;
 

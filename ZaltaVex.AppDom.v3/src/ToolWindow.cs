@@ -303,11 +303,11 @@ namespace ZaltaVex.AppDom.v3
 		}
 
 		protected override void OnAdding(CollectionEventArgs e) {
-			ToolWindow command = e.Element as ToolWindow;
+			ToolWindow window = e.Element as ToolWindow;
 			// Ids must be unique within the collection; a second window with the same id throws
 			// instead of shadowing the first in the cache.
-			if (IndexOfId(command.ToolWindowId) != -1) {
-				throw new AppDomException("E_ToolWindowAlreadyExists", command.ToolWindowId);
+			if (IndexOfId(window.ToolWindowId) != -1) {
+				throw new AppDomException("E_ToolWindowAlreadyExists", window.ToolWindowId);
 			}
 			base.OnAdding (e);
 		}
@@ -317,14 +317,14 @@ namespace ZaltaVex.AppDom.v3
 		}
 
 		public void AddRange(ToolWindow[] commands) {
-			foreach (ToolWindow command in commands) {
-				Add(command);
+			foreach (ToolWindow window in commands) {
+				Add(window);
 			}
 		}
 
 		public void AddRange(ToolWindowCollection commands) {
-			foreach (ToolWindow command in commands) {
-				Add(command);
+			foreach (ToolWindow window in commands) {
+				Add(window);
 			}
 		}
 		public void Insert(int index, ToolWindow command) {

@@ -538,20 +538,20 @@ namespace ZaltaVex.AppDom.v3 {
 		}
 
 		private void _resourcesCollection_SetValue(object sender, CollectionMapperEventArgs e) {
-			object[] node = e.Instance as object[];
+			object[] row = e.Instance as object[];
 			XmlNode root, valueNode, newNode;
 			XmlAttribute attrib;
 
 			switch(e.Property) {
 				case "Text":
 					root = TranslationNode.SelectSingleNode("root");
-					valueNode = TranslationNode.SelectSingleNode(string.Format("root/data[@name='{0}']/value", node[0]));
+					valueNode = TranslationNode.SelectSingleNode(string.Format("root/data[@name='{0}']/value", row[0]));
 					// The culture has no translation for this key yet, so a data element with a
 					// name attribute and a value child is created and appended under root.
 					if (valueNode == null) {
 						newNode = TranslationNode.OwnerDocument.CreateElement("data");
 						attrib = TranslationNode.OwnerDocument.CreateAttribute("name");
-						attrib.Value = node[0] as string;
+						attrib.Value = row[0] as string;
 						newNode.Attributes.Append(attrib);
 
 						valueNode = TranslationNode.OwnerDocument.CreateElement("value");

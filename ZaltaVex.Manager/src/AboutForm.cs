@@ -85,7 +85,7 @@ namespace ZaltaVex.Manager
             _licenseInfo = licTxt.ToString().Trim();
 
             _scrollTimer = new Timer();
-            _scrollTimer.Tick += new EventHandler(t_Tick);
+            _scrollTimer.Tick += new EventHandler(_scrollTimer_Tick);
             _scrollTimer.Interval = 100;
 
             // Under Terminal Services the form does not fade in, so scrolling starts at once.
@@ -336,7 +336,7 @@ namespace ZaltaVex.Manager
             _scrollTimer.Enabled = true;
         }
 
-        void t_Tick(object sender, EventArgs e)
+        void _scrollTimer_Tick(object sender, EventArgs e)
         {
             if (_licBmp == null)
             {
@@ -398,7 +398,7 @@ namespace ZaltaVex.Manager
             // On the first frame, draw into a copy so the shared _base image is never painted on.
             // Clearing BackgroundImage tells the branch below to copy all of _base once. Later
             // frames reuse the same bitmap and only repaint the scrolling area.
-            if (this.BackgroundImage == (Image)_base)
+            if (this.BackgroundImage == _base)
             {
                 result = new Bitmap(_base.Width, _base.Height, _base.PixelFormat);
                 this.BackgroundImage = null;

@@ -461,8 +461,7 @@ namespace ZaltaVex.Manager
 
       if ( doc.IsSelected )
       {
-        Infragistics.Win.UltraWinStatusBar.UltraStatusPanel status = _status.Panels[ "Status" ];
-        status.Text = e.Value;
+        _status.Panels[ "Status" ].Text = e.Value;
       }
     }
     /// <summary>
@@ -756,11 +755,9 @@ namespace ZaltaVex.Manager
       if ( dt == null )
         return;
 
-      Type docType = dt.DocumentRuntimeType;
-
       // The document type must have a constructor taking its DocumentType. If InitializeDefaults
       // returns false, the document is dropped before it is ever added to Documents.
-      Document doc = Activator.CreateInstance( docType, new object[] { dt } ) as Document;
+      Document doc = Activator.CreateInstance( dt.DocumentRuntimeType, new object[] { dt } ) as Document;
       if ( !doc.InitializeDefaults() )
         return;
 
@@ -1334,13 +1331,13 @@ namespace ZaltaVex.Manager
 
 
 
-      CommandBar cbSettings = new CommandBar( "Home" );
-      cbSettings.Name = "Home";
-      cbSettings.IsTab = true;
-      DomApplication.CommandBars.Add( cbSettings );
+      CommandBar cbHome = new CommandBar( "Home" );
+      cbHome.Name = "Home";
+      cbHome.IsTab = true;
+      DomApplication.CommandBars.Add( cbHome );
 
       CommandGroup gettingStartedGroup = new CommandGroup( "GettingStartedGroup", "Start" );
-      cbSettings.Commands.Add( gettingStartedGroup );
+      cbHome.Commands.Add( gettingStartedGroup );
 
 
       CommandMenu cmGettingStarted = new CommandMenu( "GettingStartedStartPage", "Getting Started", Shortcut.None, CommonIconIndex.InfoDefault );
@@ -1359,7 +1356,7 @@ namespace ZaltaVex.Manager
 
       CommandGroup helpGroup = new CommandGroup( "HelpGroup", "Help" );
       helpGroup.SortOrder = 100;
-      cbSettings.Commands.Add( helpGroup );
+      cbHome.Commands.Add( helpGroup );
 
 
       CommandMenu cmHelp = new CommandMenu( "Help", "&Help", Shortcut.None, CommonIconIndex.QuestionDefault );
@@ -1676,8 +1673,7 @@ namespace ZaltaVex.Manager
       cmdList.Values.CopyTo( values, 0 );
       Settings.Manager.RecentFiles.Mrus = values;
 
-      Command noFiles = DomApplication.Commands[ "FileRecentFilesNoFiles" ];
-      noFiles.IsVisible = ( cmdList.Values.Count == 0 );
+      DomApplication.Commands[ "FileRecentFilesNoFiles" ].IsVisible = ( cmdList.Values.Count == 0 );
     }
 
     /// <summary>
@@ -1913,12 +1909,7 @@ namespace ZaltaVex.Manager
           pane.OriginalControlBounds = tw.InitialBounds;
           pane.Pinned = tw.IsPinned;
           pane.Text = tw.Name;
-          DockAreaPane areaPane;
-
-
-          DockedLocation dl = TranslateDockStyle( tw );
-
-          areaPane = new DockAreaPane( dl );
+          DockAreaPane areaPane = new DockAreaPane( TranslateDockStyle( tw ) );
           areaPane.Panes.Add( pane );
           areaPane.Size = host.Size;
 

@@ -56,12 +56,12 @@ namespace ZaltaVex.Manager
         {
             get
             {
-                ArrayList asms = new ArrayList();
+                ArrayList types = new ArrayList();
                 foreach (ListViewItem item in _typeList.Items)
                 {
-                    if (item.Checked) asms.Add(item.Tag as Type);
+                    if (item.Checked) types.Add(item.Tag as Type);
                 }
-                return asms.ToArray(typeof(Type)) as Type[];
+                return types.ToArray(typeof(Type)) as Type[];
             }
         }
 
@@ -186,10 +186,10 @@ namespace ZaltaVex.Manager
 
                     // The key is the full name. The row text is the Description attribute or,
                     // failing that, the simple name.
-                    ListViewItem item = _typeList.Items.Add(type.FullName, description, 2593);
+                    ListViewItem item = _typeList.Items.Add(type.FullName, description, (int)CommonIconIndex.VsClass);
                     if (type.IsPublic != true)
                     {
-                        item.ImageIndex = 2595;
+                        item.ImageIndex = (int)CommonIconIndex.VsClassPrivate;
                     }
                     item.SubItems.Add(type.Name);
                     item.SubItems.Add(type.Namespace);

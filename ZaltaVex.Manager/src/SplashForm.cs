@@ -46,8 +46,8 @@ namespace ZaltaVex.Manager
 			_thread = Thread.CurrentThread;
 			_theForm = this;
 			InitializeComponent();
-			((WithEventsCollection)DomApplication.Components).Added += new CollectionEventHandler(Components_Added);
-			((WithEventsCollection)DomApplication.Components).Adding += new CollectionEventHandler(Components_Adding);
+			DomApplication.Components.Added += new CollectionEventHandler(Components_Added);
+			DomApplication.Components.Adding += new CollectionEventHandler(Components_Adding);
 		}
 
 		public static SplashForm TheForm
@@ -124,8 +124,8 @@ namespace ZaltaVex.Manager
 			// Cleared on close, so SetLoadStatus then does nothing.
 			_theForm = null;
 			// The handle is gone with the splash thread: components added later must not Invoke on it.
-			((WithEventsCollection)DomApplication.Components).Added -= new CollectionEventHandler(Components_Added);
-			((WithEventsCollection)DomApplication.Components).Adding -= new CollectionEventHandler(Components_Adding);
+			DomApplication.Components.Added -= new CollectionEventHandler(Components_Added);
+			DomApplication.Components.Adding -= new CollectionEventHandler(Components_Adding);
 		}
 
 		private void Components_Adding(object sender, CollectionEventArgs e)

@@ -243,9 +243,9 @@ namespace ZaltaVex.Manager {
 
             case System.ComponentModel.CollectionChangeAction.Remove:
                 // Removing a bar removes its toolbar by id and stops tracking the bar's commands.
-                UltraToolbar tool = _manager.Toolbars[bar.CommandBarId];
-                if(tool != null) {
-                    _manager.Toolbars.Remove(tool);
+                UltraToolbar toolbar = _manager.Toolbars[bar.CommandBarId];
+                if(toolbar != null) {
+                    _manager.Toolbars.Remove(toolbar);
                 }
 
                 bar.Commands.Changed -= new CollectionEventHandler(CommandBarCommands_Changed);
@@ -370,27 +370,25 @@ namespace ZaltaVex.Manager {
                     }
                 }
                 else {
-                    UltraToolbar tool = null;
-
-                    tool = _manager.Toolbars.AddToolbar(barName);
-                    tool.Text = bar.Name;
-                    namedTools = tool.Tools;
+                    UltraToolbar toolbar = _manager.Toolbars.AddToolbar(barName);
+                    toolbar.Text = bar.Name;
+                    namedTools = toolbar.Tools;
                     if(bar.IsMainMenu) {
-                        tool.IsMainMenuBar = true;
+                        toolbar.IsMainMenuBar = true;
                         // The main menu docks in row 0, but a nonzero StartRow below still
                         // overrides it.
-                        tool.DockedRow = 0;
+                        toolbar.DockedRow = 0;
                     }
                     else {
-                        tool.Visible = bar.IsVisible;
+                        toolbar.Visible = bar.IsVisible;
                     }
 
                     if(bar.StartRow != 0) {
-                        tool.DockedRow = bar.StartRow;
+                        toolbar.DockedRow = bar.StartRow;
                     }
 
                     if(bar.FillRow) {
-                        tool.Settings.FillEntireRow = DefaultableBoolean.True;
+                        toolbar.Settings.FillEntireRow = DefaultableBoolean.True;
                     }
                 }
             }
@@ -906,12 +904,12 @@ namespace ZaltaVex.Manager {
                 gallery.ItemPadding.Right = 3;
                 gallery.ItemPadding.Bottom = 0;
                 gallery.ItemPadding.Top = 0;
-                gallery.SharedProps.AppearancesLarge.AppearanceOnRibbonGroup.Image = ((Command)galCmd).LargestIcon;
-                if(((Command)galCmd).Icon != null) {
-                    gallery.SharedProps.AppearancesSmall.AppearanceOnRibbonGroup.Image = ((Command)galCmd).Icon.ToImage();
-                    gallery.SharedProps.AppearancesSmall.Appearance.Image = ((Command)galCmd).Icon.ToImage();
-                    gallery.SharedProps.AppearancesSmall.AppearanceOnMenu.Image = ((Command)galCmd).Icon.ToImage();
-                    gallery.SharedProps.AppearancesSmall.AppearanceOnToolbar.Image = ((Command)galCmd).Icon.ToImage();
+                gallery.SharedProps.AppearancesLarge.AppearanceOnRibbonGroup.Image = galCmd.LargestIcon;
+                if(galCmd.Icon != null) {
+                    gallery.SharedProps.AppearancesSmall.AppearanceOnRibbonGroup.Image = galCmd.Icon.ToImage();
+                    gallery.SharedProps.AppearancesSmall.Appearance.Image = galCmd.Icon.ToImage();
+                    gallery.SharedProps.AppearancesSmall.AppearanceOnMenu.Image = galCmd.Icon.ToImage();
+                    gallery.SharedProps.AppearancesSmall.AppearanceOnToolbar.Image = galCmd.Icon.ToImage();
                 }
                 switch(galCmd.TextAlign) {
 					case System.Drawing.ContentAlignment.BottomCenter:
@@ -988,8 +986,7 @@ namespace ZaltaVex.Manager {
 					tool = mdi;
 				}
 				else {
-					ButtonTool btn = new ButtonTool(cmd.CommandId);
-					tool = btn;
+					tool = new ButtonTool(cmd.CommandId);
 					if (cmd.ShowLarge) {
 						tool.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
 					}
@@ -1472,7 +1469,7 @@ namespace ZaltaVex.Manager {
                     string name = null;
                     string descr = null;
                     string disabled = null;
-                    string shortcut = null;
+                    string footer = null;
 
                     Image icon = cmd.ToolTipImage;
                     CommandGalleryItem cgi = cmd as CommandGalleryItem;
@@ -1526,7 +1523,7 @@ namespace ZaltaVex.Manager {
                     // The tipped command is remembered for F1. It keeps its value after the tip
                     // closes and changes only when another tip is built.
                     if(cmd.ResolvedF1HelpTopic != null ) {
-                        shortcut += "Press F1 for more help.";
+                        footer += "Press F1 for more help.";
                         _f1HelpCommand = cmd;
                     }
                     else {
@@ -1587,9 +1584,9 @@ namespace ZaltaVex.Manager {
 						}
 					}
 
-                    // shortcut is set only when there is an F1 topic, so the help footer icon
+                    // footer is set only when there is an F1 topic, so the help footer icon
                     // appears exactly when F1 help is available.
-                    _tips.StandardFooterIcon = (shortcut != null) ? PowerTipIcon.Help : PowerTipIcon.None;
+                    _tips.StandardFooterIcon = (footer != null) ? PowerTipIcon.Help : PowerTipIcon.None;
                     if(icon == null) {
                         // Tips with an image are wider: 318 px against 210 px.
                         _tips.FixedWidth = 210;
@@ -1602,10 +1599,10 @@ namespace ZaltaVex.Manager {
                     // placed relative to the element's control, at the offset below its clip
                     // rectangle.
                     if(menuLoc != Point.Empty) {
-                        _tips.ShowTip(null, PowerTipAlignment.ScreenTopLeft, descr, name, shortcut, disabled, icon, menuLoc, _tipShown);
+                        _tips.ShowTip(null, PowerTipAlignment.ScreenTopLeft, descr, name, footer, disabled, icon, menuLoc, _tipShown);
                     }
                     else {
-                        _tips.ShowTip(_element.Control, PowerTipAlignment.DependentRightTop, descr, name, shortcut, disabled, icon, offset, _tipShown);
+                        _tips.ShowTip(_element.Control, PowerTipAlignment.DependentRightTop, descr, name, footer, disabled, icon, offset, _tipShown);
                     }
 
                     _tipShown = true;
