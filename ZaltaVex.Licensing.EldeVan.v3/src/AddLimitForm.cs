@@ -223,8 +223,8 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			}
 			// Each row is the array built in the constructor, so index 2 holds the LimitTemplate;
 			// reordering that array breaks this and InitializeRow.
-			object [] Limit = _limitCollection.GetRealObject(_limitList.ActiveRow.ListObject) as object [];
-			LimitTemplate LT = Limit[2] as LimitTemplate;
+			object [] row = _limitCollection.GetRealObject(_limitList.ActiveRow.ListObject) as object [];
+			LimitTemplate LT = row[2] as LimitTemplate;
 			// A template may have no limit until its custom limit is loaded; if loading still
 			// yields none, the selection stays null so OK reports an error.
 			if (LT.Limit == null)
@@ -262,8 +262,8 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
 		private void _limitList_InitializeRow(object sender, Infragistics.Win.UltraWinGrid.InitializeRowEventArgs e)
 		{
-			object [] Limit = _limitCollection.GetRealObject(e.Row.ListObject) as object [];
-			LimitTemplate LT = Limit[2] as LimitTemplate;
+			object [] row = _limitCollection.GetRealObject(e.Row.ListObject) as object [];
+			LimitTemplate LT = row[2] as LimitTemplate;
 			LimitEditorAttribute Lea = LT.Lea;
 			// Templates without an editor icon get the shared plugin image.
 			if (Lea != null && Lea.Icon != null)

@@ -406,10 +406,10 @@ namespace ZaltaVex.Licensing.EldeVan.v3
                 SecureLicense license = LicenseComponent.PickLicense(null);
                 if(license == null) return;
            
-                ActivationLimit limit = this.PickActivationLimit(license) as ActivationLimit;
+                ActivationLimit limit = this.PickActivationLimit(license);
                 if(limit == null) return;
             
-                ActivationProfile profile = this.PickProfile(limit) as ActivationProfile;
+                ActivationProfile profile = this.PickProfile(limit);
                 if(profile != null)
                 {
                     this._profile = profile;

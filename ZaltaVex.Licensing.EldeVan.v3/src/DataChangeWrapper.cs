@@ -54,16 +54,14 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				{
 					if(PropertyChanged != null)
 					{
-						DataChangeEventArgs ea = new DataChangeEventArgs(e.Name, e.Element);
-						PropertyChanged(this, ea);
+						PropertyChanged(this, new DataChangeEventArgs(e.Name, e.Element));
 					}
 				}
 				else
 				{
 					if(CollectionChanged != null)
 					{
-						DataChangeEventArgs ea = new DataChangeEventArgs(e.Name, e.Element, e.CollectionItem, e.CollectionAction);
-						CollectionChanged(this, ea);
+						CollectionChanged(this, new DataChangeEventArgs(e.Name, e.Element, e.CollectionItem, e.CollectionAction));
 					}
 				}
 			}

@@ -206,15 +206,15 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
 		public static LicenseKey CreateNewKeys(string path, int keySize, bool promptForBackup)
 		{
-			var lik = LicenseKey.CreateKey(keySize, (string[])null);
-			lik.Save(path, true);
+			var key = LicenseKey.CreateKey(keySize, (string[])null);
+			key.Save(path, true);
 
 			if (promptForBackup) {
 				if (MessageBoxEx.Show("BackupKeys", "License keys are a critical part of securing your software. Keys are required to sign licenses, create serial numbers and other license codes.\r\n\r\nIf the keys are lost they cannot be recreated. You should backup keys immediately to external media or other secure location should you ever need to restore the keys at a later time.\r\n\r\nDo you want to backup the keys now?", "Backup Keys", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
-					BackupKeys(new LicenseKey[] { lik }, null, null);
+					BackupKeys(new LicenseKey[] { key }, null, null);
 			}
 
-			return lik;
+			return key;
 		}
 
 		public static bool ImportKeys(string path)

@@ -487,7 +487,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				try
 				{
 					bool asked = false;
-					bool priv = false;
+					bool publicOnly = false;
 					// A system report attaches every known key with the second Save argument set
 					// to true. Otherwise the user is asked once, on the first open license
 					// document, and the answer applies to all keys gathered in this report.
@@ -528,8 +528,8 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 									msg.AddButton("&No",
 										DialogResult.No);
 									msg.SetIcon(MessageBoxIcon.Question);
-									// "Yes" gives priv false, and keys are saved with Save(ms,
-									// true). "Public Keys Only" gives priv true, which saves with
+									// "Yes" gives publicOnly false, and keys are saved with Save(ms,
+									// true). "Public Keys Only" gives publicOnly true, which saves with
 									// false and uses the .plsk extension. "No" stops without
 									// adding any files.
 									switch (msg.ShowDialog())
@@ -537,10 +537,10 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 										case DialogResult.No:
 											return;
 										case DialogResult.Yes:
-											priv = false;
+											publicOnly = false;
 											break;
 										default:
-											priv = true;
+											publicOnly = true;
 											break;
 									}
 									asked = true;
@@ -550,7 +550,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 								{
 									if (lic.KeyName != null)
 									{
-										string path = lic.KeyName + (priv ? ".plsk" : ".lsk");
+										string path = lic.KeyName + (publicOnly ? ".plsk" : ".lsk");
 										// Several licenses can share one key name. The file path
 										// is the de-duplication key, so each key is attached only
 										// once.
@@ -562,7 +562,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 												MemoryStream ms = new MemoryStream();
 												try
 												{
-													key.Save(ms, !priv);
+													key.Save(ms, !publicOnly);
 													SecurePackageFile spf = new SecurePackageFile();
 													spf.Path = path;
 													spf.Data = ms.ToArray();
@@ -793,7 +793,6 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			SecureLicense lic = GetSelectedLicense(e);
 			if (lic != null)
 			{
-				Document doc = Document.Active;
 				using (ResourceListEditorForm frm = new ResourceListEditorForm(lic.Resources, lic))
 				{
 					frm.Title = lic + " Resources";
@@ -818,7 +817,6 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 				lic = GetSelectedLicense(e);
 			if (lic != null && lic.CanUnlockBySerial)
 			{
-				Document doc = Document.Active;
 				using (GenerateSerialForm frm = new GenerateSerialForm(lic))
 				{
 					frm.ShowDialog(DocumentEditor.ActiveHostControl);
@@ -895,7 +893,6 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 					MessageBoxEx.Show("Please select a license that contains an Activation limit.", null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
-				Document doc = Document.Active;
 				using (GenerateActivationForm frm = new GenerateActivationForm(lic))
 				{
 					frm.ShowDialog(DocumentEditor.ActiveHostControl);
@@ -919,7 +916,6 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 					MessageBoxEx.Show("Please select a license that contains an Activation limit.", null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
-				Document doc = Document.Active;
 				using (CheckDeactivationConfirmationForm frm = new CheckDeactivationConfirmationForm(lic))
 				{
 					frm.ShowDialog(DocumentEditor.ActiveHostControl);
@@ -1264,14 +1260,14 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 							// A type that is not assignable to Limit but has a base type with
 							// Limit's full name derives from a Limit loaded from a different
 							// assembly copy. The base type is created instead, once.
-							Type bt1 = t.BaseType;
-							while (bt1 != null && bt1 != typeof(object))
+							Type baseType = t.BaseType;
+							while (baseType != null && baseType != typeof(object))
 							{
-								if (bt1.FullName == limitTypeName)
+								if (baseType.FullName == limitTypeName)
 								{
 									try
 									{
-										found.Add(Activator.CreateInstance(bt1) as Limit);
+										found.Add(Activator.CreateInstance(baseType) as Limit);
 									}
 									catch (Exception ex)
 									{
@@ -1280,7 +1276,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 									break;
 								}
 								else
-									bt1 = bt1.BaseType;
+									baseType = baseType.BaseType;
 							}
 						}
 					}
@@ -1427,8 +1423,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 						throw new Exception("Could not load custom algorithm assembly.");
 
 					Type type = TypeHelper.FindType(ca.Type, true);
-					object o = Activator.CreateInstance(type);
-					ILicenseCodeSupport cs = o as ILicenseCodeSupport;
+					ILicenseCodeSupport cs = Activator.CreateInstance(type) as ILicenseCodeSupport;
 					if (cs == null)
 						throw new Exception("Custom algorithm does not implement ILicenseCodeSupport.");
 					LicenseKey.RegisterCodeSupport(ca.Algorithm, cs);

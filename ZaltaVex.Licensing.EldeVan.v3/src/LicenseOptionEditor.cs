@@ -88,14 +88,14 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
                 // Creating and deleting a scratch file proves keys can be written; any failure,
                 // including a bad path, goes to the reporter.
-                string path2 = System.IO.Path.Combine(folder, "folderck.tmp");
+                string scratchPath = System.IO.Path.Combine(folder, "folderck.tmp");
 
-                using (System.IO.Stream check = System.IO.File.Create(path2))
+                using (System.IO.Stream check = System.IO.File.Create(scratchPath))
                 {
                     check.Close();
                 }
 
-                System.IO.File.Delete(path2);
+                System.IO.File.Delete(scratchPath);
             }
             catch
             {

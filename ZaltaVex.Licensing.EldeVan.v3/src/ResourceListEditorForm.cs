@@ -180,12 +180,12 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
         private void _resourcesList_InitializeLayout(object sender, Infragistics.Win.UltraWinGrid.InitializeLayoutEventArgs e)
         {
-            var delColumn = Toolbox.AddDeleteColumn(e.Layout, false);
-            delColumn.CellButtonAppearance.Image = ZaltaVex.AppDom.v3.Icons.GetIconAt(ZaltaVex.AppDom.v3.CommonIconIndex.Preview);
-            delColumn.CellAppearance.Image = ZaltaVex.AppDom.v3.Icons.GetIconAt(ZaltaVex.AppDom.v3.CommonIconIndex.Preview);
+            var previewColumn = Toolbox.AddDeleteColumn(e.Layout, false);
+            previewColumn.CellButtonAppearance.Image = ZaltaVex.AppDom.v3.Icons.GetIconAt(ZaltaVex.AppDom.v3.CommonIconIndex.Preview);
+            previewColumn.CellAppearance.Image = ZaltaVex.AppDom.v3.Icons.GetIconAt(ZaltaVex.AppDom.v3.CommonIconIndex.Preview);
             // The delete column from the toolbox is reused as a preview button; its key is renamed
             // so ClickCellButton can tell it apart.
-            delColumn.Key = "Preview";
+            previewColumn.Key = "Preview";
 
             // Data gets an edit button so binary items can still be opened in the full editor, and
             // Location is a button because it is only changed there.

@@ -61,7 +61,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 			this._templateText.Text = template;
 			_templateText.Font = new Font(FontFamily.GenericMonospace, 10, FontStyle.Regular);
 
-			if (variables != null) this._variableList.Items.AddRange((object[])variables);
+			if (variables != null) this._variableList.Items.AddRange(variables);
 
 			// The default template is kept in the button's Tag. The button is disabled when there
 			// is no default, so the click handler never loads a null template.

@@ -766,7 +766,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 						_licenseFile.SuperFormTheme.Colors[_currentColorKey] = Color.Empty;
 					_currentColorKey = e.Value as string;
 					if (array != null && array[1] is Color)
-						_licenseFile.SuperFormTheme.Colors[_currentColorKey] = (Color)((object[])e.RootInstance)[1];
+						_licenseFile.SuperFormTheme.Colors[_currentColorKey] = (Color)array[1];
 					break;
 				case "Color":
 					// The Color cell cannot be stored without a key, so the edit is refused until
@@ -783,11 +783,11 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 						// base-color path.
 						if (String.Compare(_currentColorKey, "Base", true) == 0)
 						{
-							_licenseFile.SuperFormTheme.Colors.SetBaseColor((Color)((object[])e.RootInstance)[1], false);
+							_licenseFile.SuperFormTheme.Colors.SetBaseColor((Color)array[1], false);
 							this.LoadTheme();
 						}
 						else
-							_licenseFile.SuperFormTheme.Colors[_currentColorKey] = (Color)((object[])e.RootInstance)[1];
+							_licenseFile.SuperFormTheme.Colors[_currentColorKey] = (Color)array[1];
 					}
 
 					break;
@@ -823,7 +823,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 		{
 			if (Confirm("ThemeColors", "You will loose all custom color choices. Continue?"))
 			{
-				((ZaltaVex.Licensing.v3.Bag)_licenseFile.SuperFormTheme.Colors).Dictionary.Clear();
+				_licenseFile.SuperFormTheme.Colors.Dictionary.Clear();
 				_licenseFile.SuperFormTheme.Colors.SetBaseColor(SuperFormTheme.DefaultBaseColor, true);
 				UpdateThemeImagePreview();
 			}
@@ -1154,7 +1154,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 						_licenseFile.SuperFormTheme.Properties[_currentPropertyKey] = null;
 					_currentPropertyKey = e.Value as string;
 					if (array != null && array[1] is string)
-						_licenseFile.SuperFormTheme.Properties[_currentPropertyKey] = (string)((object[])e.RootInstance)[1];
+						_licenseFile.SuperFormTheme.Properties[_currentPropertyKey] = (string)array[1];
 					break;
 				case "Value":
 					if (_currentPropertyKey == null)
@@ -1165,7 +1165,7 @@ namespace ZaltaVex.Licensing.EldeVan.v3
 
 					if (array != null && array[1] is string)
 					{
-						_licenseFile.SuperFormTheme.Properties[_currentPropertyKey] = (string)((object[])e.RootInstance)[1];
+						_licenseFile.SuperFormTheme.Properties[_currentPropertyKey] = (string)array[1];
 					}
 
 					break;
