@@ -9,11 +9,11 @@ namespace Elrora.Shared.Wizards
 	public class ConfirmStep : StandardStep
 	{
 		private System.ComponentModel.IContainer components;
-		private System.Windows.Forms.Panel mmaryPanel;
-		private System.Windows.Forms.Label mmaryLabel;
-		private System.Windows.Forms.TextBox mmary;
+		private System.Windows.Forms.Panel _summaryPanel;
+		private System.Windows.Forms.Label _summaryLabel;
+		private System.Windows.Forms.TextBox _summary;
 		private System.Windows.Forms.Label _note;
-        private StringBuilder mmaryBuilder = new StringBuilder();
+        private StringBuilder _summaryBuilder = new StringBuilder();
         private bool _autoLoad = true;
 
 		public ConfirmStep()
@@ -39,13 +39,13 @@ namespace Elrora.Shared.Wizards
 		private void InitializeComponent()
 		{
             this._note = new System.Windows.Forms.Label();
-            this.mmaryPanel = new System.Windows.Forms.Panel();
-            this.mmary = new System.Windows.Forms.TextBox();
-            this.mmaryLabel = new System.Windows.Forms.Label();
+            this._summaryPanel = new System.Windows.Forms.Panel();
+            this._summary = new System.Windows.Forms.TextBox();
+            this._summaryLabel = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.InfoTip)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.ErrorTips)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.ErrorProvider)).BeginInit();
-            this.mmaryPanel.SuspendLayout();
+            this._summaryPanel.SuspendLayout();
             this.SuspendLayout();
             // 
             // _note
@@ -59,42 +59,42 @@ namespace Elrora.Shared.Wizards
     "the requsted tasks. When you are ready click \"Next\" to begin.";
             this._note.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
-            // mmaryPanel
+            // _summaryPanel
             // 
-            this.mmaryPanel.Controls.Add(this.mmary);
-            this.mmaryPanel.Controls.Add(this.mmaryLabel);
-            this.mmaryPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.mmaryPanel.Location = new System.Drawing.Point(0, 64);
-            this.mmaryPanel.Name = "mmaryPanel";
-            this.mmaryPanel.Size = new System.Drawing.Size(513, 188);
-            this.mmaryPanel.TabIndex = 1;
+            this._summaryPanel.Controls.Add(this._summary);
+            this._summaryPanel.Controls.Add(this._summaryLabel);
+            this._summaryPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this._summaryPanel.Location = new System.Drawing.Point(0, 64);
+            this._summaryPanel.Name = "_summaryPanel";
+            this._summaryPanel.Size = new System.Drawing.Size(513, 188);
+            this._summaryPanel.TabIndex = 1;
             // 
-            // mmary
+            // _summary
             // 
-            this.mmary.BackColor = System.Drawing.SystemColors.Window;
-            this.mmary.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.mmary.Location = new System.Drawing.Point(0, 16);
-            this.mmary.Multiline = true;
-            this.mmary.Name = "mmary";
-            this.mmary.ReadOnly = true;
-            this.mmary.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.mmary.Size = new System.Drawing.Size(513, 172);
-            this.mmary.TabIndex = 1;
+            this._summary.BackColor = System.Drawing.SystemColors.Window;
+            this._summary.Dock = System.Windows.Forms.DockStyle.Fill;
+            this._summary.Location = new System.Drawing.Point(0, 16);
+            this._summary.Multiline = true;
+            this._summary.Name = "_summary";
+            this._summary.ReadOnly = true;
+            this._summary.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this._summary.Size = new System.Drawing.Size(513, 172);
+            this._summary.TabIndex = 1;
             // 
-            // mmaryLabel
+            // _summaryLabel
             // 
-            this.mmaryLabel.Dock = System.Windows.Forms.DockStyle.Top;
-            this.mmaryLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.mmaryLabel.Location = new System.Drawing.Point(0, 0);
-            this.mmaryLabel.Name = "mmaryLabel";
-            this.mmaryLabel.Size = new System.Drawing.Size(513, 16);
-            this.mmaryLabel.TabIndex = 0;
-            this.mmaryLabel.Text = "Summary";
+            this._summaryLabel.Dock = System.Windows.Forms.DockStyle.Top;
+            this._summaryLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._summaryLabel.Location = new System.Drawing.Point(0, 0);
+            this._summaryLabel.Name = "_summaryLabel";
+            this._summaryLabel.Size = new System.Drawing.Size(513, 16);
+            this._summaryLabel.TabIndex = 0;
+            this._summaryLabel.Text = "Summary";
             // 
             // ConfirmStep
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
-            this.Controls.Add(this.mmaryPanel);
+            this.Controls.Add(this._summaryPanel);
             this.Controls.Add(this._note);
             this.Name = "ConfirmStep";
             this.SubTitle = "Confirm the requested tasks";
@@ -102,8 +102,8 @@ namespace Elrora.Shared.Wizards
             ((System.ComponentModel.ISupportInitialize)(this.InfoTip)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ErrorTips)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ErrorProvider)).EndInit();
-            this.mmaryPanel.ResumeLayout(false);
-            this.mmaryPanel.PerformLayout();
+            this._summaryPanel.ResumeLayout(false);
+            this._summaryPanel.PerformLayout();
             this.ResumeLayout(false);
 
 		}
@@ -115,11 +115,11 @@ namespace Elrora.Shared.Wizards
         {
             get
             {
-                return this.mmaryPanel.Visible;
+                return this._summaryPanel.Visible;
             }
             set
             {
-                this.mmaryPanel.Visible = value;
+                this._summaryPanel.Visible = value;
             }
         }
 
@@ -129,16 +129,16 @@ namespace Elrora.Shared.Wizards
         {
             get
             {
-                return this.mmaryBuilder.ToString();
+                return this._summaryBuilder.ToString();
             }
             set
             {
                 // Clearing before appending means a null value leaves the summary empty instead of
                 // keeping the old text.
-                this.mmaryBuilder.Length = 0;
+                this._summaryBuilder.Length = 0;
                 if( value != null )
                 {
-                    this.mmaryBuilder.Append(value);
+                    this._summaryBuilder.Append(value);
                 }
 
                 // An empty summary hides the panel, so the reset and the start of each rebuild
@@ -165,14 +165,14 @@ namespace Elrora.Shared.Wizards
         {
             // Entries after the first are preceded by a blank line; the very first entry starts at
             // the top.
-            if( this.mmaryBuilder.Length > 0 )
+            if( this._summaryBuilder.Length > 0 )
             {
-                this.mmaryBuilder.Append("\r\n");
+                this._summaryBuilder.Append("\r\n");
             }
             // The format string gets a trailing line break; any brace in text must be escaped as
             // "{{" or "}}", because AppendFormat reads it as a placeholder even when args is
             // empty.
-            this.mmaryBuilder.AppendFormat(text + "\r\n", args);
+            this._summaryBuilder.AppendFormat(text + "\r\n", args);
             this.ShowSummary = true;
         }
 
@@ -183,13 +183,13 @@ namespace Elrora.Shared.Wizards
             if( text == "~" ) return;
             // Text is run through string.Format before the prefix is added, so braces in it need
             // escaping as well.
-            this.mmaryBuilder.AppendFormat( "    - {0}\r\n", string.Format( text, args));
+            this._summaryBuilder.AppendFormat( "    - {0}\r\n", string.Format( text, args));
             this.ShowSummary = true;
         }
 
         public void AppendSeparator()
         {
-            this.mmaryBuilder.Append("\r\n----------\r\n");
+            this._summaryBuilder.Append("\r\n----------\r\n");
             this.ShowSummary = true;
         }
 
@@ -223,7 +223,7 @@ namespace Elrora.Shared.Wizards
 
         public void UpdateSummary()
         {
-            this.mmary.Text = this.Summary;
+            this._summary.Text = this.Summary;
         }
 
         protected internal override void OnShowStep(EventArgs e)

@@ -14,7 +14,7 @@ namespace Elrora.Shared.Wizards {
     private String _nextStep;
     private bool _isFinish;
     private String _title;
-    private String bTitle;
+    private String _subTitle;
     public PowerTip InfoTip;
     public PowerTip ErrorTips;
     public ErrorProvider ErrorProvider;
@@ -265,9 +265,9 @@ namespace Elrora.Shared.Wizards {
     [Category("Wizard")]
     [Description("The sub title of the current step.")]
     public String SubTitle {
-      get { return bTitle; }
+      get { return _subTitle; }
       set {
-        bTitle = value;
+        _subTitle = value;
         OnSubTitleChanged(EventArgs.Empty);
       }
     }

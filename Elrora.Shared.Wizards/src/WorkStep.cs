@@ -66,12 +66,12 @@ namespace Elrora.Shared.Wizards
             this._stage = new System.Windows.Forms.Label();
             this._task = new System.Windows.Forms.Label();
             this._time = new System.Windows.Forms.Label();
-            this.bProgressPanel = new System.Windows.Forms.Panel();
-            this.bTask = new System.Windows.Forms.Label();
-            this.bProgress = new System.Windows.Forms.ProgressBar();
+            this._subProgressPanel = new System.Windows.Forms.Panel();
+            this._subTask = new System.Windows.Forms.Label();
+            this._subProgress = new System.Windows.Forms.ProgressBar();
             this._note = new System.Windows.Forms.Label();
             this.panel1.SuspendLayout();
-            this.bProgressPanel.SuspendLayout();
+            this._subProgressPanel.SuspendLayout();
             this.SuspendLayout();
             // 
             // _progress
@@ -135,34 +135,34 @@ namespace Elrora.Shared.Wizards
             this._time.Size = new System.Drawing.Size(546, 23);
             this._time.TabIndex = 1;
             // 
-            // bProgressPanel
+            // _subProgressPanel
             // 
-            this.bProgressPanel.Controls.AddRange(new System.Windows.Forms.Control[] {
-                                                                                          this.bTask,
-                                                                                          this.bProgress});
-            this.bProgressPanel.Dock = System.Windows.Forms.DockStyle.Top;
-            this.bProgressPanel.Location = new System.Drawing.Point(0, 160);
-            this.bProgressPanel.Name = "bProgressPanel";
-            this.bProgressPanel.Size = new System.Drawing.Size(546, 56);
-            this.bProgressPanel.TabIndex = 2;
-            this.bProgressPanel.Visible = false;
+            this._subProgressPanel.Controls.AddRange(new System.Windows.Forms.Control[] {
+                                                                                          this._subTask,
+                                                                                          this._subProgress});
+            this._subProgressPanel.Dock = System.Windows.Forms.DockStyle.Top;
+            this._subProgressPanel.Location = new System.Drawing.Point(0, 160);
+            this._subProgressPanel.Name = "_subProgressPanel";
+            this._subProgressPanel.Size = new System.Drawing.Size(546, 56);
+            this._subProgressPanel.TabIndex = 2;
+            this._subProgressPanel.Visible = false;
             // 
-            // bTask
+            // _subTask
             // 
-            this.bTask.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.bTask.Location = new System.Drawing.Point(0, 1);
-            this.bTask.Name = "bTask";
-            this.bTask.Size = new System.Drawing.Size(546, 32);
-            this.bTask.TabIndex = 0;
-            this.bTask.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
+            this._subTask.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this._subTask.Location = new System.Drawing.Point(0, 1);
+            this._subTask.Name = "_subTask";
+            this._subTask.Size = new System.Drawing.Size(546, 32);
+            this._subTask.TabIndex = 0;
+            this._subTask.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             // 
-            // bProgress
+            // _subProgress
             // 
-            this.bProgress.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.bProgress.Location = new System.Drawing.Point(0, 33);
-            this.bProgress.Name = "bProgress";
-            this.bProgress.Size = new System.Drawing.Size(546, 23);
-            this.bProgress.TabIndex = 1;
+            this._subProgress.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this._subProgress.Location = new System.Drawing.Point(0, 33);
+            this._subProgress.Name = "_subProgress";
+            this._subProgress.Size = new System.Drawing.Size(546, 23);
+            this._subProgress.TabIndex = 1;
             // 
             // _note
             // 
@@ -175,13 +175,13 @@ namespace Elrora.Shared.Wizards
             // WorkStep
             // 
             this.Controls.AddRange(new System.Windows.Forms.Control[] {
-                                                                          this.bProgressPanel,
+                                                                          this._subProgressPanel,
                                                                           this.panel1});
             this.Name = "WorkStep";
             this.SubTitle = "Now performing the requested tasks. You may cancel at any time.";
             this.Title = "Working...";
             this.panel1.ResumeLayout(false);
-            this.bProgressPanel.ResumeLayout(false);
+            this._subProgressPanel.ResumeLayout(false);
             this.ResumeLayout(false);
         }
 
@@ -191,9 +191,9 @@ namespace Elrora.Shared.Wizards
         private System.Threading.Thread _workThread;
         private bool _workCompleted;
         private System.Threading.ManualResetEvent _canceled;
-        private Label bTask;
-        private ProgressBar bProgress;
-        private Panel bProgressPanel;
+        private Label _subTask;
+        private ProgressBar _subProgress;
+        private Panel _subProgressPanel;
         private System.Threading.ManualResetEvent _stopped;
         private EventHandler _canceledHandlers;
         private EventHandler _completedHandlers;
@@ -425,8 +425,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                AsyncCallback ac = new AsyncCallback(this.WorkFinished);
-                this.Invoke(ac, new object[] {ar});
+                this.Invoke(new AsyncCallback(this.WorkFinished), new object[] {ar});
             }
             else
             {
@@ -458,8 +457,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                BoolDelegate bd = new BoolDelegate(this.SetComplete);
-                this.Invoke(bd, new object[] {complete});
+                this.Invoke(new BoolDelegate(this.SetComplete), new object[] {complete});
             }
             else
             {
@@ -475,8 +473,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                SetProgressValuesDelegate spvd = new SetProgressValuesDelegate(this.SetProgressValues);
-                this.Invoke(spvd, new object[] {minimum, maximum});
+                this.Invoke(new SetProgressValuesDelegate(this.SetProgressValues), new object[] {minimum, maximum});
             }
             else
             {
@@ -491,22 +488,21 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                SetProgressValuesDelegate spvd = new SetProgressValuesDelegate(this.SetSubProgressValues);
-                this.Invoke(spvd, new object[] {minimum, maximum});
+                this.Invoke(new SetProgressValuesDelegate(this.SetSubProgressValues), new object[] {minimum, maximum});
             }
             else
             {
                 // Zero for both bounds hides the sub-progress panel instead of setting a range.
                 if (minimum == 0 && maximum == 0)
                 {
-                    bProgressPanel.Visible = false;
+                    _subProgressPanel.Visible = false;
                 }
                 else
                 {
-                    bProgressPanel.Visible = true;
-                    bProgress.Minimum = minimum;
-                    bProgress.Maximum = maximum;
-                    bProgress.Value = minimum;
+                    _subProgressPanel.Visible = true;
+                    _subProgress.Minimum = minimum;
+                    _subProgress.Maximum = maximum;
+                    _subProgress.Value = minimum;
                 }
             }
         }
@@ -519,8 +515,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateProgress1 up1d = new UpdateProgress1(this.UpdateProgress);
-                this.Invoke(up1d, new object[] {task, stage, group, progress});
+                this.Invoke(new UpdateProgress1(this.UpdateProgress), new object[] {task, stage, group, progress});
             }
             else
             {
@@ -538,8 +533,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateProgress2 up2d = new UpdateProgress2(this.UpdateProgress);
-                this.Invoke(up2d, new object[] {task, stage, group});
+                this.Invoke(new UpdateProgress2(this.UpdateProgress), new object[] {task, stage, group});
             }
             else
             {
@@ -560,8 +554,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateProgress3 up3d = new UpdateProgress3(this.UpdateProgress);
-                this.Invoke(up3d, new object[] {task});
+                this.Invoke(new UpdateProgress3(this.UpdateProgress), new object[] {task});
             }
             else
             {
@@ -576,8 +569,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateProgress4 up4d = new UpdateProgress4(this.UpdateProgress);
-                this.Invoke(up4d, new object[] {task, progress});
+                this.Invoke(new UpdateProgress4(this.UpdateProgress), new object[] {task, progress});
             }
             else
             {
@@ -591,13 +583,12 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateProgress3 up3d = new UpdateProgress3(this.UpdateSubProgress);
-                this.Invoke(up3d, new object[] {task});
+                this.Invoke(new UpdateProgress3(this.UpdateSubProgress), new object[] {task});
             }
             else
             {
                 if (task != "~")
-                    bTask.Text = task;
+                    _subTask.Text = task;
             }
         }
 
@@ -605,14 +596,13 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateProgress4 up4d = new UpdateProgress4(this.UpdateSubProgress);
-                this.Invoke(up4d, new object[] {task, progress});
+                this.Invoke(new UpdateProgress4(this.UpdateSubProgress), new object[] {task, progress});
             }
             else
             {
                 if (task != "~")
-                    bTask.Text = task;
-                bProgress.Value = progress;
+                    _subTask.Text = task;
+                _subProgress.Value = progress;
             }
         }
 
@@ -620,8 +610,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                MethodInvoker mi = new MethodInvoker(this.IncrementProgress);
-                this.Invoke(mi);
+                this.Invoke(new MethodInvoker(this.IncrementProgress));
             }
             else
             {
@@ -633,8 +622,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                MethodInvoker mi = new MethodInvoker(this.DecrementProgress);
-                this.Invoke(mi);
+                this.Invoke(new MethodInvoker(this.DecrementProgress));
             }
             else
             {
@@ -646,12 +634,11 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                MethodInvoker mi = new MethodInvoker(this.IncrementSubProgress);
-                this.Invoke(mi);
+                this.Invoke(new MethodInvoker(this.IncrementSubProgress));
             }
             else
             {
-                bProgress.Increment(1);
+                _subProgress.Increment(1);
             }
         }
 
@@ -659,12 +646,11 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                MethodInvoker mi = new MethodInvoker(this.DecrementSubProgress);
-                this.Invoke(mi);
+                this.Invoke(new MethodInvoker(this.DecrementSubProgress));
             }
             else
             {
-                bProgress.Increment(-1);
+                _subProgress.Increment(-1);
             }
         }
 
@@ -674,8 +660,7 @@ namespace Elrora.Shared.Wizards
         {
             if (this.InvokeRequired)
             {
-                UpdateTimeRemainingDelegate utrd = new UpdateTimeRemainingDelegate(this.UpdateTimeRemaining);
-                this.Invoke(utrd, new object[] {remaining});
+                this.Invoke(new UpdateTimeRemainingDelegate(this.UpdateTimeRemaining), new object[] {remaining});
             }
             else
             {

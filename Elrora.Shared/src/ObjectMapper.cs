@@ -639,7 +639,7 @@ namespace Elrora.Shared {
 						// itself and a WrapperType is configured. The wrapper type must have a
 						// constructor taking the child object.
 						if ((child==null) && (_mapper.WrapperType != null)) {						
-							child = Activator.CreateInstance(_mapper.WrapperType, (object)obj) as IDataChange;						
+							child = Activator.CreateInstance(_mapper.WrapperType, obj) as IDataChange;						
 							if (_childPropertyChangedHandler == null)
 								_childPropertyChangedHandler = new DataChangeEventHandler(Child_PropertyChanged);						
 							child.PropertyChanged += _childPropertyChangedHandler;
@@ -1583,9 +1583,9 @@ namespace Elrora.Shared {
 		public MapInfo GetObjectMapping(Control control) {			
 			// Creates a mapping on first request so the designer always has one to edit. Only the
 			// first of several mappings on a control is exposed.
-			MapInfo[] mapper = _extensions[control] as MapInfo[];
-			mapper = CreateMapping(control, mapper);					
-			return mapper[0];
+			MapInfo[] mappings = _extensions[control] as MapInfo[];
+			mappings = CreateMapping(control, mappings);					
+			return mappings[0];
 		}
 
 		private MapInfo[] CreateMapping(Control control, MapInfo[] info) {

@@ -53,12 +53,12 @@ namespace Elrora.Shared
 				}
 
 				ArrayList list = new ArrayList();
-				SettingsSchemaValue agentValue = setting as SettingsSchemaValue;
-				// A value is resolved through the element that owns it, so agentElement names the
+				SettingsSchemaValue schemaValue = setting as SettingsSchemaValue;
+				// A value is resolved through the element that owns it, so schemaElement names the
 				// registry key that holds the data either way.
-				SettingsSchemaElement agentElement = (agentValue == null) ? setting as SettingsSchemaElement : agentValue.Element;
+				SettingsSchemaElement schemaElement = (schemaValue == null) ? setting as SettingsSchemaElement : schemaValue.Element;
 
-				using (RegistryKey parentKeyEx = OpenOrCreateRegistryKey(regKey, agentElement, key, false))
+				using (RegistryKey parentKeyEx = OpenOrCreateRegistryKey(regKey, schemaElement, key, false))
 				{
 					if (parentKeyEx == null)
 					{
@@ -71,13 +71,13 @@ namespace Elrora.Shared
 					if (setting.AllowMultiple)
 					{
 						string valueKeyEx = null;
-						if (agentValue != null)
+						if (schemaValue != null)
 						{
-							valueKeyEx = agentValue.Name;
+							valueKeyEx = schemaValue.Name;
 						}
 
 						// if the entire element is a key, then you can't access the entire element, just the children
-						if (agentElement.RequiresKey)
+						if (schemaElement.RequiresKey)
 						{
 							return new RetrievedSetting(setting, key, null, this);
 						}
@@ -484,22 +484,22 @@ namespace Elrora.Shared
 						return false;
 					}
 
-					SettingsSchemaValue agentValue = setting as SettingsSchemaValue;
-					SettingsSchemaElement agentElement = (agentValue == null) ? setting as SettingsSchemaElement : agentValue.Element;
+					SettingsSchemaValue schemaValue = setting as SettingsSchemaValue;
+					SettingsSchemaElement schemaElement = (schemaValue == null) ? setting as SettingsSchemaElement : schemaValue.Element;
 
 					// some special setting schema objects work with lots of values -- these are ones that return more than one value, either
 					// an entire element, an element with multiple children, or a value which is an array is all the same to us.
 					if (setting.AllowMultiple)
 					{
 						string valueKey = null;
-						if (agentValue != null)
+						if (schemaValue != null)
 						{
-							valueKey = agentValue.Name;
+							valueKey = schemaValue.Name;
 						}
 
 						// if this element is a key, then it's saving it's key value, by setting it to null we delete the key
 						// otherwise we'd just create a key that doesnt have a value, which would be kinda pointless
-						if (agentElement.RequiresKey)
+						if (schemaElement.RequiresKey)
 						{
 							// A null value on a keyed element removes the whole keyed subkey tree.
 							// The key's name is needed for DeleteSubKeyTree, which is why the out
@@ -509,13 +509,13 @@ namespace Elrora.Shared
 								// delete the key and it's subkeys
 
 								string keyName;
-								using (RegistryKey key2 = OpenOrCreateRegistryKey(regKey, agentElement, key, false, out keyName))
+								using (RegistryKey key2 = OpenOrCreateRegistryKey(regKey, schemaElement, key, false, out keyName))
 								{
 									if (key2 != null)
 									{
-										if (agentElement.ParentElement != null)
+										if (schemaElement.ParentElement != null)
 										{
-											using (RegistryKey parent = OpenOrCreateRegistryKey(regKey, agentElement.ParentElement, key, true))
+											using (RegistryKey parent = OpenOrCreateRegistryKey(regKey, schemaElement.ParentElement, key, true))
 											{
 												parent.DeleteSubKeyTree(keyName);
 											}
@@ -531,14 +531,14 @@ namespace Elrora.Shared
 
 							// Opening with create set is the entire save: it makes the keyed
 							// subkey and writes its key value if it is missing.
-							using (RegistryKey parentKey = OpenOrCreateRegistryKey(regKey, agentElement, key, true))
+							using (RegistryKey parentKey = OpenOrCreateRegistryKey(regKey, schemaElement, key, true))
 							{
 								// nothing else to do to save this
 							}
 							return true;
 						}
 						
-						using (RegistryKey parentKey = OpenOrCreateRegistryKey(regKey, agentElement, key, true))
+						using (RegistryKey parentKey = OpenOrCreateRegistryKey(regKey, schemaElement, key, true))
 						{
 							if (parentKey == null)
 							{
@@ -577,7 +577,7 @@ namespace Elrora.Shared
 					else
 					{
 						// now we get the registry key that contains the name/value pairs for the final element
-						using (RegistryKey parentKey = OpenOrCreateRegistryKey(regKey, agentElement, key, true))
+						using (RegistryKey parentKey = OpenOrCreateRegistryKey(regKey, schemaElement, key, true))
 						{
 							if (parentKey == null)
 							{
@@ -586,9 +586,9 @@ namespace Elrora.Shared
 
 							// so save the setting (which we know at this point is a value per the allowMultiple check) into this key
 							string valueKey = null;
-							if (agentValue != null)
+							if (schemaValue != null)
 							{
-								valueKey = agentValue.Name;
+								valueKey = schemaValue.Name;
 							}
 
 							// if we're setting the value to null, then it means we'd like to delete it

@@ -92,7 +92,7 @@ namespace Elrora.Shared
 				{
 					if (sr != null)
 					{
-						((IDisposable)sr).Dispose();
+						sr.Dispose();
 					}
 				}
 			}

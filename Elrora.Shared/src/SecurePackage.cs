@@ -216,8 +216,7 @@ namespace Elrora.Shared
 				{
 					throw new InvalidDataException();
 				}
-				long storedLength = BitConverter.ToInt64(buf, 0);
-				file.StoredLength = storedLength;
+				file.StoredLength = BitConverter.ToInt64(buf, 0);
 
 				if (stm.Read(buf, 0, 8) != 8)
 				{

@@ -1041,14 +1041,14 @@ namespace Elrora.Shared
 				return schema;
 
 			string[] names = assembly.GetManifestResourceNames();
-			const string badgeName = "Settings.schema";
+			const string schemaFileName = "Settings.schema";
 
 			// A resource is the schema if its name ends with "Settings.schema", compared without
 			// regard to case, so namespace prefixes such as "App.Settings.schema" also match.
 			foreach (string name in names)
 			{
-				if (name.Length >= badgeName.Length 
-                    && string.Compare(name, name.Length - badgeName.Length, badgeName, 0, badgeName.Length, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
+				if (name.Length >= schemaFileName.Length 
+                    && string.Compare(name, name.Length - schemaFileName.Length, schemaFileName, 0, schemaFileName.Length, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
 				{
 					try
 					{
@@ -1077,7 +1077,7 @@ namespace Elrora.Shared
 			// Without an embedded schema, a "Settings.schema" file beside the assembly is tried.
 			// CodeBase is used so this also works for assemblies loaded from a URL.
 			UriBuilder uri = new UriBuilder(assembly.CodeBase);
-			uri.Path = Path.Combine(Path.GetDirectoryName(uri.Path), "Settings.schema");
+			uri.Path = Path.Combine(Path.GetDirectoryName(uri.Path), schemaFileName);
 
 			// For local files, "%20" is turned back into spaces before the existence check,
 			// because the URI path keeps spaces escaped.
@@ -1219,7 +1219,7 @@ namespace Elrora.Shared
 			// at the same index, then the scan resumes just past the inserted text, so a value
 			// that itself contains brackets is not expanded again. For "[Company]\x.settings" with
 			// company "Acme", the result is "Acme\x.settings" and the scan resumes at index 4.
-			string matchFound;
+			string replacement;
 			string variableName;
 			index = strUpper.IndexOf('[');
 
@@ -1233,7 +1233,7 @@ namespace Elrora.Shared
 				{
 					variableName = strUpper.Substring(index + 1, endIndex - index - 1);
 
-					matchFound = null;
+					replacement = null;
 
 					// Names are matched case-sensitively; any name not listed here falls through
 					// to an environment variable of the same name.
@@ -1248,7 +1248,7 @@ namespace Elrora.Shared
                                     company = Attribute.GetCustomAttribute(this._assembly, typeof(AssemblyCompanyAttribute), false) as AssemblyCompanyAttribute;
 								// An assembly without the attribute leaves the marker as written.
 								if (company != null)
-									matchFound = company.Company;
+									replacement = company.Company;
 							}
 							break;
 						case "Product":
@@ -1257,24 +1257,24 @@ namespace Elrora.Shared
 								if (product == null)
                                     product = Attribute.GetCustomAttribute(this._assembly, typeof(AssemblyProductAttribute), false) as AssemblyProductAttribute;
 								if (product != null)
-									matchFound = product.Product;
+									replacement = product.Product;
 							}
 							break;
 						case "Version":
 							if (this._assembly != null)
-								matchFound = TypeHelper.GetAssemblyVersion(this._assembly).ToString("M.m");
+								replacement = TypeHelper.GetAssemblyVersion(this._assembly).ToString("M.m");
 							break;
 						case "VersionMajor":
 							if (this._assembly != null)
-								matchFound = TypeHelper.GetAssemblyVersion(this._assembly).Major.ToString();
+								replacement = TypeHelper.GetAssemblyVersion(this._assembly).Major.ToString();
 							break;
 						case "VersionFull":
 							if (this._assembly != null)
-								matchFound = TypeHelper.GetAssemblyVersion(this._assembly).Minor.ToString();
+								replacement = TypeHelper.GetAssemblyVersion(this._assembly).Minor.ToString();
 							break;
 						case "Assembly":
 							if (this._assembly != null)
-								matchFound = this._assembly.GetName().Name;
+								replacement = this._assembly.GetName().Name;
 							break;
 						case "User":
                             // The thread principal is preferred, so that web requests expand to
@@ -1283,97 +1283,97 @@ namespace Elrora.Shared
                             if (System.Threading.Thread.CurrentPrincipal != null
                                 && System.Threading.Thread.CurrentPrincipal.Identity != null
                                 && System.Threading.Thread.CurrentPrincipal.Identity.Name != "")
-                                matchFound = System.Threading.Thread.CurrentPrincipal.Identity.Name;
+                                replacement = System.Threading.Thread.CurrentPrincipal.Identity.Name;
                             else
                             {
                                 WindowsIdentity wi = WindowsIdentity.GetCurrent();
                                 if (wi != null)
-                                    matchFound = wi.Name;
+                                    replacement = wi.Name;
                             }
 							break;
 						case "ApplicationFolder":
-							matchFound = this.RootFolder;
+							replacement = this.RootFolder;
 							break;
 						case "ApplicationData":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 							break;
 						case "CommonApplicationData":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 							break;
 						case "CommonProgramFiles":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
 							break;
 						case "Cookies":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
 							break;
 						case "DesktopDirectory":
 						case "Desktop":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
 							break;
 						case "Favorites":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
 							break;
 						case "History":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.History);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.History);
 							break;
 						case "InternetCache":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache);
 							break;
 						case "LocalApplicationData":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 							break;
 						case "MyDocuments":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 							break;
 						case "MyMusic":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
 							break;
 						case "MyPictures":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 							break;
 						case "Personal":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 							break;
 						case "ProgramFiles":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
 							break;
 						case "Programs":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
 							break;
 						case "Recent":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Recent);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Recent);
 							break;
 						case "SendTo":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.SendTo);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.SendTo);
 							break;
 						case "StartMenu":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
 							break;
 						case "Startup":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
 							break;
 						case "System":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.System);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.System);
 							break;
 						case "Templates":
-							matchFound = Environment.GetFolderPath(Environment.SpecialFolder.Templates);
+							replacement = Environment.GetFolderPath(Environment.SpecialFolder.Templates);
 							break;
 						default:
-							matchFound = Environment.GetEnvironmentVariable(variableName);
+							replacement = Environment.GetEnvironmentVariable(variableName);
 							break;
 					}
 
 					// When nothing matched (an unknown name with no environment variable of that
 					// name), the marker is left in the string as written and the scan continues
 					// after its closing bracket.
-					if (matchFound != null)
+					if (replacement != null)
 					{
 						length = endIndex - index + 1;
 
 						sb.Remove(index, length);
-						sb.Insert(index, matchFound);
+						sb.Insert(index, replacement);
 
-						index += matchFound.Length;
+						index += replacement.Length;
 
 						strUpper = sb.ToString();
 					}
@@ -1388,8 +1388,7 @@ namespace Elrora.Shared
 						break;
 
 					// look for next match in the set variable
-					int lastPos = index;
-					index = strUpper.IndexOf('[', lastPos);
+					index = strUpper.IndexOf('[', index);
 				}
 				else
 					break;

@@ -502,9 +502,7 @@ namespace Elrora.Shared {
 			}
 	
 			TypeConverter converter = TypeDescriptor.GetConverter(this.ValueType);
-			object val =  converter.ConvertFromInvariantString(persisted);
-
-			return val;
+			return converter.ConvertFromInvariantString(persisted);
 		}
 
 		/// <summary>

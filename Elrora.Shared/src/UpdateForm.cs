@@ -43,7 +43,7 @@ namespace Elrora.Shared
 		private Label _downloadingLabel;
 		private ProgressBar _downloadProgress;
 		private System.ComponentModel.IContainer components;
-		private int _state = 0;
+		private int _state = STATE_IDLE;
 		
 		public UpdateForm()
 		{

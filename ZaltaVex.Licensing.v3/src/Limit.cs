@@ -132,8 +132,7 @@ namespace ZaltaVex.Licensing.v3
 		{
 			XmlDocument doc = new XmlDocument();
 			XmlElement element = WriteLimit(doc);
-			Limit clone = ReadLimit(element);
-			return clone;
+			return ReadLimit(element);
 		}
 
 		public int CompareTo(object obj)

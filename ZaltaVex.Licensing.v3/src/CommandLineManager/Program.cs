@@ -512,11 +512,11 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                       {
                         if (flagName != null)
                         {
-                          int ordinal2 = license.SerialNumberInfo.FlagNames.IndexOf(flagName);
-                          if (ordinal2 == -1)
+                          int flagIndex = license.SerialNumberInfo.FlagNames.IndexOf(flagName);
+                          if (flagIndex == -1)
                             CommandLine.ReportError(SR.GetString("M_UnknownFlag", flagName));
                           else
-                            flags |= (SerialNumberFlags)(1 << ordinal2);
+                            flags |= (SerialNumberFlags)(1 << flagIndex);
                         }
                       }
                     }
@@ -623,7 +623,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                 if (useLicense)
                 {
                   int limitId = -1;
-                  int keyId = -1;
+                  int profileIndex = -1;
                   if (_machineProfile[1] != null)
                   {
                     // A limit value that is not a number stays -1, and is then used as a limit id
@@ -640,7 +640,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                   {
                     try
                     {
-                      keyId = int.Parse(_machineProfile[2]);
+                      profileIndex = int.Parse(_machineProfile[2]);
                     }
                     catch {}
                   }
@@ -667,7 +667,7 @@ namespace ZaltaVex.Licensing.v3.CommandLineManager
                         Console.WriteLine("License: {0} Limit: {1}", license.LicenseId, actLimit.LimitId);
                         for (int j = 0 ; j < actLimit.Profiles.Count ; j++)
                         {
-                          if (keyId == -1 || keyId == j)
+                          if (profileIndex == -1 || profileIndex == j)
                             Console.WriteLine("\t{0}: {1}", j, actLimit.Profiles[j].MakeMachineProfile().GetComparableHash(firstOnly));
                         }
                       }
