@@ -54,10 +54,7 @@ namespace Elrora.Shared
                             Pb.Image.Dispose();
                         }
 
-                        using (System.IO.MemoryStream ms = new System.IO.MemoryStream(Images.failed_png))
-                        {
-                            Pb.Image = Image.FromStream(ms);
-                        }
+                        Pb.Image = Image.FromStream(new System.IO.MemoryStream(Images.failed_png));
                         // The failed picture is shown centred.
                         Pb.SizeMode = PictureBoxSizeMode.CenterImage;
                     });

@@ -53,8 +53,8 @@ namespace Elrora.Shared
 			InitializeComponent();
 
 			// Setup the icon and image
-			using(MemoryStream stream = new MemoryStream(Images.update_png))
-				this._updateLogo.Image = Image.FromStream(stream);
+			// An image needs its stream for as long as it lives, so the stream is not disposed.
+			this._updateLogo.Image = Image.FromStream(new MemoryStream(Images.update_png));
 			using(MemoryStream stream = new MemoryStream(Images.autoupdate32_ico))
 				this.Icon = new Icon(stream);
 			ShowUpdateInfo(null);
@@ -793,8 +793,7 @@ namespace Elrora.Shared
 			}
 			public void Go()
 			{
-				using (MemoryStream stream = new MemoryStream(Images.downloading_png))
-					this.Pb.Image = Image.FromStream(stream);
+				this.Pb.Image = Image.FromStream(new MemoryStream(Images.downloading_png));
 				this.Pb.SizeMode = PictureBoxSizeMode.CenterImage;
 				Thread t = new Thread(new ThreadStart(this.Async));
 				t.Name = "Image Downloader";
