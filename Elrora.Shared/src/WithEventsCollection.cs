@@ -250,22 +250,12 @@ namespace Elrora.Shared
 
 			// Source events are relayed through this collection's own On methods, so its
 			// suspension and child watching apply. The source holds a reference to this collection
-			// through these handlers.
+			// through these handlers. Changing and Changed are not relayed: the relayed Adding and
+			// Removing raise Changing here, and Added and Removed raise Changed.
 			source.Added += new CollectionEventHandler ( source_Added ) ;
 			source.Removed += new CollectionEventHandler ( source_Removed ) ;
 			source.Removing += new CollectionEventHandler ( source_Removing ) ;
 			source.Adding += new CollectionEventHandler ( source_Adding ) ;
-
-			source.Changing += new CollectionEventHandler ( source_Changing ) ;
-			source.Changed += new CollectionEventHandler ( source_Changed ) ;
-		}
-		void source_Changed ( object sender, CollectionEventArgs e )
-		{
-			OnChanged ( e ) ;
-		}
-		void source_Changing ( object sender, CollectionEventArgs e )
-		{
-			OnChanging ( e ) ;
 		}
 		void source_Adding ( object sender, CollectionEventArgs e )
 		{
@@ -295,6 +285,8 @@ namespace Elrora.Shared
 			get { return InnerList[index] ; }
 			set
 			{
+				if ( _isReadOnly )
+					throw new NotSupportedException () ;
 				// Comparison is by reference. Assigning the element already at the index raises
 				// only Adding and Added.
 				object old = InnerList[index] ;
@@ -364,13 +356,15 @@ namespace Elrora.Shared
 		}
 		int IList.Add ( object value )
 		{
+			if ( _isReadOnly )
+				throw new NotSupportedException () ;
 			if ( value == null )
 				return -1 ;
 			int index = -1 ;
 			CollectionEventArgs e = null ;
 			// Arguments are built only when someone listens. With no listeners no event runs and
 			// the value is stored as given.
-			if ( _added != null || _adding != null || _changed != null || _changing != null )
+			if ( _added != null || _adding != null || _changed != null || _changing != null || _IObjectChanged != null || _watchChildren )
 				e = new CollectionEventArgs ( CollectionChangeAction.Add, value ) ;
 			if ( e != null )
 			{
@@ -396,14 +390,20 @@ namespace Elrora.Shared
 
 		void IList.Insert ( int index, object value )
 		{
+			if ( _isReadOnly )
+				throw new NotSupportedException () ;
 			if ( value == null )
 				return ;
 
 			CollectionEventArgs e = null ;
-			if ( _adding != null || _added != null || _changed != null || _changing != null )
+			if ( _adding != null || _added != null || _changed != null || _changing != null || _IObjectChanged != null || _watchChildren )
 				e = new CollectionEventArgs ( CollectionChangeAction.Add, value ) ;
 			if ( e != null )
+			{
 				OnAdding ( e ) ;
+				// An Adding handler may substitute the element to store, as in Add.
+				value = e.Element ;
+			}
 
 			InnerList.Insert ( index, value ) ;
 			
@@ -413,12 +413,14 @@ namespace Elrora.Shared
 
 		void IList.Remove ( object value )
 		{
+			if ( _isReadOnly )
+				throw new NotSupportedException () ;
 			// Null is ignored and raises nothing.
 			if ( value == null )
 				return ;
 
 			CollectionEventArgs e = null ;
-			if ( _removing != null || _removed != null || _changed != null || _changing != null )
+			if ( _removing != null || _removed != null || _changed != null || _changing != null || _IObjectChanged != null || _watchChildren )
 				e = new CollectionEventArgs ( CollectionChangeAction.Remove, value ) ;
 			if ( e != null )
 			{
@@ -437,11 +439,13 @@ namespace Elrora.Shared
 		/// <summary>Removes the element at the specified index.</summary>
 		public virtual void RemoveAt ( int index )
 		{
+			if ( _isReadOnly )
+				throw new NotSupportedException () ;
 			object value = null ;
 			CollectionEventArgs e = null ;
 			// With listeners, an out-of-range index throws here, before any event. Without
 			// listeners it throws from RemoveAt.
-			if ( _removing != null || _removed != null || _changed != null || _changing != null )
+			if ( _removing != null || _removed != null || _changed != null || _changing != null || _IObjectChanged != null || _watchChildren )
 			{
 				value = InnerList[index] ;
 				e = new CollectionEventArgs ( CollectionChangeAction.Remove, value ) ;
@@ -458,10 +462,12 @@ namespace Elrora.Shared
 		/// <summary>Removes all element from the collection.</summary>
 		public virtual void Clear ()
 		{
+			if ( _isReadOnly )
+				throw new NotSupportedException () ;
 			if ( Count == 0 )
 				return ;
 			// No listeners means no per-element arguments are needed.
-			if ( _removed == null && _removing == null && _changed == null && _changing == null )
+			if ( _removed == null && _removing == null && _changed == null && _changing == null && _IObjectChanged == null && ! _watchChildren )
 			{
 				InnerList.Clear () ;
 				return ;
@@ -477,7 +483,7 @@ namespace Elrora.Shared
 					CollectionEventArgs e = new CollectionEventArgs ( CollectionChangeAction.Remove, list[i] ) ;
 					OnRemoving ( e ) ;
 				}
-			if ( _removed != null || _changed != null )
+			if ( _removed != null || _changed != null || _IObjectChanged != null || _watchChildren )
 				for ( int i = 0 ; i < list.Count ; i++ )
 				{
 					CollectionEventArgs e = new CollectionEventArgs ( CollectionChangeAction.Remove, list[i] ) ;

@@ -514,11 +514,40 @@ namespace Security.Tests
 			Assert.NotNull(changed);
 			Assert.Equal(CollectionChangeAction.Remove, changed.CollectionAction);
 			Assert.Empty(changed.BubbleStack);
+
+			// A listener of IObjectChange.Changed alone is told of adds, and the change is marked.
+			Items watched = new Items();
+			int notices = 0;
+			((IObjectChange)watched).Changed += delegate { notices++; };
+			watched.Add("two");
+			Assert.Equal(1, notices);
+			Assert.True(watched.IHaveChanged);
+
+			// A collection made from another raises each of its changes once.
+			Items derived = new Items(items);
+			int derivedChanges = 0;
+			derived.Changed += delegate { derivedChanges++; };
+			items.Add("three");
+			Assert.Equal(1, derivedChanges);
+
+			// Insert stores what an Adding handler puts in its place, as Add does.
+			items.Adding += delegate(object s, CollectionEventArgs e) { e.Element = "substitute"; };
+			items.Insert(0, "original");
+			Assert.Equal("substitute", items[0]);
+
+			// A read-only collection takes no changes.
+			items.MakeReadOnly();
+			Assert.Throws<NotSupportedException>(() => items.Add("four"));
+			Assert.Equal(2, items.Count);
 		}
 
 		class Items : WithEventsCollection
 		{
+			public Items() {}
+			public Items(Items source) : base(source) {}
+			public object this[int index] { get { return List[index]; } }
 			public void Add(string s) { List.Add(s); }
+			public void Insert(int index, string s) { List.Insert(index, s); }
 			public void Remove(string s) { List.Remove(s); }
 		}
 	}
