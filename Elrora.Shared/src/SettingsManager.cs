@@ -1270,7 +1270,7 @@ namespace Elrora.Shared
 							break;
 						case "VersionFull":
 							if (this._assembly != null)
-								replacement = TypeHelper.GetAssemblyVersion(this._assembly).Minor.ToString();
+								replacement = TypeHelper.GetAssemblyVersion(this._assembly).ToString("f");
 							break;
 						case "Assembly":
 							if (this._assembly != null)

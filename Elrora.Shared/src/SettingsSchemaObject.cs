@@ -313,7 +313,7 @@ namespace Elrora.Shared {
 					writer.WriteAttributeString("default", _parsedDefaultValue);
 				else {
 					TypeConverter converter = TypeDescriptor.GetConverter(_valueType);
-					writer.WriteAttributeString("default", converter.ConvertToInvariantString(_defaultValue));
+					writer.WriteAttributeString("default", _valueType == typeof(byte[]) ? Convert.ToBase64String((byte[])_defaultValue) : converter.ConvertToInvariantString(_defaultValue));
 				}
 			}
 
@@ -478,7 +478,8 @@ namespace Elrora.Shared {
 		/// </summary>
 		void SetDefaultValueFromParsed(string parsed) {
 			TypeConverter converter = TypeDescriptor.GetConverter(this.ValueType);
-			object defaultValue = converter.ConvertFromInvariantString(parsed);
+			// byte[] is decoded from Base64, as in ConvertFromString.
+			object defaultValue = this.ValueType == typeof(byte[]) ? Convert.FromBase64String(parsed) : converter.ConvertFromInvariantString(parsed);
 			CheckDefaultValue(defaultValue);
 			_defaultValue = defaultValue;
 		}

@@ -131,18 +131,32 @@ namespace Elrora.Shared
                         if(File.Exists(incFile))
 						{
 							XmlDocument doc = new XmlDocument();
-							doc.Load(incFile);
+							try
+							{
+								doc.Load(incFile);
+							}
+							catch(Exception)
+							{
+								// A malformed or half-written include is left out of a quiet load,
+								// and merged at the next reload.
+								if(throwOnError)
+									throw;
+								doc = null;
+							}
 							// Children are merged only when the included file's root element has
 							// the same local name as the element carrying _include; otherwise the
 							// include is ignored but still watched.
-							if(doc.DocumentElement.LocalName == inclNode.LocalName)
+							if(doc != null && doc.DocumentElement.LocalName == inclNode.LocalName)
 							{
 								foreach(XmlNode sourceNode in doc.DocumentElement.ChildNodes)
 								{
+									// Only elements carry settings, and only they can take the
+									// marker; comments in the include are not merged.
+									if(sourceNode.NodeType != XmlNodeType.Element)
+										continue;
 									XmlNode newNode = inclNode.OwnerDocument.ImportNode(sourceNode, true);
-									// The _imported marker lets watcher_Changed find and strip
-									// merged nodes so they are not written back into the main file
-									// on save.
+									// The _imported marker lets the save and watcher_Changed find
+									// merged nodes so they are not written back into the main file.
 									XmlAttribute attr = inclNode.OwnerDocument.CreateAttribute("_imported");
 									attr.Value = "true";
 									newNode.Attributes.Append(attr);
@@ -441,6 +455,8 @@ namespace Elrora.Shared
 				_node = null;
 				_checkedForFile = false;
 				_needReload = false;
+				// The existing setting's node belongs to the document just dropped.
+				existingSetting = null;
 			}
 
 			if(setting.AllowMultiple)
@@ -451,7 +467,7 @@ namespace Elrora.Shared
 					if(existingSetting != null)
 						node = existingSetting.Tag as XmlNode;
 					if(node == null)
-						node = CreateRootNode(setting, key, throwOnError, true);
+						node = CreateRootNode(setting, key, throwOnError, false);
 
 					int dot = setting.Path.LastIndexOf('@');
 					string prefix = setting.Path.Substring(dot+1);
@@ -566,7 +582,11 @@ namespace Elrora.Shared
 			string folder = Path.GetDirectoryName(filename);
 			if(!Directory.Exists(folder))
 				Directory.CreateDirectory(folder);
-			_node.OwnerDocument.Save(filename);
+			// Nodes merged from include files are left out of the saved copy.
+			XmlDocument saved = (XmlDocument)_node.OwnerDocument.CloneNode(true);
+			foreach(XmlNode includedNode in saved.SelectNodes("//*[@_imported]"))
+				includedNode.ParentNode.RemoveChild(includedNode);
+			saved.Save(filename);
 
 			// Shared isolation levels open access to the file only when it is first created.
 			if((this.Isolation & (SettingIsolation.Application|SettingIsolation.AllUsers)) != 0 && !_fileExisted)
@@ -613,9 +633,10 @@ namespace Elrora.Shared
 				else
 					xpath = element1.Name;
 
-				// Existing elements along the path are reused; only missing ones are created, with
-				// the key attribute added when the schema defines one.
-				node = current.SelectSingleNode(xpath);
+				// Existing elements along the path are reused, except the last one when createNew
+				// asks for a new one; only missing ones are created, with the key attribute added
+				// when the schema defines one.
+				node = createNew && i == 0 ? null : current.SelectSingleNode(xpath);
 				if(node == null)
 				{
 					node = doc2.CreateElement(element1.Name);

@@ -42,6 +42,8 @@ namespace Security.Tests
     <Value name='flag' type='TriBool' />
     <Value name='key' type='String' default='a-secret-key' />
     <Value name='secret' type='String' encryptionType='TripleDES' encryptionKey='setting::App\@key' />
+    <Value name='blob' type='Byte[]' default='AQID' />
+    <Element name='Folder' multiple='true' type='String' />
     <Element name='Item' multiple='true' key='id'>
       <Value name='id' type='String' />
       <Value name='path' type='String' />
@@ -61,10 +63,18 @@ namespace Security.Tests
 			SettingsManager m = CreateManager("<Source type='Xml' path='[ApplicationFolder]\\sub\\test.settings' isolation='User' />");
 			Assert.Equal("none", m.GetSetting("App\\@name", null));
 			Assert.Equal(3, m.GetSetting("App\\@count", null));
+			// A byte array's default is Base64, read and written back as such.
+			Assert.Equal(new byte[] { 1, 2, 3 }, m.GetSetting("App\\@blob", null));
+			StringWriter schemaText = new StringWriter();
+			using (XmlTextWriter writer = new XmlTextWriter(schemaText))
+				m.Schema.WriteToXml(writer);
+			Assert.Contains("default=\"AQID\"", schemaText.ToString());
+			Assert.Equal("0.0.0.0", m.ReplaceVariables("[VersionFull]"));
 
 			Assert.True(m.SetSetting("App\\@name", null, "written", true));
 			Assert.True(m.SetSetting("App\\@count", null, 42, true));
 			Assert.True(m.SetSetting("App\\@flag", null, TriBool.True, true));
+			Assert.True(m.SetSetting("App\\Folder", null, new string[] { "/x", "/y" }, true));
 
 			string file = Path.Combine(Path.Combine(_folder, "sub"), "test.settings");
 			Assert.True(File.Exists(file));
@@ -78,6 +88,41 @@ namespace Security.Tests
 			Assert.Equal("written", m2.GetSetting("App\\@name", null));
 			Assert.Equal(42, m2.GetSetting("App\\@count", null));
 			Assert.Equal(TriBool.True, m2.GetSetting("App\\@flag", null));
+			Assert.Equal(new string[] { "/x", "/y" }, m2.GetSetting("App\\Folder", null));
+		}
+
+		[Fact]
+		public void XmlSourceMergesIncludesAndFollowsChanges()
+		{
+			string file = Path.Combine(_folder, "main.settings");
+			string include = Path.Combine(_folder, "inc.settings");
+			File.WriteAllText(file, "<Settings><App count='5' _include='inc.settings' /></Settings>");
+			File.WriteAllText(include, "<App><!-- shared --><Item id='one' path='/inc' /></App>");
+			string source = "<Source type='Xml' path='[ApplicationFolder]\\main.settings' isolation='User' monitor='true' />";
+			SettingsManager m = CreateManager(source);
+			AutoResetEvent changed = new AutoResetEvent(false);
+			m.SourceChanged += delegate { changed.Set(); };
+			Assert.Equal("/inc", m.GetSetting("App\\Item\\@path", "one"));
+			Assert.Equal(5, m.GetSetting("App\\@count", null));
+
+			// The included item is not written into the main file.
+			Assert.True(m.SetSetting("App\\@count", null, 6, true));
+			XmlDocument doc = new XmlDocument();
+			doc.Load(file);
+			Assert.Null(doc.SelectSingleNode("Settings/App/Item"));
+
+			// The save changed the file; the next save of the cached value goes to the reloaded one.
+			Assert.True(changed.WaitOne(10000));
+			Assert.True(m.SetSetting("App\\@count", null, 7, true));
+			SettingsManager m2 = CreateManager(source);
+			Assert.Equal(7, m2.GetSetting("App\\@count", null));
+			Assert.Equal("/inc", m2.GetSetting("App\\Item\\@path", "one"));
+
+			// A half-written include is left out of a quiet save.
+			File.WriteAllText(include, "<App><Item id='one'");
+			Assert.True(CreateManager(source).SetSetting("App\\@name", null, "quiet", false));
+			doc.Load(file);
+			Assert.Equal("quiet", doc.SelectSingleNode("Settings/App/@name").Value);
 		}
 
 		[Fact]
