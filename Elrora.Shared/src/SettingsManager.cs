@@ -221,7 +221,7 @@ namespace Elrora.Shared
 		{
 			get
 			{
-				return Environment.UserInteractive;
+				return !Environment.UserInteractive;
 			}
 		}
 		/// <summary>
@@ -456,21 +456,25 @@ namespace Elrora.Shared
 		{
 			// Sources are created only once, while the collection is empty. Sources added by hand
 			// or by Merge before this point stop the schema's sources from loading.
-			if (this._sources.Count > 0) return;
-
-			foreach (SettingsSchemaSource source in Schema.Sources)
+			// The lock makes threads that ask at once wait for the one loading.
+			lock (this)
 			{
-				SettingsBase settingSource = Activator.CreateInstance(source.Type) as SettingsBase;
-				// Placeholders in source paths are expanded once, when the source is created;
-				// later changes to RootFolder or the current user do not affect sources already
-				// created.
-				settingSource.Source = ReplaceVariables(source.Path);
-				settingSource.Isolation = source.Isolation;
-                settingSource.MustExist = source.MustExist;
-                settingSource.MonitorChanges = source.MonitorChanges;
-                settingSource.IsReadOnly = source.IsReadOnly;
+				if (this._sources.Count > 0) return;
 
-				this._sources.Add(settingSource);
+				foreach (SettingsSchemaSource source in Schema.Sources)
+				{
+					SettingsBase settingSource = Activator.CreateInstance(source.Type) as SettingsBase;
+					// Placeholders in source paths are expanded once, when the source is created;
+					// later changes to RootFolder or the current user do not affect sources already
+					// created.
+					settingSource.Source = ReplaceVariables(source.Path);
+					settingSource.Isolation = source.Isolation;
+					settingSource.MustExist = source.MustExist;
+					settingSource.MonitorChanges = source.MonitorChanges;
+					settingSource.IsReadOnly = source.IsReadOnly;
+
+					this._sources.Add(settingSource);
+				}
 			}
 		}
 
@@ -499,8 +503,10 @@ namespace Elrora.Shared
 			}
 
 			// The cache is read before the sources are loaded; sources are created only on first
-			// use.
-			RetrievedSetting[] cached = this._cache.GetValues(name, key);
+			// use. The cache is read and changed under the same lock as GetRetrievedSetting.
+			RetrievedSetting[] cached;
+			lock (this)
+				cached = this._cache.GetValues(name, key);
 
 			LoadSettingSources();
 
@@ -541,7 +547,8 @@ namespace Elrora.Shared
 				    // include BuiltIn find it without going back to the schema.
 				    retrieved = new RetrievedSetting(schemaObj, key, schemaObj.DefaultValue, null);
 					retrieved.Isolation = SettingIsolation.BuiltIn;
-					this._cache.Add(retrieved);
+					lock (this)
+						this._cache.Add(retrieved);
 
                     defaultObjAsStr = schemaObj.DefaultValue as string;
                     if (defaultObjAsStr != null)
@@ -1670,15 +1677,11 @@ namespace Elrora.Shared
             {
                 Array.Copy(array, newArray, index);
             }
-            else
-                System.Diagnostics.Debugger.Break();
 
             if (index < newArray.Length)
             {
                 Array.Copy(array, index + 1, newArray, index, newArray.Length - index);
             }
-            else
-                System.Diagnostics.Debugger.Break();
             return newArray;
         }
         /// <summary>
